@@ -1,0 +1,11 @@
+using Xamarin.Forms.GoogleMaps;
+
+namespace JalnoVel.CustomViews
+{
+    public class CustomMap : Map
+    {
+        public CustomMap()
+        {            
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Net.Http;
+
+namespace JalnoVel.Helpers
+{
+    public interface IHttpClientService
+    {
+        HttpClientHandler GetInsecureHandler();
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalnoVel.Models
+{
+    public class BaseModel
+    {
+        public BaseModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace JalnoVel.Models.Enum
+{
+    public enum GeofencingEnabling
+    {
+        Disabled,
+        AdministratorOnly,
+        AllUsers
+    }
+}

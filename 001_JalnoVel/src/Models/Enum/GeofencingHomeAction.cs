@@ -1,0 +1,10 @@
+using System;
+
+namespace JalnoVel.Models.Enum
+{
+    public enum GeofencingHomeAction
+    {
+        NoAction,
+        SetMode,
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace JalnoVel.Models.Enum
+{
+    public enum TelemetryAggregationType
+    {
+        Day,
+        Weekly,
+        Month,
+        Year
+    }
+}

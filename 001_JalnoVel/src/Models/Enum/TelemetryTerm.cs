@@ -1,0 +1,11 @@
+using System;
+
+namespace JalnoVel.Models.Enum
+{
+    public enum TelemetryTerm
+    {
+        Temperature,
+        Humidity,
+        Ignitions
+    }
+}

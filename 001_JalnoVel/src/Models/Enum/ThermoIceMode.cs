@@ -1,0 +1,23 @@
+using System;
+using ValueConverters.Annotations;
+
+namespace JalnoVel.Models.Enum
+{
+    public enum ThermoIceMode
+    {
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_none))]
+        None = 0,
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_off))]
+        Off = 1,
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_economy))]
+        Economy = 2,
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_precomfort))]
+        Precomfort = 3,
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_comfort))]
+        Comfort = 4,
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_manual))]
+        Manual = 5,
+        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_auto))]
+        Auto = 6
+    }
+}

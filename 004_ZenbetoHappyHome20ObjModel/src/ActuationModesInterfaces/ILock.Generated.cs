@@ -1,0 +1,14 @@
+using Zenbeto.HappyHome20.Attributes;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
+{
+    [TSInclude]
+    public partial interface ILock
+    {
+        IStateProperty<bool> IsLocked { get; }
+
+        void Lock();
+        void Unlock();
+    }
+}

@@ -1,0 +1,12 @@
+using Zenbeto.HappyHome20.Attributes;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
+{
+    [TSInclude]
+    public partial interface ILuxThreshold
+    {
+        IStateProperty<double> LuxThreshold { get; }
+        void SetThreshold(double v);
+    }
+}

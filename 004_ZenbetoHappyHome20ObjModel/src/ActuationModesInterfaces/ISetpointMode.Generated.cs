@@ -1,0 +1,13 @@
+using Zenbeto.HappyHome20.Attributes;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
+{
+    [TSInclude]
+    public partial interface ISetpointMode
+    {
+        IStateProperty<SetpointMode> SetpointMode { get; }
+
+        void SetSetpointMode(SetpointMode mode);
+    }
+}

@@ -1,0 +1,12 @@
+using Zenbeto.HappyHome20.Attributes;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
+{
+    [TSInclude]
+    public partial interface IValveSensor
+    {
+        IStateProperty<bool> HeatOnOff { get; }
+        IStateProperty<bool> CoolOnOff { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using Zenbeto.HappyHome20.Attributes;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
+{
+    [TSInclude]
+    public partial interface IWindAlarmSensor
+    {
+        IStateProperty<bool> WindAlarm { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using Zenbeto.HappyHome20.Attributes;
+
+namespace Zenbeto.HappyHome20.ObjModel {
+    [TSInclude]
+    public class COSensorZigbeeSensorChannel : GenericAlarmZigbeeSensorChannel {
+
+        public COSensorZigbeeSensorChannel() : base() { }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    public enum ClusterDirection
+    {
+        Client,
+        Server
+    }
+}

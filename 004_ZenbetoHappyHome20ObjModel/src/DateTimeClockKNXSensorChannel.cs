@@ -1,0 +1,65 @@
+using static Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+using Zenbeto.HappyHome20.Attributes;
+
+
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    [TSInclude]
+    public class DateTimeClockKNXSensorChannel :
+        KNXSensorChannel,
+        IDateSensor, ITimeSensor
+    {
+        #region ActuationModes
+
+        [ActuationMode(ActuationModes.Date)]
+        [DependantComObjs(nameof(Date))]
+        [Loggable]
+        [Settable]
+        public IStateProperty<KnxDate> Date { get; protected set; }
+
+        [ActuationMode(ActuationModes.Time)]
+        [DependantComObjs("DayTime")]
+        [Loggable]
+        [Settable]
+        public IStateProperty<KnxTime> Time { get; protected set; }
+
+        #endregion
+
+        #region Actions
+
+        [ActuationMode(ActuationModes.Date)]
+        [Actionable]
+        [AssociatedProperty(nameof(Date))]
+        public virtual void SetDate(KnxDate d) { }
+
+        [ActuationMode(ActuationModes.Time)]
+        [Actionable]
+        [AssociatedProperty(nameof(Time))]
+        public virtual void SetTime(KnxTime t) { }
+
+        [ActuationMode(ActuationModes.Date)]
+        [Actionable]
+        public virtual void SetDateTimeToCurrent() { }
+
+        [ActuationMode(ActuationModes.Date)]
+        [Actionable]
+        public virtual void SetDateTimeToCurrentUTC() { }
+
+        #endregion
+
+        public DateTimeClockKNXSensorChannel() : base()
+        {
+            Date = new StateProperty<KnxDate>(this, nameof(Date), SetDate);
+            Time = new StateProperty<KnxTime>(this, nameof(Time), SetTime);
+        }
+
+        public DateTimeClockKNXActuatorChannel ToActuator()
+        {
+            return new DateTimeClockKNXActuatorChannel()
+            {
+                ActuationModesMap = ActuationModesMap,
+                IsVirtual = true
+            };
+        }
+    }
+}

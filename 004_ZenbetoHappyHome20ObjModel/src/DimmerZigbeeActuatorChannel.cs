@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using Zenbeto.HappyHome20.Attributes;
+using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+
+namespace Zenbeto.HappyHome20.ObjModel {
+    [TSInclude]
+    public class DimmerZigbeeActuatorChannel : ZigbeeActuatorChannel,
+        IDimmingValue, IOnOff, IDimmingUpDown, ITimed, IDelayed, ILock, IPriorityOnOff {
+
+        [Range(0.0f, 1.0f)]
+        [Decimals(2)]
+        [Unit("%")]
+        [Loggable, Settable, IsBinding]
+        [ActuationMode(ActuationModes.DimmingValue)]
+        public IStateProperty<float> DimmingValue { get; protected set; }
+
+        [Range(0.0f, 1.0f)]
+        [Unit("%")]
+        [Loggable, InternalUse]
+        [ActuationMode(ActuationModes.DimmingValue)]
+        public IStateProperty<float> LastDimmingValue { get; protected set; }
+
+        [Loggable, Settable, IsBinding]
+        [ActuationMode(ActuationModes.OnOff)]
+        public IStateProperty<bool> OnOff { get; protected set; }
+
+        [Range(-100, 100)]
+        [Loggable, Settable, InternalUse, IsBinding]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public IStateProperty<int> LastDimmingStep { get; protected set; }
+
+        [Loggable, Settable, IsBinding]
+        [ActuationMode(ActuationModes.Timed)]
+        public IStateProperty<bool> IsTimingActive { get; protected set; }
+
+        [Loggable, Settable, IsBinding]
+        [ActuationMode(ActuationModes.Delayed)]
+        public IStateProperty<bool> IsDelayedActive { get; protected set; }
+
+        [Loggable, Settable]
+        [ActuationMode(ActuationModes.Lock)]
+        public IStateProperty<bool> IsLocked { get; protected set; }
+
+        [Loggable, Settable, IsBinding]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public IStateProperty<bool> ForceValue { get; protected set; }
+
+        [Loggable, Settable, IsBinding]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public IStateProperty<bool> ForceControl { get; protected set; }
+
+
+        [Actionable]
+        [ActuationMode(ActuationModes.OnOff)]
+        public virtual void On() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.OnOff)]
+        public virtual void Off() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.OnOff)]
+        public virtual void Toggle() { }
+
+        [Actionable]
+        [Range(0.0f, 1.0f)]
+        [AssociatedProperty(nameof(DimmingValue))]
+        [ActuationMode(ActuationModes.DimmingValue)]
+        public virtual void DimTo(float value) { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public virtual void StepUp() { }
+
+        [Actionable]
+        [Range(-100, 100)]
+        [AssociatedProperty(nameof(LastDimmingStep))]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public virtual void StepPercent(int percent) { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public virtual void StepDown() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public virtual void MoveUp() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public virtual void MoveDown() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.DimmingUpDown)]
+        public virtual void Stop() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Timed)]
+        public virtual void StartTiming() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Timed)]
+        public virtual void StopTiming() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Timed)]
+        public virtual void ToggleTiming() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Delayed)]
+        public virtual void DelayedOn() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Delayed)]
+        public virtual void DelayedOff() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Delayed)]
+        public virtual void DelayedToggle() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public virtual void PriorityOn() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public virtual void PriorityOff() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public virtual void PriorityNotSet() { }
+
+        [AssociatedProperty(nameof(ForceControl))]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public virtual void SetForceControl(bool v) { }
+
+        [AssociatedProperty(nameof(ForceValue))]
+        [ActuationMode(ActuationModes.PriorityOnOff)]
+        public virtual void SetForceValue(bool v) { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Lock)]
+        public virtual void Lock() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.Lock)]
+        public virtual void Unlock() { }
+
+        public DimmerZigbeeActuatorChannel()  {
+            DimmingValue = new StateProperty<float>(this, nameof(DimmingValue), DimTo);
+
+            LastDimmingValue = new StateProperty<float>(this, nameof(LastDimmingValue));
+
+            OnOff = new StateProperty<bool>(this, nameof(OnOff),
+                new Dictionary<bool, Action> { { true, On }, { false, Off } }
+            );
+
+            LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep), StepPercent);
+
+            IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive),
+                new Dictionary<bool, Action> { { true, StartTiming }, { false, StopTiming } }
+            );
+
+            IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive),
+                new Dictionary<bool, Action> { { true, DelayedOn }, { false, DelayedOff } }
+            );
+
+            IsLocked = new StateProperty<bool>(this, nameof(IsLocked),
+                new Dictionary<bool, Action> { { true, Lock }, { false, Unlock } }
+            );
+
+            ForceValue = new StateProperty<bool>(this, nameof(ForceValue), SetForceValue);
+
+            ForceControl = new StateProperty<bool>(this, nameof(ForceControl), SetForceControl);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    public enum DisconnectPolicy
+    {
+        PriorityDriven,
+        ConsumptionDriven,
+        ConsumptionDrivenDesc
+    }
+}

@@ -1,0 +1,14 @@
+using Zenbeto.HappyHome20.Attributes;
+
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    [TSInclude]
+    public class EnergyMeterActuatorKNXActuatorChannel : KNXActuatorChannel
+    {
+    }
+
+    [TSInclude]
+    public class EnergyMeterActuatorZigbeeActuatorChannel : ZigbeeActuatorChannel
+    {
+    }
+}

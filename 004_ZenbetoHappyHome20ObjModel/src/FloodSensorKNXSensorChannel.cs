@@ -1,0 +1,10 @@
+using Zenbeto.HappyHome20.Attributes;
+using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+
+namespace Zenbeto.HappyHome20.ObjModel {
+    [TSInclude]
+    public class FloodSensorKNXSensorChannel : GenericAlarmKNXSensorChannel {
+
+        public FloodSensorKNXSensorChannel() : base() { }
+    }
+}

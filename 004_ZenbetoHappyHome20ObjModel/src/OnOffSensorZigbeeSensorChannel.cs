@@ -1,0 +1,10 @@
+using Zenbeto.HappyHome20.Attributes;
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    [TSInclude]
+    public class OnOffSensorZigbeeSensorChannel :
+ OnOffZigbeeSensorChannel
+    {
+
+    }
+}

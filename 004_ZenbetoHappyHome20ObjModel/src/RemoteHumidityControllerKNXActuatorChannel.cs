@@ -1,0 +1,51 @@
+using Zenbeto.HappyHome20.Attributes;
+using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+using System;
+using System.Collections.Generic;
+
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    [TSInclude]
+    public class RemoteHumidityControllerKNXActuatorChannel : KNXActuatorChannel,
+        IHumidityValve
+    {
+        [Loggable, Settable]
+        [ActuationMode(ActuationModes.HumidityValve)]
+        [DependantComObjs()]
+        public IStateProperty<bool> HumidifierOnOff { get; protected set; }
+
+        [Loggable, Settable]
+        [ActuationMode(ActuationModes.HumidityValve)]
+        [DependantComObjs()]
+        public IStateProperty<bool> DehumidifierOnOff { get; protected set; }
+
+
+        [Actionable]
+        [ActuationMode(ActuationModes.HumidityValve)]
+        public virtual void TurnOnHumidification() { }
+        [Actionable]
+        [ActuationMode(ActuationModes.HumidityValve)]
+        public virtual void TurnOffHumidification() { }
+
+        [Actionable]
+        [ActuationMode(ActuationModes.HumidityValve)]
+        public virtual void TurnOnDehumidification() { }
+        [Actionable]
+        [ActuationMode(ActuationModes.HumidityValve)]
+        public virtual void TurnOffDehumidification() { }
+
+        public RemoteHumidityControllerKNXActuatorChannel() : base()
+        {
+            HumidifierOnOff = new StateProperty<bool>(this, nameof(HumidifierOnOff), new Dictionary<bool, Action>
+            {
+                [true] = TurnOnHumidification,
+                [false] = TurnOffHumidification
+            });
+            DehumidifierOnOff = new StateProperty<bool>(this, nameof(DehumidifierOnOff), new Dictionary<bool, Action>
+            {
+                [true] = TurnOnDehumidification,
+                [false] = TurnOffDehumidification
+            });
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Zenbeto.HappyHome20.Attributes;
+using Newtonsoft.Json;
+using static Zenbeto.HappyHome20.ObjModel.FunctionChannel.Attributemap;
+
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    public abstract class SensorChannel : FunctionChannel
+    {
+        public override bool IsActuator { get { return false; } }
+
+        [MainLocation]
+        public IEnumerable<SensorActuatorAssociation> Targets;
+    }
+}

@@ -1,0 +1,11 @@
+using Zenbeto.HappyHome20.Attributes;
+using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+
+namespace Zenbeto.HappyHome20.ObjModel {
+    [TSInclude]
+    public class SmokeSensorKNXSensorChannel : GenericAlarmKNXSensorChannel {
+
+        public SmokeSensorKNXSensorChannel() : base() { }
+
+    }
+}

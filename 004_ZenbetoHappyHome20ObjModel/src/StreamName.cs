@@ -1,0 +1,7 @@
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    public enum StreamName
+    {
+        LowRes, HighRes
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zenbeto.HappyHome20.ObjModel
+{
+    public enum ZigbeeRole
+    {
+        Undefined,
+        Coordinator,
+        Router,
+        EndDevice
+    }
+}
