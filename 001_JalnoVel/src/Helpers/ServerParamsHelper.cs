@@ -37,6 +37,16 @@ namespace JalnoVel.Helpers
         private static string _customOAuthBaseUrl;
         private static bool _mockThermostatErrors;
 
+        /// <summary>
+        /// The thermostat's own addresses: the discovery target, the port discovery replies come
+        /// back to, and the access point that takes the Wi-Fi configuration.
+        /// </summary>
+        public static string ThermostatDiscoveryAddress { get; set; } = "255.255.255.255";
+        public static int ThermostatDiscoveryPort { get; set; } = 1500;
+        public static int ThermostatDiscoveryListeningPort { get; set; } = 1500;
+        public static string ThermostatAccessPointAddress { get; set; } = "192.168.0.1";
+        public static int ThermostatAccessPointPort { get; set; } = 2000;
+
         public static string BackendBaseUrl(ServerEnvironment serverEnvironment, string protocol = "https")
         {
             switch (serverEnvironment)
@@ -156,6 +166,11 @@ namespace JalnoVel.Helpers
                     SetEndpoint(configurationParams, configurationParams.OAuthEndpoint, UIConstants.DefaultOAuthApiUrlFormat,
                         nameof(SetCustomOAuthApiUrl), nameof(OAuthApiUrl));
                     SetMockThermostatErrors(configurationParams.MockThermostatErrors);
+                    ThermostatDiscoveryAddress = configurationParams.ThermostatDiscoveryAddress ?? ThermostatDiscoveryAddress;
+                    ThermostatDiscoveryPort = configurationParams.ThermostatDiscoveryPort ?? ThermostatDiscoveryPort;
+                    ThermostatDiscoveryListeningPort = configurationParams.ThermostatDiscoveryListeningPort ?? ThermostatDiscoveryListeningPort;
+                    ThermostatAccessPointAddress = configurationParams.ThermostatAccessPointAddress ?? ThermostatAccessPointAddress;
+                    ThermostatAccessPointPort = configurationParams.ThermostatAccessPointPort ?? ThermostatAccessPointPort;
                 }
             }
             catch (Exception ex)

@@ -23,5 +23,20 @@ namespace JalnoVel.Models
 
         [JsonProperty("mock.thermostat.errors")]
 	    public bool MockThermostatErrors { get; set; }
+
+        [JsonProperty("thermostat.discovery.address")]
+        public string ThermostatDiscoveryAddress { get; set; }
+
+        [JsonProperty("thermostat.discovery.port")]
+        public int? ThermostatDiscoveryPort { get; set; }
+
+        [JsonProperty("thermostat.discovery.listening.port")]
+        public int? ThermostatDiscoveryListeningPort { get; set; }
+
+        [JsonProperty("thermostat.ap.address")]
+        public string ThermostatAccessPointAddress { get; set; }
+
+        [JsonProperty("thermostat.ap.port")]
+        public int? ThermostatAccessPointPort { get; set; }
     }
 }

@@ -104,9 +104,9 @@ namespace JalnoVel.Services.ConfigurationService
             return result;
         }
 
-        public string ThermoICEIpAddress => "192.168.0.1";
+        public string ThermoICEIpAddress => ServerParamsHelper.ThermostatAccessPointAddress;
 
-        public int ThermoICEPort => 2000;
+        public int ThermoICEPort => ServerParamsHelper.ThermostatAccessPointPort;
     }
 
     public class ConfigurationErrorWiFiConnectionError : Exception

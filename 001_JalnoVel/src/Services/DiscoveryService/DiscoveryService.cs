@@ -15,9 +15,9 @@ namespace JalnoVel.Services.DiscoveryService
     {
         private const string DiscoveryPayload = "GWTHERMOICE2\t1\t10\r\n";
         private const string DiscoveryInitPayload = "GWTHERMOICE2";
-        private const string DiscoveryBroadcastIp = "255.255.255.255";
-        private const int DiscoveryPort = 1500;
-        private const int ListeningPort = 1500;
+        private static string DiscoveryBroadcastIp => ServerParamsHelper.ThermostatDiscoveryAddress;
+        private static int DiscoveryPort => ServerParamsHelper.ThermostatDiscoveryPort;
+        private static int ListeningPort => ServerParamsHelper.ThermostatDiscoveryListeningPort;
 
         private UdpSocketReceiver _udpSocketReceiver;
         private UdpClient _udpSocketClient;
@@ -82,7 +82,7 @@ namespace JalnoVel.Services.DiscoveryService
                     }
                 };
                 TKLog.Log("Inizio ad ascoltare le risposte UDP");
-                await _udpSocketReceiver.StartListeningAsync(1500);
+                await _udpSocketReceiver.StartListeningAsync(ListeningPort);
                 TKLog.Log("Ascolto avviato");
                 _isListening = true;
                 TKLog.Log("Is listening");
@@ -102,7 +102,7 @@ namespace JalnoVel.Services.DiscoveryService
             var messageByte = Encoding.UTF8.GetBytes(DiscoveryPayload);
             try
             {
-                await _udpSocketClient.SendAsync(messageByte, messageByte.Length, DiscoveryBroadcastIp, ListeningPort);
+                await _udpSocketClient.SendAsync(messageByte, messageByte.Length, DiscoveryBroadcastIp, DiscoveryPort);
             }
             catch (Exception ex)
             {
