@@ -9,7 +9,6 @@
 using System;
 using System.Windows.Input;
 using JalnoVel.Pages;
-using JalnoVel.Utils;
 using LabelHtml.Forms.Plugin.Abstractions;
 using SkiaSharp.Views.Forms;
 using Evdelia.Renderers;

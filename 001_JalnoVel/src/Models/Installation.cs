@@ -15,7 +15,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using libThermoICEObjModel;
 
 namespace JalnoVel.Models
 {

@@ -1,4 +1,3 @@
-using JalnoVel.Resources.Text;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,7 @@
 using Zenbeto.HappyHome20.ObjModel;
-using JalnoVel.Dtos.Odata;
 using JalnoVel.Helpers;
 using JalnoVel.Helpers.Extensions;
 using JalnoVel.Models.Enum;
-using JalnoVel.Pages.Popups.UserProfile;
-using JalnoVel.Resources.Styles.Fonts;
 using System;
 using System.Reactive.Subjects;
 using Telerik.XamarinForms.Chart;

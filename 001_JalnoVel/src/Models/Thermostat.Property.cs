@@ -6,7 +6,6 @@ using JalnoVel.Helpers;
 using JalnoVel.Helpers.Extensions;
 using JalnoVel.Models.Enum;
 using JalnoVel.Pages;
-using JalnoVel.ViewModel;
 using Newtonsoft.Json;
 using static JalnoVel.Helpers.JsonCustomConverters.ZenbetoChannelConverter;
 

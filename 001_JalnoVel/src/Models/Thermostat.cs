@@ -3,7 +3,6 @@ using Zenbeto.ThermoICE.ObjModel;
 using JalnoVel.Helpers;
 using JalnoVel.Models.Enum;
 using JalnoVel.Pages;
-using JalnoVel.ViewModel;
 using Newtonsoft.Json;
 
 namespace JalnoVel.Models

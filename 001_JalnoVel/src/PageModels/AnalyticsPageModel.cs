@@ -6,7 +6,7 @@ using JalnoVel.Models;
 using JalnoVel.Models.Enum;
 using JalnoVel.Pages;
 using JalnoVel.Services;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using System;
 using System.Collections;
 using System.Collections.Generic;

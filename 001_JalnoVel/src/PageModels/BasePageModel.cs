@@ -891,7 +891,7 @@ namespace JalnoVel.PageModels
         /// </summary>
         /// <param name="installation">Installation.</param>
         /// <param name="popModalRequired">Whether the current modal page is popped afterwards.</param>
-        private async Task RemoveInstallation(Installation installation, bool popModalRequired = true)
+        protected async Task RemoveInstallation(Installation installation, bool popModalRequired = true)
         {
             if (installation == null)
             {

@@ -8,7 +8,7 @@ using JalnoVel.Pages;
 using JalnoVel.Pages.Popups;
 using JalnoVel.Services;
 using JalnoVel.Services.RestService;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Picker = JalnoVel.Pages.Popups.Picker;

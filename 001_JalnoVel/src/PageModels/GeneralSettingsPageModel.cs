@@ -10,7 +10,7 @@ using JalnoVel.Models.Enum;
 using JalnoVel.Resources;
 using JalnoVel.Services;
 using JalnoVel.Services.RestService;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using Xamarin.Forms;
 
 namespace JalnoVel.PageModels

@@ -13,14 +13,12 @@ using JalnoVel.Services;
 using JalnoVel.Libraries;
 using JalnoVel.Helpers;
 using JalnoVel.CustomViews;
-using JalnoVel.Models.CountryProvince;
+using static JalnoVel.Models.CountryProvince;
 using JalnoVel.Resources;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using JalnoVel.Models;
-using JalnoVel.Services.ModelService;
 using System.Reactive.Linq;
 using Xamarin.Forms.Internals;
-using JalnoVel.CustomViews.GeofenceCustomViews;
 using JalnoVel.Pages;
 
 namespace JalnoVel.PageModels
@@ -261,7 +259,7 @@ namespace JalnoVel.PageModels
                         CacheService.Countries = taskCountries.Result;
                         CacheService.UserProfileValues = taskUserProfileValues.Result;
 
-                        DataService.User = await Container.RestService.GetUser();
+                        DataService.User = await Container.RestService.GetUser(CacheService.Countries, CacheService.UserProfileValues);
 
                         await CoreMethods.PushPageModel<HomePageModel>(null, false, true);
                     }

@@ -7,13 +7,12 @@ using JalnoVel.Helpers;
 using JalnoVel.Helpers.Extensions;
 using JalnoVel.Models;
 using JalnoVel.Models.Enum;
-using JalnoVel.Pages.ThermoIce2;
 using JalnoVel.Services;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using Xamarin.Forms;
 using JalnoVel.Pages;
 using JalnoVel.Resources;
-using HH20ObjModel.Models.ConfigParameters;
+using JalnoVel.PageModels.Profile;
 
 namespace JalnoVel.PageModels
 {

@@ -1,6 +1,5 @@
 using System;
 using FreshMvvm;
-using JalnoVel.Core.Entities.Request;
 using JalnoVel.CustomViews;
 using JalnoVel.Helpers;
 using JalnoVel.Libraries;

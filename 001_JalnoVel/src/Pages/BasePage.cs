@@ -67,7 +67,7 @@ namespace JalnoVel.Pages
         {
             StatusBarHeightRequest = (Device.RuntimePlatform == Device.iOS && !App.IsiPhoneX) ? UIConstants.StatusBarHeight : 0;
             On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(App.IsiPhoneX);
-            SetValue(NavigationPage.HasNavigationBarProperty, false);
+            SetValue(Xamarin.Forms.NavigationPage.HasNavigationBarProperty, false);
 
 
             var mainLayout = new AbsoluteLayout();

@@ -12,7 +12,6 @@ using Xamarin.Forms;
 using static JalnoVel.Pages.CommonBaseView;
 using Rg.Plugins.Popup.Services;
 using JalnoVel.Libraries.Renderers;
-using JalnoVel.Interfaces;
 using Xamarin.Forms.Xaml;
 
 using JalnoVel.CustomViews;

@@ -198,7 +198,7 @@ namespace JalnoVel.Pages
                 IsSwipeEnabled = false
             };
             ContentCarousel.SetBinding(CarouselViewControl.PositionProperty, "CarouselPosition", BindingMode.TwoWay);
-            SetBinding(CarouselScrolledProperty, "CarouselScrolled", BindingMode.TwoWay);
+            this.SetBinding(CarouselScrolledProperty, "CarouselScrolled", BindingMode.TwoWay);
 
             ContentCarousel.Scrolled += (object sender, CarouselView.FormsPlugin.Abstractions.ScrolledEventArgs args) =>
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using JalnoVel.Resources;
 using ValueConverters.Annotations;
 
 namespace JalnoVel.Models.Enum
@@ -8,25 +9,25 @@ namespace JalnoVel.Models.Enum
     {
         [EnumMember(Value = "")]
         None,
-        [Display(Name = nameof(LocalizationResourceManager.language_italian))]
+        [Display(Name = nameof(AppLocalizations.language_italian))]
         [EnumMember(Value = "it")]
         Italian,
-        [Display(Name = nameof(LocalizationResourceManager.language_english))]
+        [Display(Name = nameof(AppLocalizations.language_english))]
         [EnumMember(Value = "en")]
         English,
-        [Display(Name = nameof(LocalizationResourceManager.language_german))]
+        [Display(Name = nameof(AppLocalizations.language_german))]
         [EnumMember(Value = "de")]
         German,
-        [Display(Name = nameof(LocalizationResourceManager.language_french))]
+        [Display(Name = nameof(AppLocalizations.language_french))]
         [EnumMember(Value = "fr")]
         French,
-        [Display(Name = nameof(LocalizationResourceManager.language_spanish))]
+        [Display(Name = nameof(AppLocalizations.language_spanish))]
         [EnumMember(Value = "es")]
         Spanish,
-        [Display(Name = nameof(LocalizationResourceManager.language_portoguese))]
+        [Display(Name = nameof(AppLocalizations.language_portoguese))]
         [EnumMember(Value = "pt")]
         Portoguese,
-        [Display(Name = nameof(LocalizationResourceManager.language_romanian))]
+        [Display(Name = nameof(AppLocalizations.language_romanian))]
         [EnumMember(Value = "ro")]
         Romanian
     }

@@ -1,13 +1,14 @@
 using System;
+using JalnoVel.Resources;
 using ValueConverters.Annotations;
 
 namespace JalnoVel.Models.Enum
 {
     public enum PushNotificationStatus
     {
-        [Display(Name = nameof(LocalizationResourceManager.push_notification_status_active))]
+        [Display(Name = nameof(AppLocalizations.push_notification_status_active))]
         ACTIVE,
-        [Display(Name = nameof(LocalizationResourceManager.push_notification_status_inactive))]
+        [Display(Name = nameof(AppLocalizations.push_notification_status_inactive))]
         INACTIVE
     }
 }

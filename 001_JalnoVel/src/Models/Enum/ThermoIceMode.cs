@@ -1,23 +1,24 @@
 using System;
+using JalnoVel.Resources;
 using ValueConverters.Annotations;
 
 namespace JalnoVel.Models.Enum
 {
     public enum ThermoIceMode
     {
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_none))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_none))]
         None = 0,
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_off))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_off))]
         Off = 1,
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_economy))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_economy))]
         Economy = 2,
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_precomfort))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_precomfort))]
         Precomfort = 3,
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_comfort))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_comfort))]
         Comfort = 4,
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_manual))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_manual))]
         Manual = 5,
-        [Display(Name = nameof(LocalizationResourceManager.thermoicemode_auto))]
+        [Display(Name = nameof(AppLocalizations.thermoicemode_auto))]
         Auto = 6
     }
 }

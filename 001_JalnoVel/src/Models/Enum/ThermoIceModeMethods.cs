@@ -11,7 +11,7 @@ namespace JalnoVel.Models.Enum
         /// Gets the type of the mode image source for thermo ice mode.
         /// </summary>
         /// <param name="thermoIceMode">Thermo ice mode.</param>
-        public static string GetModeImageSource(ThermoIceMode thermoIceMode)
+        public static string GetModeImageSource(this ThermoIceMode thermoIceMode)
         {
             switch (thermoIceMode)
             {
@@ -37,7 +37,7 @@ namespace JalnoVel.Models.Enum
         /// </summary>
         /// <returns>The get alpha.</returns>
         /// <param name="thermoIceMode">Thermo ice mode.</param>
-        public static float MockGetAlpha(ThermoIceMode thermoIceMode)
+        public static float MockGetAlpha(this ThermoIceMode thermoIceMode)
         {
             switch (thermoIceMode)
             {
@@ -59,7 +59,7 @@ namespace JalnoVel.Models.Enum
         /// </summary>
         /// <returns>The hvac mode to mode.</returns>
         /// <param name="hvacMode">Hvac mode.</param>
-        public static ThermoIceMode FromHvacMode(HvacMode hvacMode)
+        public static ThermoIceMode FromHvacMode(this HvacMode hvacMode)
         {
             switch (hvacMode)
             {
@@ -83,7 +83,7 @@ namespace JalnoVel.Models.Enum
         /// </summary>
         /// <returns>The hvac mode.</returns>
         /// <param name="thermoIceMode">Thermo ice mode.</param>
-        public static HvacMode ToHvacMode(ThermoIceMode thermoIceMode)
+        public static HvacMode ToHvacMode(this ThermoIceMode thermoIceMode)
         {
             switch (thermoIceMode)
             {

@@ -1,15 +1,16 @@
 using System;
 using System.Runtime.Serialization;
+using JalnoVel.Resources;
 using ValueConverters.Annotations;
 
 namespace JalnoVel.Models.Enum
 {
     public enum UserRole
     {
-        [Display(Name = nameof(LocalizationResourceManager.userrole_base))]
+        [Display(Name = nameof(AppLocalizations.userrole_base))]
         [EnumMember(Value = "enduser")]
         Base,
-        [Display(Name = nameof(LocalizationResourceManager.userrole_admin))]
+        [Display(Name = nameof(AppLocalizations.userrole_admin))]
         [EnumMember(Value = "superuser")]
         Administrator
     }

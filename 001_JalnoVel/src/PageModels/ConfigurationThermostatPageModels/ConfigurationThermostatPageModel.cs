@@ -11,14 +11,12 @@ using JalnoVel.Libraries;
 using JalnoVel.Models;
 using JalnoVel.Models.Enum;
 using JalnoVel.Pages;
-using JalnoVel.Pages.ConfigurationThermostatPage;
 using JalnoVel.Resources;
 using JalnoVel.Services;
-using JalnoVel.Services.Interface;
 using Plugin.Geolocator.Abstractions;
 using Xamarin.Forms;
-using JalnoVel.Pages.DiscoveryPage;
 using JalnoVel.PageModels.DiscoveryPageModels;
+using JalnoVel.PageModels.Profile;
 using Microsoft.AppCenter.Crashes;
 
 namespace JalnoVel.PageModels.ConfigurationThermostatPageModels

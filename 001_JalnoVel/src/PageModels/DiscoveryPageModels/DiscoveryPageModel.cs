@@ -26,9 +26,7 @@ using JalnoVel.Libraries;
 using JalnoVel.CustomViews;
 using JalnoVel.Pages.Popups;
 using JalnoVel.Helpers.Extensions;
-using JalnoVel.Models.TKContainer;
-using JalnoVel.Models.Enum.MacroCodes;
-using JalnoVel.Models.Enum.ParameterCodes;
+using JalnoVel.PageModels.Profile;
 
 using static JalnoVel.Pages.UIConstants;
 
@@ -753,7 +751,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                     break;
 
                 case 3:
-                    if (await IsLocationPermissionGranted(permissionRequestPopupMessage: AppLocalizations.discovery_page_request_location_permission_popup_message))
+                    if (await IsLocationPermissionGranted(requestMessage: AppLocalizations.discovery_page_request_location_permission_popup_message))
                     {
                         LocationMapLocationEnabled = true;
                         this.CurrentLocationPositionSubject.OnNext(await this.LocationService.RequestCurrentPosition());
@@ -945,7 +943,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
         /// <param name="installation">Installation to associate</param>
         private async Task AssociateThermostatToExistsInstallation(Installation installation)
         {
-            await Hud.Instance.ShowProgress(status: AppLocalizations.generic_operation_in_progress, true);
+            await Hud.Instance.ShowProgress(message: AppLocalizations.generic_operation_in_progress, true);
 
             if (installation.Thermostats.Count(thermostat => thermostat.Name == ThermostatNameEntryText) > 0)
             {
@@ -963,7 +961,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                     installation.Thermostats.Add(this._selectedThermostat);
 
                     await Hud.Instance.Dismiss();
-                    await ShowPopup(message: string.Format(AppLocalizations.discovery_page_thermostat_create_message, ThermostatNameEntryText, installation.Name), priorityAction: async (result) =>
+                    await ShowPopup(message: string.Format(AppLocalizations.discovery_page_thermostat_create_message, ThermostatNameEntryText, installation.Name), action: async (result) =>
                     {
                         await CoreMethods.PopPageModel(animate: true, modal: true);
                     });
@@ -985,7 +983,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
         /// <param name="installation">Installation to associate</param>
         private async Task AssociateHiddenThermostatToExistsInstallation(Installation installation)
         {
-            await Hud.Instance.ShowProgress(status: AppLocalizations.generic_operation_in_progress, true);
+            await Hud.Instance.ShowProgress(message: AppLocalizations.generic_operation_in_progress, true);
 
             try
             {
@@ -996,7 +994,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                 installation.Thermostats.Add(this._selectedThermostat);
 
                 await Hud.Instance.Dismiss();
-                await ShowPopup(message: string.Format(AppLocalizations.discovery_page_thermostat_create_message, ThermostatNameEntryText, installation.Name), priorityAction: async (result) =>
+                await ShowPopup(message: string.Format(AppLocalizations.discovery_page_thermostat_create_message, ThermostatNameEntryText, installation.Name), action: async (result) =>
                 {
                     await CoreMethods.PopPageModel(animate: true, modal: true);
                 });
@@ -1012,7 +1010,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
         /// </summary>
         private async Task AssociateThermostatToNewInstallation()
         {
-            await Hud.Instance.ShowProgress(status: AppLocalizations.generic_operation_in_progress, true);
+            await Hud.Instance.ShowProgress(message: AppLocalizations.generic_operation_in_progress, true);
 
             foreach (var installation in Installations)
             {
@@ -1049,7 +1047,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                     DataService.Installations.Add(newInstallation);
                     DataService.User.Installations.Add(newInstallation);
 
-                    await ShowPopup(message: string.Format(AppLocalizations.discovery_page_installation_and_thermostat_create_message, InstallationNameEntryText, ThermostatNameEntryText), priorityAction: async (result) =>
+                    await ShowPopup(message: string.Format(AppLocalizations.discovery_page_installation_and_thermostat_create_message, InstallationNameEntryText, ThermostatNameEntryText), action: async (result) =>
                     {
                         await CoreMethods.PopPageModel(animate: true, modal: true);
                     });

@@ -4,20 +4,16 @@ using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using JalnoVel.Annotations;
 using JalnoVel.Helpers;
 using JalnoVel.Models;
 using JalnoVel.Resources;
 using JalnoVel.Services;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using JalnoVel.CustomViews;
 using Xamarin.Forms;
-using JalnoVel.CustomViews.Modals;
 using Xamarin.Forms.Internals;
 using JalnoVel.Pages;
-using JalnoVel.Pages.Profile;
 using JalnoVel.PageModels.Profile;
-using JalnoVel.Models.ProfileUpdate;
 
 namespace JalnoVel.PageModels.Profile
 {

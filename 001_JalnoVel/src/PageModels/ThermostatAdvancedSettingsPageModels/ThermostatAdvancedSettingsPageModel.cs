@@ -17,7 +17,7 @@ using JalnoVel.Pages.Popups;
 using JalnoVel.Resources;
 using JalnoVel.Services;
 using JalnoVel.Services.RestService;
-using JalnoVel.Services.RestService.RestServices;
+using static JalnoVel.Services.RestService.RestServices;
 using ZenbetoGeofence = Plugin.Geofence.Geofence;
 using Picker = JalnoVel.Pages.Popups.Picker;
 using Rg.Plugins.Popup.Services;

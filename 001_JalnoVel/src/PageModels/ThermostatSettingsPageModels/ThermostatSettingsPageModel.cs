@@ -419,7 +419,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
         private BehaviorSubject<Position> _currentLocationPositionSubject;
         private IDisposable _updatePollingDisposable;
 
-        public ThermostatSettingsPageModel(IContainer container) : base(container)
+        public ThermostatSettingsPageModel(Services.IContainer container) : base(container)
         {
             _intervalsListViewWrapperVisibilitySubject = new Subject<bool>();
             _currentLocationPositionSubject = new BehaviorSubject<Position>(null);
@@ -696,7 +696,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
 
             EnablingCurrentDeviceCommand = new TKCommand(async () =>
             {
-                await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, isBlocking: true);
+                await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, forceClose: true);
 
                 try
                 {
@@ -765,7 +765,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
             });
             
             InstallUpdateButtonCommand = new TKCommand(async () => {
-                await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, isBlocking: true);
+                await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, forceClose: true);
                 try
                 {
                     await RestServices.RequestFirmwareUpdateForThermostat(_thermostat);
@@ -881,7 +881,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
         {
             try
             {
-                await Hud.Instance.ShowProgress("", isBlocking: true);
+                await Hud.Instance.ShowProgress("", forceClose: true);
                 _thermostat = await RestServices.GetThermostat(_thermostat, GetThermostatInfos.PropertiesAndConfigs);
 
                 if (_thermostat.ConfigParameters == null || _thermostat.ServerConfigs == null)
@@ -1017,7 +1017,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
                                                     ShowPopup(AppLocalizations.thermostat_settings_page_copy_profile_from_wrong_role);
                                                 } else {
                                                     try {
-                                                        await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, isBlocking: true);
+                                                        await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, forceClose: true);
                                                         var otherThermostat = await RestServices.GetThermostat(CopyProfileSelectedThermostat, GetThermostatInfos.OnlyConfigs);
                                                         if (otherThermostat != null && otherThermostat.ConfigParameters != null && otherThermostat.ConfigParameters.Timetables != null)
                                                         {
@@ -1046,7 +1046,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
                                                     ShowPopup(AppLocalizations.thermostat_settings_page_copy_profile_to_wrong_role);
                                                 } else {
                                                     try {
-                                                        await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, isBlocking: true);
+                                                        await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, forceClose: true);
                                                         var otherThermostat = await RestServices.GetThermostat(CopyProfileSelectedThermostat, GetThermostatInfos.OnlyConfigs);
                                                         if (otherThermostat != null && otherThermostat.ConfigParameters != null && otherThermostat.ConfigParameters.Timetables != null)
                                                         {
@@ -1093,7 +1093,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
                                         } 
                                         else
                                         {
-                                            await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, isBlocking: true);
+                                            await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, forceClose: true);
                                             ThermoICECronoPeriod[] periods = DataService.CurrentThermostatConfigParameters.Timetables[(int)ThermoregulationProfileSeason, (int)CopyFromDay];
                                             CopyToDays.ForEach((d) => {
                                                 DataService.CurrentThermostatConfigParameters.Timetables[(int)ThermoregulationProfileSeason, (int)d] = periods;

@@ -6,7 +6,6 @@ using JalnoVel.Libraries;
 using JalnoVel.Models;
 using JalnoVel.Models.Enum;
 using JalnoVel.Resources;
-using JalnoVel.Styles;
 using Evdelia.Renderers;
 using Xamarin.Forms;
 

@@ -10,7 +10,6 @@ using Zenbeto.HappyHome20.ObjModel;
 using JalnoVel.Models.Enum;
 using JalnoVel.Helpers;
 using JalnoVel.Helpers.Extensions;
-using JalnoVel.Connections.HH20;
 using JalnoVel.CustomViews;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;

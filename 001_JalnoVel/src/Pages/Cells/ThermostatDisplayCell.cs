@@ -9,7 +9,6 @@ using JalnoVel.Helpers.Extensions;
 using JalnoVel.Models;
 using JalnoVel.Models.Enum;
 using JalnoVel.Pages.ThermostatPages;
-using JalnoVel.ViewModels.ClimateViewModel;
 using MR.Gestures;
 using Evdelia.Renderers;
 using Xamarin.Forms;

@@ -201,8 +201,8 @@ namespace JalnoVel.Pages.Cells
                 Opacity = 0
             };
 
-            AbsoluteLayout.SetLayoutBounds( view: this._selectorItem, bounds: new Rectangle( x: UIConstants.Padding5, y: 0, width: UIConstants.Padding5, height: 1) );
-            AbsoluteLayout.SetLayoutFlags( view: this._selectorItem, flags: AbsoluteLayoutFlags.HeightProportional );
+            AbsoluteLayout.SetLayoutBounds( bindable: this._selectorItem, bounds: new Rectangle( x: UIConstants.Padding5, y: 0, width: UIConstants.Padding5, height: 1) );
+            AbsoluteLayout.SetLayoutFlags( bindable: this._selectorItem, flags: AbsoluteLayoutFlags.HeightProportional );
 
             this._cellContent = new StackLayout
             {
@@ -228,8 +228,8 @@ namespace JalnoVel.Pages.Cells
                     this._dotsMenuImageLayout
                 }
             };
-            AbsoluteLayout.SetLayoutBounds( view: this._cellContent, bounds: new Rectangle( x: 0, y: 0, width: 1, height: 1) );
-            AbsoluteLayout.SetLayoutFlags( view: this._cellContent, flags: AbsoluteLayoutFlags.All );
+            AbsoluteLayout.SetLayoutBounds( bindable: this._cellContent, bounds: new Rectangle( x: 0, y: 0, width: 1, height: 1) );
+            AbsoluteLayout.SetLayoutFlags( bindable: this._cellContent, flags: AbsoluteLayoutFlags.All );
 
             var _containerBase = new ContentView
             {

@@ -1,5 +1,5 @@
-using JalnoVel.Helpers.Converter;
 using JalnoVel.Libraries.Renderers;
+using JalnoVel.PageModels.ConfigurationThermostatPageModels.ESPTouchPageModels;
 using JalnoVel.PageModels.ConfigurationThermostatPageModels;
 using JalnoVel.Resources;
 using Xamarin.Forms;

@@ -32,7 +32,7 @@ namespace JalnoVel.Pages.DiscoveryPages
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            _searchThermostatCellTemplate.SetBinding(SearchThermostatCell.CellTapCommandProperty, new Binding(nameof(ThermostatSearchPageModel.SelectedThermostatCommand), BindingMode.Default, null, null, null, BindingContext));
+            _searchThermostatCellTemplate.SetBinding(SearchThermostatCell.CellTapCommandProperty, new Binding(nameof(DiscoveryPageModel.SelectedThermostatCommand), BindingMode.Default, null, null, null, BindingContext));
         }
 
         void SetupUI()
@@ -43,7 +43,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.End
             };
-            searchTextField.SetBinding(SearchTextFieldView.SearchEntryTextProperty, nameof(ThermostatSearchPageModel.SearchEntryText), BindingMode.TwoWay);
+            searchTextField.SetBinding(SearchTextFieldView.SearchEntryTextProperty, nameof(DiscoveryPageModel.SearchEntryText), BindingMode.TwoWay);
 
             var configureNewThermostatButton = new ButtonView
             {
@@ -51,7 +51,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                 Margin = new Thickness(0, 0, 0, UIConstants.Padding5),
                 BackgroundColor = UIConstants.ModalListViewItemBackgroundColor
             };
-            configureNewThermostatButton.SetBinding(ButtonView.ButtonTapCommandProperty, nameof(ThermostatSearchPageModel.ConfigurationNewThermostatCommand));
+            configureNewThermostatButton.SetBinding(ButtonView.ButtonTapCommandProperty, nameof(DiscoveryPageModel.ConfigurationNewThermostatCommand));
 
 			var loaderCell = new LoaderCellView();
 
@@ -65,13 +65,13 @@ namespace JalnoVel.Pages.DiscoveryPages
                 SeparatorVisibility = SeparatorVisibility.None,
                 ScrollingEnabled = Device.RuntimePlatform.Equals(Device.Android)
             };
-            thermostatsAddListView.SetBinding(ListView.ItemsSourceProperty, nameof(ThermostatSearchPageModel.ThermostatsAdd));
-            thermostatsAddListView.SetBinding(VisualElement.HeightRequestProperty, nameof(ThermostatSearchPageModel.ThermostatsAddListHeight));
+            thermostatsAddListView.SetBinding(ListView.ItemsSourceProperty, nameof(DiscoveryPageModel.ThermostatsAdd));
+            thermostatsAddListView.SetBinding(VisualElement.HeightRequestProperty, nameof(DiscoveryPageModel.ThermostatsAddListHeight));
             thermostatsAddListView.ItemSelected += (sender, e) =>
             {
                 ((ListView)sender).SelectedItem = null;
             };
-            thermostatsAddListView.SetBinding(IsVisibleProperty, nameof(ThermostatSearchPageModel.ThermostatsAddNotFoundViewIsVisible), converter: new InverseBoolConverter());
+            thermostatsAddListView.SetBinding(IsVisibleProperty, nameof(DiscoveryPageModel.ThermostatsAddNotFoundViewIsVisible), converter: new InverseBoolConverter());
 
             var contentThermostatsAddListView = new ExtendedContentView()
             {
@@ -84,7 +84,7 @@ namespace JalnoVel.Pages.DiscoveryPages
             {
                 Text = AppLocalizations.home_page_thermostat_not_found_label,
             };
-            thermostatsAddNotFoundLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(ThermostatSearchPageModel.ThermostatsAddNotFoundViewIsVisible));
+            thermostatsAddNotFoundLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(DiscoveryPageModel.ThermostatsAddNotFoundViewIsVisible));
 
             var hStackLayout = new StackLayout
             {
@@ -110,8 +110,8 @@ namespace JalnoVel.Pages.DiscoveryPages
                 SeparatorVisibility = SeparatorVisibility.None,
                 ScrollingEnabled = Device.RuntimePlatform.Equals(Device.Android)
             };
-            thermostatssAlreadyAssociatedListView.SetBinding(ListView.ItemsSourceProperty, nameof(ThermostatSearchPageModel.ThermostatsAlreadyAssociated));
-            thermostatssAlreadyAssociatedListView.SetBinding(VisualElement.HeightRequestProperty, nameof(ThermostatSearchPageModel.ThermostatsAlreadyAssociatedListHeight));
+            thermostatssAlreadyAssociatedListView.SetBinding(ListView.ItemsSourceProperty, nameof(DiscoveryPageModel.ThermostatsAlreadyAssociated));
+            thermostatssAlreadyAssociatedListView.SetBinding(VisualElement.HeightRequestProperty, nameof(DiscoveryPageModel.ThermostatsAlreadyAssociatedListHeight));
             thermostatssAlreadyAssociatedListView.ItemSelected += (sender, e) =>
             {
                 ((ListView)sender).SelectedItem = null;
@@ -131,7 +131,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                 HorizontalTextAlignment = TextAlignment.Center,
                 Margin = new Thickness(UIConstants.Padding32, UIConstants.Padding24, UIConstants.Padding32, UIConstants.Padding16)
             };
-            notAllowedLabel.SetBinding(Label.TextProperty, nameof(ThermostatSearchPageModel.NotAllowedLabelText));
+            notAllowedLabel.SetBinding(Label.TextProperty, nameof(DiscoveryPageModel.NotAllowedLabelText));
 
             var thermostatInInstallationsLabel = new Label
             {
@@ -141,7 +141,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                 Text = AppLocalizations.discovery_page_thermostats_in_installations,
                 Margin = new Thickness(0, UIConstants.Padding32, 0, UIConstants.Padding16)
             };
-            thermostatInInstallationsLabel.SetBinding(IsVisibleProperty, nameof(ThermostatSearchPageModel.ThermostatInInstallationsLabelIsVisible));
+            thermostatInInstallationsLabel.SetBinding(IsVisibleProperty, nameof(DiscoveryPageModel.ThermostatInInstallationsLabelIsVisible));
 
             var vStackLayout = new StackLayout
             {

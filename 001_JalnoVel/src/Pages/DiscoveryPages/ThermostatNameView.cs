@@ -27,7 +27,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                 "",
                 Keyboard.Text,
                 new System.Collections.Generic.List<Behavior> { GetNotEmptyBehaviour() },
-                size: 30
+                maxLenght: 30
             );
 
             thermostatNameEntry.Margin = new Thickness(UIConstants.Padding32, 0);

@@ -36,7 +36,7 @@ namespace JalnoVel.Pages.InstallationSettingsPages
                 Text = AppLocalizations.installation_settings_page_add_user_header
             };
             
-            var emailEntry = CreateValidableEntry("NewUserEmail", "", Keyboard.Email, new List<Behavior>{GetEmailBehaviour()}, requiredValidFlag: true);
+            var emailEntry = CreateValidableEntry("NewUserEmail", "", Keyboard.Email, new List<Behavior>{GetEmailBehaviour()});
             emailEntry.Margin = new Thickness(UIConstants.Padding32, 0);
             
             SegmentedControl entryModeSegment = new SegmentedControl()

@@ -24,7 +24,7 @@ namespace JalnoVel.Pages.InstallationSettingsPages
                 HorizontalTextAlignment = TextAlignment.Center
             };
             var nameEntry = CreateValidableEntry("InstallationName", "", Keyboard.Text, new List<Behavior>() { GetNotEmptyBehaviour() },
-                                                  requiredValidFlag: true, maxLength: 30);
+                                                  maxLenght: 30);
             nameEntry.Margin = new Thickness(UIConstants.Padding32, 0);
             var mainG = new Grid
             {

@@ -10,7 +10,6 @@ using JalnoVel.Resources;
 using Evdelia.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
-using ExtendedMap = JalnoVel.CustomViews.ExtendedMap;
 
 namespace JalnoVel.Pages.InstallationSettingsPages
 {

@@ -1,7 +1,5 @@
 using JalnoVel.CustomViews;
 using JalnoVel.Helpers.BindingConverters;
-using JalnoVel.Helpers.MaskedBehavior;
-using JalnoVel.Pages.CustomPages;
 using Xamarin.Forms;
 using static JalnoVel.Resources.AppLocalizations;
 

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Expandable;
 using JalnoVel.CustomViews;
 using JalnoVel.Helpers.BindingConverters;
-using JalnoVel.Helpers.ExtensionMethods;
-using JalnoVel.Pages.CustomPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using static JalnoVel.Resources.AppLocalizations;

@@ -1,7 +1,6 @@
 using Expandable;
 using JalnoVel.CustomViews;
 using JalnoVel.Helpers.BindingConverters;
-using JalnoVel.Pages.CustomPages;
 using Xamarin.Forms;
 using static JalnoVel.Resources.AppLocalizations;
 

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using GMusicProject.Pages.Base;
 using CarouselView.FormsPlugin.Abstractions;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -136,7 +135,7 @@ namespace JalnoVel.Pages.ThermostatPages
             _mainLayout.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
             _mainLayout.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
 
-            _mainLayout.ColumnDefinitions.Add(new ColumnDefinition { Width = Application.Current.MainPage.Width - (UIConstants.Padding5 * 2) });
+            _mainLayout.ColumnDefinitions.Add(new ColumnDefinition { Width = Xamarin.Forms.Application.Current.MainPage.Width - (UIConstants.Padding5 * 2) });
 
             _mainLayout.Children.Add(_thermostatDisplayCarouselWrapper, 0, 0);
             _mainLayout.Children.Add(thermostatDisplayCarouselIndicator, 0, 1);

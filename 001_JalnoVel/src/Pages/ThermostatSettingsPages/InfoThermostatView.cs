@@ -1,5 +1,4 @@
 using JalnoVel.CustomViews;
-using JalnoVel.Directives.Extensions;
 using JalnoVel.Helpers.BindingConverters;
 using JalnoVel.Resources;
 using Evdelia.Renderers;

@@ -4,7 +4,6 @@ using JalnoVel.CustomViews;
 using JalnoVel.Models.Enum;
 using JalnoVel.Pages.Cells;
 using JalnoVel.PageModels.ThermostatSettingsPageModels;
-using JalnoVel.Components;
 using Evdelia.Renderers;
 using Xamarin.Forms;
 using JalnoVel.Resources;

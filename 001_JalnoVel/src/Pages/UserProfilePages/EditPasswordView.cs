@@ -1,4 +1,3 @@
-using JalnoVel.Extensions;
 using JalnoVel.Libraries.Renderers;
 using JalnoVel.Resources;
 using Xamarin.Forms;

@@ -3,15 +3,12 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using JalnoVel.CustomViews;
 using JalnoVel.CustomViews.Pickers;
-using JalnoVel.Extensions;
 using JalnoVel.Helpers;
 using JalnoVel.Helpers.BindingConverters;
 using JalnoVel.Libraries.FormValidation;
 using JalnoVel.Libraries.Renderers;
 using JalnoVel.PageModels.UserProfilePageModels;
 using JalnoVel.Resources;
-using JalnoVel.Services.SpecificServices;
-using libHH20ObjModel.Api;
 using Evdelia.Renderers;
 using Xamarin.Forms;
 

@@ -1,8 +1,6 @@
 using JalnoVel.CustomViews;
-using JalnoVel.Directives.Extensions;
 using JalnoVel.Helpers.BindingConverters;
 using JalnoVel.Resources;
-using JalnoVel.Views;
 using Evdelia.Renderers;
 using Xamarin.Forms;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
 using JalnoVel.Models;
-using JalnoVel.Models.CountryProvince;
+using static JalnoVel.Models.CountryProvince;
 using JalnoVel.Models.Enum;
 using Plugin.Settings;
 using JalnoVel.Helpers.Extensions;

@@ -3,7 +3,7 @@ using JalnoVel.Models;
 using JalnoVel.Models.Enum;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
-using JalnoVel.Models.CountryProvince;
+using static JalnoVel.Models.CountryProvince;
 
 namespace JalnoVel.Services.CacheService
 {

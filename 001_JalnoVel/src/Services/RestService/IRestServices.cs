@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Zenbeto.ThermoICE.ObjModel;
 using JalnoVel.Helpers;
 using JalnoVel.Models;
-using JalnoVel.Models.CountryProvince;
+using static JalnoVel.Models.CountryProvince;
 using JalnoVel.Models.Enum;
 
 namespace JalnoVel.Services.RestService

@@ -8,6 +8,7 @@ using JalnoVel.Models;
 using JalnoVel.Models.Enum;
 using JalnoVel.Services.CacheService;
 using Zenbeto.HappyHome20.ObjModel;
+using static JalnoVel.Services.WebSocketService.WebSocketService;
 
 namespace JalnoVel.Services.WebSocketService
 {

@@ -1,7 +1,6 @@
 /*
  * Validation display contract: shows an error message on a given view and later removes it again.
  */
-using JalnoVel.Libraries.FormValidation.Validators;
 using Xamarin.Forms;
 
 namespace JalnoVel.Libraries.FormValidation.Contracts

@@ -3,7 +3,6 @@ using JalnoVel.CustomViews;
 using JalnoVel.Libraries;
 using JalnoVel.Models;
 using JalnoVel.Pages;
-using JalnoVel.Pages.Res;
 using JalnoVel.Resources;
 using JalnoVel.Services;
 using Xamarin.Forms;

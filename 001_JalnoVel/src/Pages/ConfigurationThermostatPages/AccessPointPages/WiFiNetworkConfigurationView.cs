@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Expandable;
 using JalnoVel.CustomViews;
 using JalnoVel.Helpers.BindingConverters;
-using JalnoVel.Libraries.Behaviors;
 using JalnoVel.Libraries.Renderers;
 using JalnoVel.Resources;
 using Xamarin.Forms;
