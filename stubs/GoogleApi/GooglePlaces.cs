@@ -30,7 +30,7 @@ namespace GoogleApi.Entities.Common
 
 namespace GoogleApi.Entities.Common.Enums
 {
-    public enum Language { English, Italian }
+    public enum Language { Italian }
 }
 
 namespace GoogleApi.Entities.Places.Common
@@ -44,7 +44,7 @@ namespace GoogleApi.Entities.Places.Common
 
 namespace GoogleApi.Entities.Places.AutoComplete.Request.Enums
 {
-    public enum RestrictPlaceType { Geocode, Address, Establishment }
+    public enum RestrictPlaceType { Address }
 }
 
 namespace GoogleApi.Entities.Places.AutoComplete.Request

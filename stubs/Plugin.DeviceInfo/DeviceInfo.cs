@@ -5,7 +5,7 @@ using Plugin.DeviceInfo.Abstractions;
 
 namespace Plugin.DeviceInfo.Abstractions
 {
-    public enum Idiom { Unknown, Phone, Tablet }
+    public enum Idiom { Unknown, Phone }
 }
 
 namespace Plugin.DeviceInfo

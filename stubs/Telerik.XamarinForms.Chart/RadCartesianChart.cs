@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Chart
 {
-    public enum AxisPlotMode { BetweenTicks, OnTicks }
+    public enum AxisPlotMode { OnTicks }
 
     public enum TimeInterval { Hour, Day, Month }
 

@@ -13,7 +13,7 @@ namespace Xamarin
 
 namespace Xamarin.Forms.GoogleMaps
 {
-    public enum MapType { Street, Satellite, Hybrid, None }
+    public enum MapType { Street }
 
     public struct Position
     {
