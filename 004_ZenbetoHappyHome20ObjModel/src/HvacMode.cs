@@ -10,6 +10,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         Comfort = 0x01,
         Precomfort = 0x02,
         Eco = 0x03,
-        Off = 0x04
+        Off = 0x04,
+        Manual = 0x05
     }
 }

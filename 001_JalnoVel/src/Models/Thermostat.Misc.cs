@@ -234,7 +234,7 @@ namespace JalnoVel.Models
 
         public ThermoregulationProfileInterval GetCurrentThermoregulationProfileInterval()
         {
-            return GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cooling) ? ThermoregulationProfileSeason.Summer : ThermoregulationProfileSeason.Winter);
+            return GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cool) ? ThermoregulationProfileSeason.ThermoregulationProfileSummer : ThermoregulationProfileSeason.ThermoregulationProfileWinter);
         }
 
         private ThermoregulationProfileInterval GetCurrentThermoregulationProfileInterval(ThermoregulationProfileSeason season)

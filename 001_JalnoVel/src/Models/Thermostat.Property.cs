@@ -163,7 +163,7 @@ namespace JalnoVel.Models
             get => ThermoIceWiFiActuatorChannel?.IsThermostatInManualMode?.Feedback == false ? ThermoIceWiFiActuatorChannel?.HvacCurrentMode?.Feedback switch
             {
                 HvacMode.Off => ThermoIceMode.Off,
-                HvacMode.Economy => ThermoIceMode.Economy,
+                HvacMode.Eco => ThermoIceMode.Economy,
                 HvacMode.Precomfort => ThermoIceMode.Precomfort,
                 HvacMode.Comfort => ThermoIceMode.Comfort,
                 HvacMode.Auto => ThermoIceMode.Auto,
@@ -205,13 +205,13 @@ namespace JalnoVel.Models
         
         public ThermoIceMode GetCurrentThermoIceModeFromProfileInterval()
         {
-            var interval = GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cooling) ? ThermoregulationProfileSeason.Summer : ThermoregulationProfileSeason.Winter);
+            var interval = GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cool) ? ThermoregulationProfileSeason.ThermoregulationProfileSummer : ThermoregulationProfileSeason.ThermoregulationProfileWinter);
             return interval is null ? ThermoIceMode.Manual : interval.HasActiveHVAC() ? interval.ThermoIceMode : ThermoIceMode.Off;
         }
 
         public decimal GetTemperatureFromProfileInterval()
         {
-            var interval = GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cooling) ? ThermoregulationProfileSeason.Summer : ThermoregulationProfileSeason.Winter);
+            var interval = GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cool) ? ThermoregulationProfileSeason.ThermoregulationProfileSummer : ThermoregulationProfileSeason.ThermoregulationProfileWinter);
             return interval?.Temperature ?? (decimal)UIConstants.MinTemperatureCelsius;
         }
 
@@ -232,21 +232,21 @@ namespace JalnoVel.Models
                 {
                     case ThermoIceMode.Economy:
                         return UnitConversionHelper.Convert(
-                                (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                                (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                                     ? ThermoIceWiFiActuatorChannel?.CoolSetpointEco?.Feedback ?? 10f
                                     : ThermoIceWiFiActuatorChannel?.HeatSetpointEco?.Feedback ?? 10f).ToDecimal("0.0"),
                                 TemperatureUnitMeasure.Celsius, temperatureUnitMeasure) -
                             ConfigParameters.HotelSetpointMaxDelta.ToDecimal("0.0");
                     case ThermoIceMode.Precomfort:
                         return UnitConversionHelper.Convert(
-                                (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                                (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                                     ? ThermoIceWiFiActuatorChannel?.CoolSetpointPre?.Feedback ?? 10f
                                     : ThermoIceWiFiActuatorChannel?.HeatSetpointPre?.Feedback ?? 10f).ToDecimal("0.0"),
                                 TemperatureUnitMeasure.Celsius, temperatureUnitMeasure) -
                             ConfigParameters.HotelSetpointMaxDelta.ToDecimal("0.0");
                     case ThermoIceMode.Comfort:
                         return UnitConversionHelper.Convert(
-                                (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                                (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                                     ? ThermoIceWiFiActuatorChannel?.CoolSetpointCom?.Feedback ?? 10f
                                     : ThermoIceWiFiActuatorChannel?.HeatSetpointCom?.Feedback ?? 10f).ToDecimal("0.0"),
                                 TemperatureUnitMeasure.Celsius, temperatureUnitMeasure) -
@@ -291,20 +291,20 @@ namespace JalnoVel.Models
                 {
                     case ThermoIceMode.Economy:
                     case ThermoIceMode.Auto:
-                        return UnitConversionHelper.Convert((CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                        return UnitConversionHelper.Convert((CurrentHeatCool.Equals(CoolHeatMode.Cool)
                                     ? ThermoIceWiFiActuatorChannel?.CoolSetpointEco?.Feedback ?? 10f
                                     : ThermoIceWiFiActuatorChannel?.HeatSetpointEco?.Feedback ?? 10f).ToDecimal("0.0"),
                                 TemperatureUnitMeasure.Celsius, temperatureUnitMeasure) +
                             ConfigParameters.HotelSetpointMaxDelta.ToDecimal("0.0");
                     case ThermoIceMode.Precomfort:
                         return UnitConversionHelper.Convert(
-                                (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                                (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                                     ? ThermoIceWiFiActuatorChannel?.CoolSetpointPre?.Feedback ?? 10f
                                     : ThermoIceWiFiActuatorChannel?.HeatSetpointPre?.Feedback ?? 10f).ToDecimal("0.0"),
                                 TemperatureUnitMeasure.Celsius, temperatureUnitMeasure) +
                             ConfigParameters.HotelSetpointMaxDelta.ToDecimal("0.0");
                     case ThermoIceMode.Comfort:
-                        return UnitConversionHelper.Convert((CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                        return UnitConversionHelper.Convert((CurrentHeatCool.Equals(CoolHeatMode.Cool)
                                     ? ThermoIceWiFiActuatorChannel?.CoolSetpointCom?.Feedback ?? 10f
                                     : ThermoIceWiFiActuatorChannel?.HeatSetpointCom?.Feedback ?? 10f).ToDecimal("0.0"),
                                 TemperatureUnitMeasure.Celsius, temperatureUnitMeasure) +
@@ -338,25 +338,25 @@ namespace JalnoVel.Models
             {
                 case ThermoIceMode.Off:
                     return UnitConversionHelper.Convert(
-                        (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                        (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                         ? ThermoIceWiFiActuatorChannel?.CoolSetpointOff?.Feedback ?? 10f
                         : ThermoIceWiFiActuatorChannel?.HeatSetpointOff?.Feedback ?? 10f).ToDecimal("0.0"),
                         TemperatureUnitMeasure.Celsius, temperatureUnitMeasure);
                 case ThermoIceMode.Economy:
                     return UnitConversionHelper.Convert(
-                        (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                        (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                         ? ThermoIceWiFiActuatorChannel?.CoolSetpointEco?.Feedback ?? 10f
                         : ThermoIceWiFiActuatorChannel?.HeatSetpointEco?.Feedback ?? 10f).ToDecimal("0.0"),
                         TemperatureUnitMeasure.Celsius, temperatureUnitMeasure);
                 case ThermoIceMode.Precomfort:
                     return UnitConversionHelper.Convert(
-                        (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                        (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                         ? ThermoIceWiFiActuatorChannel?.CoolSetpointPre?.Feedback ?? 10f
                         : ThermoIceWiFiActuatorChannel?.HeatSetpointPre?.Feedback ?? 10f).ToDecimal("0.0"),
                         TemperatureUnitMeasure.Celsius, temperatureUnitMeasure);
                 case ThermoIceMode.Comfort:
                     return UnitConversionHelper.Convert(
-                        (CurrentHeatCool.Equals(CoolHeatMode.Cooling)
+                        (CurrentHeatCool.Equals(CoolHeatMode.Cool)
                         ? ThermoIceWiFiActuatorChannel?.CoolSetpointCom?.Feedback ?? 10f
                         : ThermoIceWiFiActuatorChannel?.HeatSetpointCom?.Feedback ?? 10f).ToDecimal("0.0"),
                         TemperatureUnitMeasure.Celsius, temperatureUnitMeasure);
@@ -401,7 +401,7 @@ namespace JalnoVel.Models
         {
             get
             {
-                return GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cooling) ? ThermoregulationProfileSeason.Summer : ThermoregulationProfileSeason.Winter);
+                return GetCurrentThermoregulationProfileInterval(CurrentHeatCool.Equals(CoolHeatMode.Cool) ? ThermoregulationProfileSeason.ThermoregulationProfileSummer : ThermoregulationProfileSeason.ThermoregulationProfileWinter);
             }
             set => AutoThermoregulationProfileIntervalObservable.OnNext(value);
         }
@@ -412,8 +412,8 @@ namespace JalnoVel.Models
         public GeofencingEnabling GeofencingEnabling => !ServerConfigs.GeofencingEnable 
             ? GeofencingEnabling.Disabled 
             : ServerConfigs.AllowEndUsersToAddGeofencingDevice == false 
-                ? GeofencingEnabling.EnabledOnlyAccountAdmin
-                : GeofencingEnabling.Enabled;
+                ? GeofencingEnabling.AdministratorOnly
+                : GeofencingEnabling.AllUsers;
 
         public ThermoICEConfigParameters ConfigParameters
         {

@@ -710,7 +710,7 @@ namespace JalnoVel.Models
             var thermostatsList = foundInstallation.Thermostats.ToList();
             var foundThermostat =
                 thermostatsList.Find(thermostat => thermostat.Name.Equals(thermostatToFind.Name));
-            return foundThermostat == null ? Thermostat.SearchState.NotFound : Thermostat.SearchState.Found;
+            return foundThermostat == null ? Thermostat.SearchState.Hidden : Thermostat.SearchState.AlreadyAssociated;
         }
 
         /// <summary>

@@ -207,7 +207,7 @@ namespace JalnoVel.PageModels
                 OnDismiss = result =>
                 {
                     _pushNotificationPopups.RemoveAll(pnPopup => pnPopup.PushNotificationId.Equals(pushNotification.ThermoIceId));
-                    PushNotificationService.OnGeofenceNotificationAction(pushNotification, result ? PushNotification.ActionType.EXECUTE_COMMAND : PushNotification.ActionType.CANCEL);
+                    PushNotificationService.OnGeofenceNotificationAction(pushNotification, result ? PushNotification.ActionType.Execute : PushNotification.ActionType.Cancel);
                     DependencyService.Get<IPushNotificationHelper>().ClearPushNotificationBadge();
                 }
             };

@@ -359,7 +359,7 @@ namespace JalnoVel.PageModels
                                                     hvacMode = HvacMode.Comfort;
                                                     break;
                                                 case ThermoIceMode.Economy:
-                                                    hvacMode = HvacMode.Economy;
+                                                    hvacMode = HvacMode.Eco;
                                                     break;
                                                 case ThermoIceMode.Precomfort:
                                                     hvacMode = HvacMode.Precomfort;

@@ -7,6 +7,7 @@ namespace JalnoVel.Models.Enum
         Day,
         Weekly,
         Month,
-        Year
+        Year,
+        Hourly
     }
 }

@@ -69,7 +69,7 @@ namespace JalnoVel.Models.Enum
                     return ThermoIceMode.Comfort;
                 case HvacMode.Precomfort:
                     return ThermoIceMode.Precomfort;
-                case HvacMode.Economy:
+                case HvacMode.Eco:
                     return ThermoIceMode.Economy;
                 case HvacMode.Off:
                     return ThermoIceMode.Off;
@@ -94,7 +94,7 @@ namespace JalnoVel.Models.Enum
                 case ThermoIceMode.Precomfort:
                     return HvacMode.Precomfort;
                 case ThermoIceMode.Economy:
-                    return HvacMode.Economy;
+                    return HvacMode.Eco;
                 case ThermoIceMode.Off:
                     return HvacMode.Off;
             }

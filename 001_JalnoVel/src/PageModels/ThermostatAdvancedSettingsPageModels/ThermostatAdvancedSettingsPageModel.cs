@@ -151,7 +151,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
                 // L'utente con HOTEL MODE deve allocarsi solo il LOCK SETTING SOFT. Va inoltre allocato il max delta che può accendersi e spegnersi con lo stesso pulsante prima di bloccarsi.
                 if (HotelModeControlSelectedIndex == 1) 
                 {
-                    LockSettingsSelectedItem = LockSettingsValue.V0; // con hotel mode si deve poter cambiare setpoint
+                    LockSettingsSelectedItem = LockSettingsValue.Locked; // con hotel mode si deve poter cambiare setpoint
                     LockSettingIsEnabled = false;
                     HotelSetpointMaxDeltaIsEnabled = true;
                 }
@@ -341,7 +341,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             set
             {
                 _auxTemperatureAmbientValue = value;
-                if (AuxSensorSelectedItem == AuxTemperatureSensorFunction.TA || AuxSensorSelectedItem == AuxTemperatureSensorFunction.COMBINED) {
+                if (AuxSensorSelectedItem == AuxTemperatureSensorFunction.Ambient_GW1x900 || AuxSensorSelectedItem == AuxTemperatureSensorFunction.Ambient_GW10800) {
                     AuxSensorValue = _auxTemperatureAmbientValue + " %";
                 }
                 RaisePropertyChanged();
@@ -354,7 +354,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             set
             {
                 _floorTemperatureAlarmValue = value;
-                if (AuxSensorSelectedItem == AuxTemperatureSensorFunction.TP)
+                if (AuxSensorSelectedItem == AuxTemperatureSensorFunction.Floor_GW10800)
                 {
                     AuxSensorValue = _floorTemperatureAlarmValue.ToString("0.0") + " " + TemperatureMeasureUnitText;
                 }
@@ -491,7 +491,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             }
         }
 
-        private CoolHeatMode _currentAlgorithmModeSelected = CoolHeatMode.HEAT;
+        private CoolHeatMode _currentAlgorithmModeSelected = CoolHeatMode.Heat;
 
         private string _algorithmParamsTitleText;
 
@@ -603,7 +603,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             {
                 _humidityRegulationModeSelected = value;
                 HumidityThresholdIsExpanded =
-                    !value.Equals(HumidityRegulationMode.AMBIENT_HUMIDITY); // Expand if thermostat sensor is selected.
+                    !value.Equals(HumidityRegulationMode.Disabled); // Expand if thermostat sensor is selected.
                 RaisePropertyChanged();
             }
         }
@@ -1184,8 +1184,8 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
                     // L'utente con HOTEL MODE può accendere/spegnere con il pulsante soft L0. Il resto dei pulsanti oltre il max delta fissato deve dare il messaggio di blocco.
                     if (HotelModeControlSelectedIndex == 1)
                     {
-                        LockSettingsSelectedItem = LockSettingsValue.V0;
-                        DataService.CurrentThermostatConfigParameters.LockSettings = LockSettingsValue.V0;
+                        LockSettingsSelectedItem = LockSettingsValue.Locked;
+                        DataService.CurrentThermostatConfigParameters.LockSettings = LockSettingsValue.Locked;
                     }
                 }
             });
@@ -1303,7 +1303,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             HeatControlAlgorithmButtonCommand = new TKCommand(() =>
             {
                 AlgorithmParamsTitleText = AppLocalizations.generic_heat;
-                _currentAlgorithmModeSelected = CoolHeatMode.HEAT;
+                _currentAlgorithmModeSelected = CoolHeatMode.Heat;
                 AlgorithmParams = DataService.CurrentThermostatConfigParameters.AlgoParams.Heat;
                 CarouselPosition = 2;
             });
@@ -1311,7 +1311,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             CoolControlAlgorithmButtonCommand = new TKCommand(() =>
             {
                 AlgorithmParamsTitleText = AppLocalizations.generic_cool;
-                _currentAlgorithmModeSelected = CoolHeatMode.COOL;
+                _currentAlgorithmModeSelected = CoolHeatMode.Cool;
                 AlgorithmParams = DataService.CurrentThermostatConfigParameters.AlgoParams.Cool;
                 CarouselPosition = 2;
             });
@@ -1431,8 +1431,8 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             {
                 switch (AuxSensorSelectedItem)
                 {
-                    case AuxTemperatureSensorFunction.TA:
-                    case AuxTemperatureSensorFunction.COMBINED:
+                    case AuxTemperatureSensorFunction.Ambient_GW1x900:
+                    case AuxTemperatureSensorFunction.Ambient_GW10800:
                         var auxTemperatureAmbientPicker = new ValuePopupPicker
                         {
                             HeaderText = AppLocalizations.thermostat_advanced_settings_page_temperature_aux_temperature_sensor_picker,
@@ -1451,7 +1451,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
                         await PopupNavigation.Instance.PushAsync(auxTemperatureAmbientPicker);
                         break;
                     
-                    case AuxTemperatureSensorFunction.TP:
+                    case AuxTemperatureSensorFunction.Floor_GW10800:
                         var auxTemperatureFloorPicker = new ValuePopupPicker
                         {
                             HeaderText = AppLocalizations.thermostat_advanced_settings_page_temperature_aux_floor_picker,
@@ -1955,19 +1955,19 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             HumidityControlButtonIsVisible = true;
             switch (thermoregulationAlgorithm)
             {
-                case ThermoregulationAlgorithm.HEAT_ONLY:
+                case ThermoregulationAlgorithm.HeatOnly:
                     ThermoregulationAlgorithmDescriptionText =
                         AppLocalizations.thermoregulationalgorithm_heatonly_description;
                     break;
-                case ThermoregulationAlgorithm.COOL_ONLY:
+                case ThermoregulationAlgorithm.CoolOnly:
                     ThermoregulationAlgorithmDescriptionText =
                         AppLocalizations.thermoregulationalgorithm_coolonly_description;
                     break;
-                case ThermoregulationAlgorithm.HEAT_COOL_TWO_WAYS:
+                case ThermoregulationAlgorithm.HeatCoolTwoWays:
                     ThermoregulationAlgorithmDescriptionText =
                         AppLocalizations.thermoregulationalgorithm_heatcooltwoways_description;
                     break;
-                case ThermoregulationAlgorithm.HEAT_COOL_FOUR_WAYS:
+                case ThermoregulationAlgorithm.HeatCoolFourWays:
                     ThermoregulationAlgorithmDescriptionText =
                         AppLocalizations.thermoregulationalgorithm_heatcoolfourways_description;
                     HumidityControlButtonIsVisible = false; //Humidity il disabled for this thermostat algorithm selection
@@ -1983,7 +1983,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
         {
             switch (auxTemperatureSensorFunction)
             {
-                case AuxTemperatureSensorFunction.DISABLED:
+                case AuxTemperatureSensorFunction.Disabled:
                     AuxSensorExpandableIsExpanded = false;
 
                     // Restore defaults position.
@@ -1991,13 +1991,13 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
                     FloorTemperatureAlarmValue = (int)UnitConversionHelper.Convert(Convert.ToDecimal(50), TemperatureUnitMeasure.Celsius, _temperatureUnitMeasureSelected);
                     
                     break;
-                case AuxTemperatureSensorFunction.TA:
-                case AuxTemperatureSensorFunction.COMBINED:
+                case AuxTemperatureSensorFunction.Ambient_GW1x900:
+                case AuxTemperatureSensorFunction.Ambient_GW10800:
                     AuxDescriptionLabelText = AppLocalizations.thermostat_advanced_settings_page_temperature_aux_temperature_sensor;
                     AuxSensorValue = AuxTemperatureAmbientValue + " %";
                     AuxSensorExpandableIsExpanded = true;
                     break;
-                case AuxTemperatureSensorFunction.TP:
+                case AuxTemperatureSensorFunction.Floor_GW10800:
                     AuxDescriptionLabelText = AppLocalizations.thermostat_advanced_settings_page_temperature_aux_floor_sensor;
                     AuxSensorValue = FloorTemperatureAlarmValue.ToString("0.0") + " " + TemperatureMeasureUnitText;
                     AuxSensorExpandableIsExpanded = true;
@@ -2175,8 +2175,8 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             GeofencingEnablingSelected = _thermostat.GeofencingEnabling;
             GeofencingPushNotificationEnabling =
                 DataService.CurrentThermostatServerConfig.AskUserConfirmForGeofencingAction
-                    ? GeofencingPushNotificationEnabling.Ask
-                    : GeofencingPushNotificationEnabling.Allow;
+                    ? GeofencingPushNotificationEnabling.Allow
+                    : GeofencingPushNotificationEnabling.Deny;
         }
 
         #endregion
@@ -2187,10 +2187,10 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
         {
             switch (_currentAlgorithmModeSelected)
             {
-                case CoolHeatMode.HEAT:
+                case CoolHeatMode.Heat:
                     DataService.CurrentThermostatConfigParameters.AlgoParams.Heat = AlgorithmParams;
                     break;
-                case CoolHeatMode.COOL:
+                case CoolHeatMode.Cool:
                     DataService.CurrentThermostatConfigParameters.AlgoParams.Cool = AlgorithmParams;
                     break;
             }

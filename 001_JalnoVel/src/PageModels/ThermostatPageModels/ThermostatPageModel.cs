@@ -280,10 +280,10 @@ namespace JalnoVel.PageModels.ThermostatPageModels
                                     hvacMode = HvacMode.Comfort;
                                     break;
                                 case ThermoIceMode.Economy:
-                                    hvacMode = HvacMode.Economy;
+                                    hvacMode = HvacMode.Eco;
                                     break;
                                 case ThermoIceMode.Precomfort:
-                                    hvacMode = HvacMode.Preconfort;
+                                    hvacMode = HvacMode.Precomfort;
                                     break;
                             }
                             await RestServices.CallThermostatCommand(thermoIceSelectedModeParameters.Thermostat, ThermoIceChannel.ThermoICE, "SetHvacMode", new int[] { ((int)hvacMode) }.Cast<object>().ToArray());
@@ -493,11 +493,11 @@ namespace JalnoVel.PageModels.ThermostatPageModels
                 if (CurrentThermostat.IsConnected)
                 {
                     System.Collections.Generic.List<string> upperOptions = new System.Collections.Generic.List<string>();
-                    if (CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.Full) ||
-                        CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.Simple))
+                    if (CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.HeatCoolFourWays) ||
+                        CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.HeatCoolTwoWays))
                     {
                         upperOptions.Add(
-                            CurrentThermostat.CurrentHeatCool.Equals(CoolHeatMode.Cooling) ? AppLocalizations.multiple_command_page_menu_heat
+                            CurrentThermostat.CurrentHeatCool.Equals(CoolHeatMode.Cool) ? AppLocalizations.multiple_command_page_menu_heat
                             : AppLocalizations.multiple_command_page_menu_cool);
                     }
                     upperOptions.Add(string.Format(AppLocalizations.main_menu_installation_settings, Thermostats.ElementAt(ThermostatsCarouselPosition).Name));
@@ -531,10 +531,10 @@ namespace JalnoVel.PageModels.ThermostatPageModels
                         {
                             if (CurrentThermostat.IsConnected)
                             {
-                                if (CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.Full) ||
-                                    CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.Simple))
+                                if (CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.HeatCoolFourWays) ||
+                                    CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.HeatCoolTwoWays))
                                 {
-                                    AskConfirmationAndChangeMode(CurrentThermostat.CurrentHeatCool.Equals(CoolHeatMode.Cooling) ? CoolHeatMode.Heating : CoolHeatMode.Cooling);
+                                    AskConfirmationAndChangeMode(CurrentThermostat.CurrentHeatCool.Equals(CoolHeatMode.Cool) ? CoolHeatMode.Heat : CoolHeatMode.Cool);
                                 }
                                 else
                                 {
@@ -554,8 +554,8 @@ namespace JalnoVel.PageModels.ThermostatPageModels
                     case 3:
                         if (CurrentThermostat.IsConnected)
                         {
-                            if (CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.Full) ||
-                                    CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.Simple))
+                            if (CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.HeatCoolFourWays) ||
+                                    CurrentThermostat.ConfigParameters.Thermoregulation.Equals(Zenbeto.ThermoICE.ObjModel.ThermoregulationAlgorithm.HeatCoolTwoWays))
                             {
                                 await OpenThermostatSettings();
                             }
@@ -590,7 +590,7 @@ namespace JalnoVel.PageModels.ThermostatPageModels
 
         private async System.Threading.Tasks.Task AskConfirmationAndChangeMode(CoolHeatMode coolHeatMode)
         {
-            ShowConfirmPopup(coolHeatMode == CoolHeatMode.Cooling ? AppLocalizations.thermostat_page_change_to_cool_message : AppLocalizations.thermostat_page_change_to__heat_message, async (confirm) =>
+            ShowConfirmPopup(coolHeatMode == CoolHeatMode.Cool ? AppLocalizations.thermostat_page_change_to_cool_message : AppLocalizations.thermostat_page_change_to__heat_message, async (confirm) =>
             {
                 if (confirm)
                 {

@@ -46,7 +46,7 @@ namespace JalnoVel.Pages.ConfigurationThermostatPages
                 // Bind WiFiCell properties
                 _wiFiCellTemplate.SetBinding(WiFiCell.CellTapCommandProperty, new Binding(
                     (WiFiFilterMethods.IsFilteredOnThermoIce(_wiFiFilter)
-                    ? nameof(ConfigurationThermostatPageModel.SelectedThermoIceWiFiCommand)
+                    ? nameof(PageModels.ConfigurationThermostatPageModels.AccessPointPageModels.AccessPointPageModel.SelectedThermoIceWiFiCommand)
                     : nameof(ConfigurationThermostatPageModel.SelectedWiFiCommand)),
                     source: model));
             }

@@ -193,9 +193,9 @@ namespace JalnoVel.Pages.ThermostatAdvancedSettingsPages
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Children = new System.Collections.Generic.List<string>
                 {
-                    EnumExtensions<LockSettingsValue>.GetDisplayValue(LockSettingsValue.Disabled),
-                    EnumExtensions<LockSettingsValue>.GetDisplayValue(LockSettingsValue.Enabled),
-                    EnumExtensions<LockSettingsValue>.GetDisplayValue(LockSettingsValue.Partial)
+                    EnumExtensions<LockSettingsValue>.GetDisplayValue(LockSettingsValue.Locked),
+                    EnumExtensions<LockSettingsValue>.GetDisplayValue(LockSettingsValue.BaseParametersUnlocked),
+                    EnumExtensions<LockSettingsValue>.GetDisplayValue(LockSettingsValue.Unlocked)
                 }
             };
 

@@ -79,7 +79,7 @@ namespace JalnoVel.Services.PushNotificationService
 
         public async void OnGeofenceNotificationAction(PushNotification pushNotification, PushNotification.ActionType action)
         {
-            var geofencingState = pushNotification.Direction.Equals(PushNotification.DirectionType.ENTER) ? GeofencingState.Home : GeofencingState.Away;
+            var geofencingState = pushNotification.Direction.Equals(PushNotification.DirectionType.ENTER) ? GeofencingState.IN_HOME : GeofencingState.OUT_HOME;
 
             try
             {
