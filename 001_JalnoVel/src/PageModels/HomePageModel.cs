@@ -21,7 +21,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using static JalnoVel.Pages.ChartService;
 using JalnoVel.Resources;
 using System.Linq;
 using System.Net.Sockets;

@@ -10,6 +10,7 @@ using JalnoVel.Pages;
 using JalnoVel.Resources;
 using JalnoVel.Services;
 using JalnoVel.PageModels.Profile;
+using JalnoVel.Services.RestService;
 using static JalnoVel.Services.RestService.RestServices;
 using System;
 using System.Collections.Generic;
