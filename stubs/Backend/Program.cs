@@ -476,14 +476,14 @@ public class Store
     /// <summary>
     /// Puts a thermostat in an installation. With no userDevices the caller associates himself: a hidden
     /// association comes back with its role, an unowned thermostat makes him superuser, an open one enduser.
-    /// Listed userDevices (by e-mail) get the roles given; only a superuser of the thermostat may do that,
-    /// and an unknown e-mail gives code 666.
+    /// Listed userDevices (by e-mail) get the roles given; only a superuser of the thermostat may do that (on an
+    /// unowned one the caller becomes its superuser first), and an unknown e-mail gives code 666.
     /// </summary>
     public IResult Associate(JsonObject u, int installationId, string mac, string name, JsonObject body)
     {
-        var t = Thermostat(mac);
         var installation = Installations.FirstOrDefault(i => (int)i["id"] == installationId);
-        if (t == null || installation == null) return Error(404, "Unknown thermostat or installation");
+        if (installation == null) return Error(404, "Unknown installation");
+        var t = Thermostat(mac) ?? Register(mac);
         var me = (string)u["username"];
         var roles = t["roles"].AsObject();
         var hidden = t["hiddenRoles"].AsObject();
@@ -498,7 +498,8 @@ public class Store
         }
         else
         {
-            if (owned && !IsSuper(t, u) && (string)hidden[me] is not ("superuser" or "installer")) return Error(403, "Forbidden");
+            if (!owned) roles[me] = "superuser";
+            else if (!IsSuper(t, u) && (string)hidden[me] is not ("superuser" or "installer")) return Error(403, "Forbidden");
             foreach (var d in others)
             {
                 var user = Users.FirstOrDefault(x => string.Equals((string)x["username"], (string)d["username"], StringComparison.OrdinalIgnoreCase));
@@ -521,6 +522,29 @@ public class Store
             t["configParameters"]["DeviceName"] = name;
         }
         return Results.Ok();
+    }
+
+    /// <summary>
+    /// A thermostat the cloud hasn't seen yet (one just set up on Wi-Fi) registers on its first association,
+    /// with the first seeded thermostat's state as factory state.
+    /// </summary>
+    JsonObject Register(string mac)
+    {
+        var t = Thermostats[0].DeepClone().AsObject();
+        var id = NextId();
+        t["id"] = id;
+        t["macAddress"] = mac.ToLowerInvariant();
+        t["deviceIdentifier"] = "TI2-" + id;
+        t["name"] = "ThermoICE " + mac.Substring(Math.Max(0, mac.Length - 5));
+        t["firstContactTime"] = DateTime.UtcNow;
+        t["provisioningTime"] = DateTime.UtcNow;
+        foreach (var key in new[] { "roles", "hiddenRoles" }) t[key] = new JsonObject();
+        t["smartphones"] = new JsonArray();
+        t.Remove("firmware");
+        t["installationId"] = null;
+        Thermostats.Add(t);
+        _samples[(string)t["macAddress"]] = Samples(t["telemetry"]);
+        return t;
     }
 
     #endregion
