@@ -61,6 +61,7 @@ namespace JalnoVel.CustomViews
         {
             // Tapping outside the box does not close the popup, so it stays until it is popped.
             CloseWhenBackgroundIsClicked = false;
+            _animationProgressView = null;
 
             // create an animation 
             _animationView = new AnimationView
@@ -172,9 +173,9 @@ namespace JalnoVel.CustomViews
         /// </summary>
         public async void ShowDefiniteProgress(float progress = -1)
         {
-            // Content being null marks the first call, which builds the layout and pushes the
-            // page; later calls take the update branch.
-            if (Content == null)
+            // No progress view (first call, or ShowProgress has replaced the layout) builds the
+            // layout and pushes the page; later calls take the update branch.
+            if (_animationProgressView == null)
             {
                 CloseWhenBackgroundIsClicked = false;
 

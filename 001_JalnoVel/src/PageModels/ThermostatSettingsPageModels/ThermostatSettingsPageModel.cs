@@ -769,6 +769,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
                 try
                 {
                     await RestServices.RequestFirmwareUpdateForThermostat(_thermostat);
+                    PlanAnotherUpdatePolling();
                 }
                 catch (RestServices.RestServicesException restServicesException)
                 {
@@ -1477,6 +1478,7 @@ namespace JalnoVel.PageModels.ThermostatSettingsPageModels
                         await ShowPopup(AppLocalizations.thermostat_advanced_settings_page_info_thermostat_install_update_completed);
                         break;
                     case FirmwareUpdateStatusType.InProgress:
+                        Hud.Instance.ShowDefiniteProgress(firmwareUpdateStatus.Percent / 100f);
                         if (_updatePollingDisposable != null)
                         {
                             PlanAnotherUpdatePolling();
