@@ -235,8 +235,10 @@ api.Map("thermoice/{mac}/realtime", async (HttpContext c, string mac) =>
         lock (store)
         {
             foreach (var channel in message.Split(';').Skip(1)) client.Channels.Add(channel);
-            lines = client.Channels.Where(ch => thermostat["channels"][ch] != null)
-                .SelectMany(ch => thermostat["channels"][ch].AsObject().Select(p => Store.RtLine(ch, p.Key, p.Value))).ToList();
+            // In the stored order, where AuxTemperatureSensor comes before TemperatureSensor: the app applies a
+            // channel's Temperature to the thermostat's own Temperature too, so the main sensor must come last.
+            lines = thermostat["channels"].AsObject().Where(ch => client.Channels.Contains(ch.Key))
+                .SelectMany(ch => ch.Value.AsObject().Select(p => Store.RtLine(ch.Key, p.Key, p.Value))).ToList();
         }
         foreach (var line in lines) await client.Send(line);
     }
