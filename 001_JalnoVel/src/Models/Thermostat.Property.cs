@@ -135,7 +135,7 @@ namespace JalnoVel.Models
         public decimal? Humidity
         {
             get => ((HumiditySensorWiFiSensorChannel?.Humidity?.Feedback ?? 0f) * 100f).ToDecimal("0.0");
-            set => HumidityObservable.OnNext(value);
+            set => HumidityObservable.OnNext(Humidity);
         }
 
         public HvacMode? HvacCurrentMode
