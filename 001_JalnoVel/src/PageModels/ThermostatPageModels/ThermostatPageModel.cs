@@ -396,7 +396,7 @@ namespace JalnoVel.PageModels.ThermostatPageModels
                         TemperatureIntValues = UIConstants.TemperatureIntValues(CacheService.CurrentTemperatureUnitMeasure, thermostat),
                         TemperatureDecimalValues = UIConstants.TemperatureDecimalValues,
                         ForceInitValue = false,
-                        TemperatureValue = thermostat.Setpoint.GetValueOrDefault().ToDecimal(),
+                        TemperatureValue = UnitConversionHelper.Convert(thermostat.Setpoint.GetValueOrDefault().ToDecimal(), TemperatureUnitMeasure.Celsius, CacheService.CurrentTemperatureUnitMeasure),
                         OnDismiss = (bool confirm, int index, object value) =>
                         {
                             if (!confirm)
