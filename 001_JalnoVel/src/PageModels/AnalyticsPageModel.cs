@@ -307,11 +307,6 @@ namespace JalnoVel.PageModels
 
         private async Task GetTelemetryData()
         {
-            if (Device.RuntimePlatform.Equals("Android"))
-            {
-                UpdateData(EmptyData(), EmptyData(), EmptyData(), TelemetryAggregationType.Day);
-            }
-
             DateTime date = DateTimeSelected;
             switch (TelemetryAggregationSelectedItem)
             {
@@ -331,6 +326,11 @@ namespace JalnoVel.PageModels
             if (TelemetryAggregationSelectedItem == LastTelemetryAggregationType && date == LastDateTime)
             {
                 return;
+            }
+
+            if (Device.RuntimePlatform.Equals("Android"))
+            {
+                UpdateData(EmptyData(), EmptyData(), EmptyData(), TelemetryAggregationType.Day);
             }
 
             await Hud.Instance.ShowProgress();
