@@ -436,7 +436,7 @@ namespace JalnoVel.PageModels
             {
                 if (Installations[InstallationsCarouselPosition].CurrentUserIsAdministrator)
                 {
-                    await CoreMethods.PushPageModel<InstallationSettingsPageModel>(InstallationsCarouselPosition);
+                    await CoreMethods.PushPageModel<InstallationSettingsPageModel>(InstallationsCarouselPosition, true);
                 }
                 else
                 {
@@ -453,7 +453,7 @@ namespace JalnoVel.PageModels
                     switch (actionParameter.ActionType)
                     {
                         case ActionType.Settings:
-                            await CoreMethods.PushPageModel<InstallationSettingsPageModel>(Installations.IndexOf(actionParameter.Installation));
+                            await CoreMethods.PushPageModel<InstallationSettingsPageModel>(Installations.IndexOf(actionParameter.Installation), true);
                             break;
                         case ActionType.Delete:
                             await RemoveInstallation(actionParameter.Installation);
@@ -472,7 +472,7 @@ namespace JalnoVel.PageModels
 
             MultipleCommandsCommand = new TKCommand(async () =>
             {
-                await CoreMethods.PushPageModel<MultipleCommandPageModel>(Installations[InstallationsCarouselPosition]);
+                await CoreMethods.PushPageModel<MultipleCommandPageModel>(Installations[InstallationsCarouselPosition], true);
             });
 
             OnBackPressedSubject.Subscribe(async value => {
@@ -502,7 +502,7 @@ namespace JalnoVel.PageModels
 
             AddThermostatCommand = new TKCommand(async () =>
             {
-                await CoreMethods.PushPageModel<DiscoveryPageModel>();
+                await CoreMethods.PushPageModel<DiscoveryPageModel>(null, true);
             });
 
             MenuCommand = new TKCommand(async () =>
@@ -738,7 +738,7 @@ namespace JalnoVel.PageModels
 							}
                             break;
                         case 3:
-                            await CoreMethods.PushPageModel<InstallationSettingsPageModel>(InstallationsCarouselPosition);
+                            await CoreMethods.PushPageModel<InstallationSettingsPageModel>(InstallationsCarouselPosition, true);
                             break;
                         case 4:
                             ShowInstallationsList();

@@ -579,7 +579,7 @@ namespace JalnoVel.PageModels.ThermostatPageModels
 
         private async System.Threading.Tasks.Task OpenAnalytics()
         {
-            await CoreMethods.PushPageModel<AnalyticsPageModel>(CurrentThermostat);
+            await CoreMethods.PushPageModel<AnalyticsPageModel>(CurrentThermostat, true);
         }
 
         private async System.Threading.Tasks.Task OpenThermostatSettings()
