@@ -205,12 +205,12 @@ namespace JalnoVel.Services.RestService
 
         public async Task SaveNotificationTokenForCurrentDevice(string token, User user)
         {
-            await Call(RestMethod.POST, "me/devices", new NotificationDeviceUpdate(CacheService.InstallationUuid, Device.RuntimePlatform, token, user.Email));
+            await Call(RestMethod.POST, "me/devices", new NotificationDeviceUpdate(DeviceUuid(), Device.RuntimePlatform, token, user.Email));
         }
 
         public async Task DeleteNotificationTokenForCurrentDevice()
         {
-            await Call(RestMethod.DELETE, "me/devices/" + Escape(CacheService.InstallationUuid));
+            await Call(RestMethod.DELETE, "me/devices/" + Escape(DeviceUuid()));
         }
 
         public async Task<List<CountryProvince.Country>> GetCountryAndProvince()
@@ -474,6 +474,7 @@ namespace JalnoVel.Services.RestService
 
         public async Task<List<LocalizedSmartphone>> GetEnabledSmartphonesForGeofencing(Thermostat thermostat)
         {
+            DeviceUuid();
             return await Call<List<LocalizedSmartphone>>(RestMethod.GET, ThermostatPath(thermostat) + "/geofencing/smartphones");
         }
 
@@ -484,7 +485,7 @@ namespace JalnoVel.Services.RestService
 
         public async Task DisableCurrentSmartphoneForGeofence(Thermostat thermostat)
         {
-            await Call(RestMethod.DELETE, ThermostatPath(thermostat) + "/geofencing/smartphones/" + Escape(CacheService.InstallationUuid));
+            await Call(RestMethod.DELETE, ThermostatPath(thermostat) + "/geofencing/smartphones/" + Escape(DeviceUuid()));
         }
 
         public async Task DisableSmartphoneForGeofence(Thermostat thermostat, LocalizedSmartphone localizedSmartphone)
@@ -500,13 +501,13 @@ namespace JalnoVel.Services.RestService
         public async Task GeofencingChangeState(string thermostatId, GeofencingState geofencingState)
         {
             await Call(RestMethod.POST, "thermoice/" + Escape(thermostatId) + "/geofencing/state",
-                new { smartphoneId = CacheService.InstallationUuid, state = geofencingState.ToString() });
+                new { smartphoneId = DeviceUuid(), state = geofencingState.ToString() });
         }
 
         public async Task ExecuteGeofenceAction(string thermostatId, bool suppressAction, GeofencingState geofencingState)
         {
             await Call(RestMethod.POST, "thermoice/" + Escape(thermostatId) + "/geofencing/action",
-                new { smartphoneId = CacheService.InstallationUuid, suppressAction, state = geofencingState.ToString() });
+                new { smartphoneId = DeviceUuid(), suppressAction, state = geofencingState.ToString() });
         }
 
         #endregion
@@ -514,6 +515,16 @@ namespace JalnoVel.Services.RestService
         #region HTTP
 
         private static string Escape(string value) => Uri.EscapeDataString(value ?? "");
+
+        /// <summary>
+        /// The id of this app installation, which keys its push registration and its geofencing smartphone; made on first use
+        /// </summary>
+        private string DeviceUuid()
+        {
+            if (string.IsNullOrEmpty(CacheService.InstallationUuid))
+                CacheService.InstallationUuid = Guid.NewGuid().ToString();
+            return CacheService.InstallationUuid;
+        }
 
         private static string ThermostatPath(Thermostat thermostat) => "thermoice/" + Escape(thermostat.MacAddress);
 
