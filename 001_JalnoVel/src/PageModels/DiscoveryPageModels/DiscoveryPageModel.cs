@@ -1044,6 +1044,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                     await Hud.Instance.Dismiss();
 
                     this._selectedThermostat.Installation = newInstallation;
+                    newInstallation.Thermostats.Add(this._selectedThermostat);
                     DataService.Installations.Add(newInstallation);
                     DataService.User.Installations.Add(newInstallation);
 
