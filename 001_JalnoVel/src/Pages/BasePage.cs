@@ -10,7 +10,7 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace JalnoVel.Pages
 {
-    public class BasePage : FreshBaseContentPage
+    public class BasePage : Evdelia.Renderers.ExtendedPage
     {
         public bool ForceLandscape = false;
 
