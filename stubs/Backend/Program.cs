@@ -146,8 +146,8 @@ api.MapDelete("thermoice/{mac}/users/{username}", (HttpContext c, string mac, st
         return Results.Ok();
     });
 }));
-api.MapGet("thermoice/{mac}/telemetry/{term}", (HttpContext c, string mac, string term, string aggregation, DateTime from) =>
-    store.Run(c, u => store.WithThermostat(u, mac, false, t => Results.Json(store.Telemetry(t, term, aggregation, from)))));
+api.MapGet("thermoice/{mac}/telemetry/{term}", (HttpContext c, string mac, string term, string aggregation, string from) =>
+    store.Run(c, u => store.WithThermostat(u, mac, false, t => Results.Json(store.Telemetry(t, term, aggregation, DateTime.Parse(from, CultureInfo.InvariantCulture))))));
 api.MapPost("thermoice/{mac}/firmware/update", (HttpContext c, string mac) => store.Run(c, u => store.WithThermostat(u, mac, true, t =>
 {
     t["firmware"] = new JsonObject { ["phase"] = "download", ["percent"] = 0, ["timeStarted"] = DateTime.UtcNow, ["localFwFile"] = "fw-" + (string)t["stateInfo"]["desired.all-version"] + ".bin", ["status"] = "IN_PROGRESS" };
