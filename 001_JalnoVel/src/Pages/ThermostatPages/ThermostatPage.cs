@@ -35,12 +35,12 @@ namespace JalnoVel.Pages.ThermostatPages
         {
             base.OnBindingContextChanged();
 
-            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermostatGaugeViewDownProperty, new Binding("ThermostatGaugeViewDownCommand", source: BindingContext));
-            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermostatGaugeViewUpProperty, new Binding("ThermostatGaugeViewUpCommand", source: BindingContext));
-            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermostatGaugeSetpointTapProperty, new Binding("ThermostatGaugeSetpointTapCommand", source: BindingContext));
-            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermoIceModeSelectedCommandProperty, new Binding("ThermoIceModeSelectedCommand", source: BindingContext));
-            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.SetpointCommandProperty, new Binding("SetpointCommand", source: BindingContext));
-            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.TemperatureUnitMeasureProperty, new Binding("TemperatureUnitMeasure", source: BindingContext));
+            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermostatGaugeViewDownProperty, new Binding("ThermostatGaugeViewDownCommand", BindingMode.OneWay, source: BindingContext));
+            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermostatGaugeViewUpProperty, new Binding("ThermostatGaugeViewUpCommand", BindingMode.OneWay, source: BindingContext));
+            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermostatGaugeSetpointTapProperty, new Binding("ThermostatGaugeSetpointTapCommand", BindingMode.OneWay, source: BindingContext));
+            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.ThermoIceModeSelectedCommandProperty, new Binding("ThermoIceModeSelectedCommand", BindingMode.OneWay, source: BindingContext));
+            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.SetpointCommandProperty, new Binding("SetpointCommand", BindingMode.OneWay, source: BindingContext));
+            _thermostatDisplayListViewTemplate.SetBinding(ThermostatDisplayCell.TemperatureUnitMeasureProperty, new Binding("TemperatureUnitMeasure", BindingMode.OneWay, source: BindingContext));
         }
 
         protected override void OnAppearing()
