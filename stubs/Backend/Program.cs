@@ -348,7 +348,8 @@ public class Store
     public JsonObject UserOf(string token)
     {
         var parts = token?.Split('.');
-        if (parts == null || parts.Length != 3 || _revoked.Contains(token)) return null;
+        if (parts == null || parts.Length != 3) return null;
+        lock (this) if (_revoked.Contains(token)) return null;
         if (B64(HMACSHA256.HashData(_key, Encoding.UTF8.GetBytes(parts[0] + "." + parts[1]))) != parts[2]) return null;
         var payload = JsonNode.Parse(Convert.FromBase64String(parts[1].Replace('-', '+').Replace('_', '/').PadRight((parts[1].Length + 3) / 4 * 4, '=')));
         var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
