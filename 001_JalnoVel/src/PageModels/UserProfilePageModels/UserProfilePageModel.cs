@@ -100,6 +100,7 @@ namespace JalnoVel.PageModels.UserProfilePageModels
                             await Hud.Instance.Dismiss();
 
                             // jump to user login page
+                            App.CurrentApp.RefreshLoginNavigationContainer();
                             CoreMethods.SwitchOutRootNavigation("LoginContainer");
                         }
                         catch (RestServices.RestServicesException exception)
