@@ -138,7 +138,7 @@ namespace Android.Content.Res
         internal Resources(Assembly app)
         {
             App = app;
-            _strings = ReadValues("values.strings.xml");
+            _strings = ReadValues("Resources/values/strings.xml");
         }
 
         internal Assembly App { get; }
@@ -174,19 +174,19 @@ namespace Android.Content.Res
 
         internal Type ResourceClass(string kind) => App?.GetType("Resource")?.GetNestedType(kind);
 
-        /// <summary>An XML resource that ships with the app (e.g. "layout.trackball_layout.xml"), or null.</summary>
-        internal XDocument ReadXml(string suffix)
+        /// <summary>An XML file that ships with the app (e.g. "Resources/layout/trackball_layout.xml", "AndroidManifest.xml"), or null.</summary>
+        internal XDocument ReadXml(string path)
         {
-            var name = App?.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith("Resources." + suffix, StringComparison.Ordinal));
+            var name = App?.GetManifestResourceNames().FirstOrDefault(n => n.Replace('\\', '/') == path);
             if (name == null)
                 return null;
             using (var stream = App.GetManifestResourceStream(name))
                 return XDocument.Load(stream);
         }
 
-        Dictionary<string, string> ReadValues(string suffix)
+        Dictionary<string, string> ReadValues(string path)
         {
-            var doc = ReadXml(suffix);
+            var doc = ReadXml(path);
             return doc == null
                 ? new Dictionary<string, string>()
                 : doc.Root.Elements("string").ToDictionary(e => (string)e.Attribute("name"), e => Unescape(e.Value));

@@ -172,7 +172,7 @@ namespace Android.Views
         {
             var res = global::Android.App.Host.Resources;
             var name = res.NameOf("Layout", resource);
-            var doc = res.ReadXml("layout." + name + ".xml") ?? throw new Content.Res.Resources.NotFoundException("layout " + name);
+            var doc = res.ReadXml("Resources/layout/" + name + ".xml") ?? throw new Content.Res.Resources.NotFoundException("layout " + name);
             if (root != null && attachToRoot)
             {
                 if (doc.Root.Name.LocalName == "merge")

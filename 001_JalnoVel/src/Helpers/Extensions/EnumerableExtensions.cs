@@ -28,5 +28,8 @@ namespace JalnoVel
         public static List<object> GetList(this IEnumerable source) => source.Cast<object>().ToList();
 
         public static int GetCount(this IEnumerable source) => source.Cast<object>().Count();
+
+        // A shallow copy of the list.
+        public static List<T> Clone<T>(this List<T> source) => new List<T>(source);
     }
 }

@@ -9,6 +9,7 @@ using Plugin.CurrentActivity;
 using Evdelia.Droid.Renderers;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.NavigationPage), typeof(Evdelia.Droid.Renderers.AnimationNavigationRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class AnimationNavigationRenderer : NavigationPageRenderer

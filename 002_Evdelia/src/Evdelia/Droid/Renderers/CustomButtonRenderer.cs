@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Xamarin.Forms.Button;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(JalnoVel.CustomViews.CustomButton), typeof(Evdelia.Droid.Renderers.CustomButtonRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class CustomButtonRenderer : Xamarin.Forms.Platform.Android.AppCompat.ButtonRenderer

@@ -9,6 +9,7 @@ using Map = Xamarin.Forms.GoogleMaps.Map;
 using Android.Locations;
 using Android.Views;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(JalnoVel.CustomViews.CustomMap), typeof(Evdelia.Droid.Renderers.CustomMapRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class CustomMapRenderer : MapRenderer

@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Xamarin.Forms.Button;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Button), typeof(Evdelia.Droid.Renderers.DefaultButtonRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class DefaultButtonRenderer : Xamarin.Forms.Platform.Android.AppCompat.ButtonRenderer

@@ -15,6 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Rectangle = Android.Graphics.Rect;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Evdelia.Renderers.ExtendedContentView), typeof(Evdelia.Droid.Renderers.ExtendedContentViewRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class ExtendedContentViewRenderer : ViewRenderer

@@ -19,6 +19,7 @@ using Xamarin.Forms.Platform.Android;
 using ColorExtensions = Xamarin.Forms.Platform.Android.ColorExtensions;
 using View = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(JalnoVel.Libraries.Renderers.ExtendedDatePicker), typeof(Evdelia.Droid.Renderers.ExtendedDatePickerRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class ExtendedDatePickerRenderer : DatePickerRenderer

@@ -9,6 +9,7 @@ using Evdelia.Renderers;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Evdelia.Renderers.ExtendedListView), typeof(Evdelia.Droid.Renderers.ExtendedListViewRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class ExtendedListViewRenderer : ListViewRenderer

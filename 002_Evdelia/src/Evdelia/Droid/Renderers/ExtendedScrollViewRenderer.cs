@@ -10,8 +10,8 @@ using Java.Lang;
 using Evdelia.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Orientation = Xamarin.Forms.Orientation;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.ScrollView), typeof(Evdelia.Droid.Renderers.ExtendedScrollViewRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class ExtendedScrollViewRenderer : ScrollViewRenderer

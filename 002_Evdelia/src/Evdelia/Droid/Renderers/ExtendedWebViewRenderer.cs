@@ -13,6 +13,7 @@ using Xamarin.Forms.Platform.Android;
 using ExtendedWebViewRendererAlias = Evdelia.Droid.Renderers.ExtendedWebViewRenderer;
 using WebView = Android.Webkit.WebView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Evdelia.Renderers.ExtendedWebView), typeof(Evdelia.Droid.Renderers.ExtendedWebViewRenderer))]
 namespace Evdelia.Droid.Renderers
 {
     public class ExtendedWebViewRenderer : WebViewRenderer

@@ -28,6 +28,7 @@ using AToolbar = AndroidX.AppCompat.Widget.Toolbar;
 using ATextView = Android.Widget.TextView;
 using Android.OS;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(JalnoVel.Libraries.Renderers.ExtendedEntry), typeof(Melritra.Droid.Renderers.ExtendedEntryRenderer))]
 namespace Melritra.Droid.Renderers
 {
     public class ExtendedEntryRenderer : EntryRenderer

@@ -20,6 +20,7 @@ using Android.Widget;
 using JalnoVel.Pages;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(XamForms.PickerView.PickerView), typeof(XamForms.PickerView.Droid.PickerViewRenderer))]
 namespace XamForms.PickerView.Droid
 {
     public class PickerViewRenderer : ViewRenderer<PickerView, NumberPicker>
