@@ -235,14 +235,13 @@ namespace Android.App
     /// <summary>
     /// Starts the app's components the way Android does at launch (a stand-in for the platform's own Instrumentation):
     /// NewApplication + CallApplicationOnCreate, then NewActivity + CallActivityOnCreate/OnStart/OnResume.
-    /// The calling thread becomes the main thread; pump Looper.MainLooper on it afterwards.
+    /// The thread that calls NewApplication becomes the main thread; pump Looper.MainLooper on it afterwards.
     /// </summary>
     public class Instrumentation
     {
         public Application NewApplication(Type type)
         {
-            if (Looper.MainLooper.Thread == null)
-                Looper.PrepareMainLooper();
+            Looper.PrepareMainLooper();
             return (Application)Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);
         }
 

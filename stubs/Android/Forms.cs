@@ -224,6 +224,12 @@ namespace Xamarin.Forms.Platform.Android
             _application?.SendSleep();
         }
 
+        protected override void OnDestroy()
+        {
+            Platform?.Dispose();
+            base.OnDestroy();
+        }
+
         public override void OnBackPressed()
         {
             if (_application?.MainPage?.SendBackButtonPressed() == true)
@@ -233,7 +239,7 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>Shows the app's pages: tracks the shown page and keeps a renderer for each element of the shown pages.</summary>
-    public class Platform
+    public class Platform : IDisposable
     {
         static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
         readonly Context _context;
@@ -246,6 +252,8 @@ namespace Xamarin.Forms.Platform.Android
             _application = application;
             Looper.MainLooper.Idle += Refresh;
         }
+
+        public void Dispose() => Looper.MainLooper.Idle -= Refresh;
 
         /// <summary>The page on screen: the top modal page, else the main page, followed down through navigation, tabs and flyout.</summary>
         public Page CurrentPage => Leaf(_application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? _application.MainPage);
