@@ -189,18 +189,19 @@ namespace JalnoVel.CustomViews.Pickers
             _thermostatsPicker.ItemsSource = _thermostats;
             _doNotUpdate = false;
 
-            // The current thermostat is not offered, so a selection outside the list moves to the
-            // first thermostat offered.
-            if (!_thermostats.Contains(SelectedThermostat))
-            {
-                SelectedThermostat = _thermostats.FirstOrDefault();
-            }
-
             UpdateThermostat();
         }
 
         private void UpdateThermostat()
         {
+            // The current thermostat is not offered, so a selection outside the list moves to the
+            // first thermostat offered; setting it runs this method again.
+            if (!_thermostats.Contains(SelectedThermostat) && _thermostats.Count > 0)
+            {
+                SelectedThermostat = _thermostats[0];
+                return;
+            }
+
             _doNotUpdate = true;
             _thermostatsPicker.SelectedIndex = _thermostats.IndexOf(SelectedThermostat);
             _doNotUpdate = false;
