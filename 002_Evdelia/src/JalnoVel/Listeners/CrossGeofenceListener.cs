@@ -3,13 +3,15 @@
  * thermostat's MAC address). Entering a region records IN_HOME and leaving it OUT_HOME in the cache's
  * last geofence states, marks the thermostat's installation as just updated, and reports the new
  * state to the cloud with GeofencingChangeState. Services come from FreshIOC and are registered
- * first when the Forms app does not exist yet, as in MainApplication.
+ * first when the Forms app does not exist yet, as in MainApplication. Events can arrive before
+ * Forms is initialised (the listener starts in MainApplication.OnCreate), so it logs with the
+ * Android log rather than TKLog.
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Android.Util;
 using FreshMvvm;
-using JalnoVel.Helpers;
 using JalnoVel.Models.Enum;
 using JalnoVel.Services.CacheService;
 using JalnoVel.Services.DataService;
@@ -20,15 +22,17 @@ namespace JalnoVel.Listeners
 {
     public class CrossGeofenceListener : IGeofenceListener
     {
+        private const string TAG = "CrossGeofenceListener";
+
         public void OnAppStarted()
         {
-            TKLog.Log("Geofence listener started");
+            Log.Info(TAG, "Geofence listener started");
         }
 
         public async void OnRegionStateChanged(GeofenceResult result)
         {
             GeofencingState state = result.Transition == GeofenceTransition.Entered ? GeofencingState.IN_HOME : GeofencingState.OUT_HOME;
-            TKLog.Log("Geofence " + result.RegionId + ": " + state);
+            Log.Info(TAG, "Geofence " + result.RegionId + ": " + state);
 
             // The cache properties are assigned new dictionaries so their setters store them.
             ICacheService cacheService = GetService<ICacheService, CacheService>();
@@ -51,7 +55,7 @@ namespace JalnoVel.Listeners
             }
             catch (Exception exception)
             {
-                TKLog.Log("Exception: {0}", exception.Message);
+                Log.Info(TAG, "Exception: " + exception.Message);
             }
         }
 
