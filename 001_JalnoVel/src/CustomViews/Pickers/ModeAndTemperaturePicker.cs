@@ -2,10 +2,11 @@
  * A popup that lets the user pick an HVAC mode and, when the mode is Manual, a temperature in a
  * panel that expands below the mode selector. Its bindable properties are the public face, and
  * OnPropertyChanged forwards each change to the header label, the ModeSelector or the
- * TemperaturePicker. The mode and the temperature also reach their controls through one-way
- * bindings. The temperature handed to the inner picker is held within MinTemperatureValue and
- * MaxTemperatureValue, whose defaults are the decimal extremes, so nothing is limited until a
- * caller sets them. A PropertyChanged handler on the mode selector opens or closes the panel.
+ * TemperaturePicker. The mode and the temperature are also bound two ways to their controls, so
+ * what the user picks comes back here. The temperature handed to the inner picker is held within
+ * MinTemperatureValue and MaxTemperatureValue, whose defaults are the decimal extremes, so nothing
+ * is limited until a caller sets them. A PropertyChanged handler on the mode selector opens or
+ * closes the panel.
  */
 using Expandable;
 using JalnoVel.Models.Enum;
@@ -32,8 +33,8 @@ namespace JalnoVel.CustomViews.Pickers
                                     BindingMode.TwoWay);
 
         /// <summary>
-        /// Defaults to Auto. It is pushed one way into the selector's SelectedMode, which replaces
-        /// the Off set in SetupUI once the binding applies.
+        /// Defaults to Auto. It is bound two ways to the selector's SelectedMode, which replaces
+        /// the Off set in SetupUI once the binding applies and brings a tapped mode back here.
         /// </summary>
         public static readonly BindableProperty HVACModeSelectedProperty =
             BindableProperty.Create(nameof(HVACModeSelected),
@@ -43,8 +44,8 @@ namespace JalnoVel.CustomViews.Pickers
                                     BindingMode.TwoWay);
 
         /// <summary>
-        /// The popup keeps this value exactly as set; only the copy given to the inner picker is
-        /// limited to the min and max range.
+        /// Bound two ways to the inner picker, which limits it to the min and max range and sends
+        /// the wheel value back here.
         /// </summary>
         public static readonly BindableProperty TemperatureValueProperty =
             BindableProperty.Create(nameof(TemperatureValue),
@@ -208,7 +209,7 @@ namespace JalnoVel.CustomViews.Pickers
                 IsWhiteStyle = true,
                 SelectedMode = ThermoIceMode.Off
             };
-            _modeSelector.SetBinding(ModeSelector.SelectedModeProperty, new Binding(nameof(HVACModeSelected), BindingMode.OneWay, source: this));
+            _modeSelector.SetBinding(ModeSelector.SelectedModeProperty, new Binding(nameof(HVACModeSelected), BindingMode.TwoWay, source: this));
 
             // Seeded with the current list and limits, because OnPropertyChanged only forwards
             // changes made afterwards.
@@ -220,11 +221,10 @@ namespace JalnoVel.CustomViews.Pickers
                 MinValue = MinTemperatureValue,
             };
 
-            // OneWay, so the popup's unclamped TemperatureValue also flows into the inner picker
-            // through this binding.
+            // TwoWay, so the value picked on the wheels comes back to TemperatureValue.
             _temperaturePicker.SetBinding(TemperaturePicker.TemperatureValueProperty,
                 new Binding(nameof(TemperatureValue),
-                            BindingMode.OneWay,
+                            BindingMode.TwoWay,
                             source: this));
 
             // The DataTemplate returns the same _temperaturePicker instance each time, so values
