@@ -2,8 +2,8 @@
  * Wraps a DayMonthYearPicker in a popup with a centred header label and the confirm and cancel
  * images of the Picker base. Its bindable DateTimeValue and HeaderText are pushed into the inner
  * picker and the label. The date reaches the inner picker both through OnPropertyChanged and
- * through a one-way binding. Confirming pops the popup and passes the popup's DateTimeValue to
- * OnDismiss.
+ * through a two-way binding, which also brings the user's wheel changes back. Confirming pops the
+ * popup and passes the popup's DateTimeValue to OnDismiss.
  */
 using JalnoVel.Helpers;
 using JalnoVel.Helpers.Extensions;
@@ -92,11 +92,11 @@ namespace JalnoVel.CustomViews.Pickers
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
 
-            // OneWay means values flow only from this popup into the inner picker. The user's
-            // wheel changes are set on the inner picker's own DateTimeValue.
+            // TwoWay, so the user's wheel changes, set on the inner picker's own DateTimeValue,
+            // come back to this popup's DateTimeValue.
             _dayMonthYearPicker.SetBinding(DayMonthYearPicker.DateTimeValueProperty,
                 new Binding(nameof(DateTimeValue),
-                            BindingMode.OneWay,
+                            BindingMode.TwoWay,
                             source: this));
 
 
