@@ -19,6 +19,8 @@ namespace Android.Content
         public const string NotificationService = "notification";
         public const string LocationService = "location";
         public const string LayoutInflaterService = "layout_inflater";
+        public const string WifiService = "wifi";
+        public const string ConnectivityService = "connectivity";
 
         protected Context() { }
         protected Context(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -28,6 +30,7 @@ namespace Android.Content
         public virtual Res.AssetManager Assets => Host.Assets;
         public virtual Res.Resources.Theme Theme => Host.Theme;
         public virtual string PackageName => Host.PackageName;
+        public virtual PM.PackageManager PackageManager => new PM.PackageManager();
 
         public virtual Java.Lang.Object GetSystemService(string name)
         {
@@ -37,6 +40,8 @@ namespace Android.Content
                 case NotificationService: return Host.NotificationManager;
                 case LocationService: return Host.LocationManager;
                 case LayoutInflaterService: return new Views.LayoutInflater(this);
+                case WifiService: return Net.Wifi.WifiManager.Instance;
+                case ConnectivityService: return Net.ConnectivityManager.Instance;
                 default: return null;
             }
         }
@@ -116,6 +121,24 @@ namespace Android.Content.PM
 
     [Flags]
     public enum ForegroundService { TypeLocation = 8 }
+
+    public enum PackageInfoFlags { }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; internal set; }
+        public string VersionName { get; internal set; }
+    }
+
+    /// <summary>Reads the installed app's package from its AndroidManifest.xml.</summary>
+    public class PackageManager : Java.Lang.Object
+    {
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            var manifest = Host.Resources.ReadXml("AndroidManifest.xml")?.Root;
+            return new PackageInfo { PackageName = packageName, VersionName = (string)manifest?.Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android")) };
+        }
+    }
 }
 
 namespace Android.Content.Res
