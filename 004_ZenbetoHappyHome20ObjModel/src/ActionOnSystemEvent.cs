@@ -21,7 +21,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 		/// <summary>
 		/// The base class passes this name to `ElveVo` when `Enabled` changes.
 		/// </summary>
-		protected override string ContainerName { get { return nameof(Location.ActionsOnSystemEvents); } }
+		protected override string ContainerName { get { return nameof(ElveVo.ActionsOnSystemEvents); } }
 
 		#region Properties
 

@@ -13,13 +13,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenbeto.HappyHome20.ObjModel;
-using Zenbeto.HappyHome20.Constants;
-using Zenbeto.HappyHome20.PubSub.Connection;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Zenbeto.HappyHome20.Attributes;
 using System.Xml.Serialization;
-using GwCommon.Cmn.Exceptions;
 
 namespace Zenbeto.HappyHome20.ObjModel
 {
@@ -96,7 +93,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             get
             {
                 // Yields each load's Load, then the meter last; Loads must not be null here.
-                return Loads.Select(x => x.Load).Concat(new FunctionChannel[] { Meter });
+                return Loads.Select(x => x.Load).Concat(new FunctionChannel[] { Meter as FunctionChannel });
             }
         }
 

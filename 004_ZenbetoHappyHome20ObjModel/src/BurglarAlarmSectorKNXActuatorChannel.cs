@@ -75,7 +75,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         public BurglarAlarmSectorKNXActuatorChannel()
             : base()
         {
-            IsEnabled = new StateProperty<bool>(this, nameof(IsEnabled), new Dictionary<bool, Action> { [true] = Enable, [false] = Disable });
+            IsEnabled = new StateProperty<bool>(this, nameof(IsEnabled), new Dictionary<bool, System.Action> { [true] = Enable, [false] = Disable });
             CanEnable = new StateProperty<bool>(this, nameof(CanEnable));
         }
     }

@@ -68,7 +68,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         public BurglarAlarmSensorIncludeExcludeKNXActuatorChannel()
             : base()
         {
-            IsIncluded = new StateProperty<bool>(this, nameof(IsIncluded), new Dictionary<bool, Action> { [true] = Include, [false] = Exclude });
+            IsIncluded = new StateProperty<bool>(this, nameof(IsIncluded), new Dictionary<bool, System.Action> { [true] = Include, [false] = Exclude });
         }
     }
 }

@@ -100,8 +100,8 @@ namespace Zenbeto.HappyHome20.ObjModel
         [ExcludeFromJson()]
         public Dictionary<CoolHeatMode, PiOutputType> CurrentPiOutputType => new Dictionary<CoolHeatMode, PiOutputType>
         {
-            { CoolHeatMode.Cool, (ProportionalValves.ContainsKey(CoolHeatMode.Cool) && ProportionalValves[CoolHeatMode.Cool] != null) ? PiOutputType.Percentage : PiOutputType.OnOff},
-            { CoolHeatMode.Heat, (ProportionalValves.ContainsKey(CoolHeatMode.Cool) && ProportionalValves[CoolHeatMode.Heat] != null) ? PiOutputType.Percentage : PiOutputType.OnOff},
+            { CoolHeatMode.Cool, (ProportionalValves.ContainsKey(CoolHeatMode.Cool) && ProportionalValves[CoolHeatMode.Cool] != null) ? PiOutputType.Percentage : PiOutputType.Pwm},
+            { CoolHeatMode.Heat, (ProportionalValves.ContainsKey(CoolHeatMode.Cool) && ProportionalValves[CoolHeatMode.Heat] != null) ? PiOutputType.Percentage : PiOutputType.Pwm},
         };
         private CoolHeatMode currentMode;
 
@@ -238,7 +238,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 SecondStageOnOffValves[CoolHeatMode.Cool] = SecondStageValveFunctionChannel2?.AsActuatorInterface<IOnOff>();
             }
 
-            if (FirstStageAlgorithm[CurrentMode] == CronoThermostatAlgorithm.Off)
+            if (FirstStageAlgorithm[CurrentMode] == CronoThermostatAlgorithm.Disabled)
             {
                 CurrentMode = CurrentMode == CoolHeatMode.Heat ? CoolHeatMode.Cool : CoolHeatMode.Heat;
             }
@@ -567,7 +567,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                     }
                 }
                 if (SecondStageAlgorithm != null &&
-                    SecondStageAlgorithm[currentMode] != CronoThermostatAlgorithm.Off &&
+                    SecondStageAlgorithm[currentMode] != CronoThermostatAlgorithm.Disabled &&
                     SecondStageAlgorithm[currentMode] == CronoThermostatAlgorithm.OnOffHysteresis)
                 {
                     if ((CurrentMode == CoolHeatMode.Heat && (setpoint - temp) >= (HeatSecondStageDelta + HeatSecondStageHysteresis)) ||
@@ -614,7 +614,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 if ((CurrentMode == CoolHeatMode.Heat && piErrorCurr <= 0)
                     || (CurrentMode == CoolHeatMode.Cool && piErrorCurr >= 0))
                 {
-                    if (CurrentPiOutputType[currentMode] == PiOutputType.OnOff)
+                    if (CurrentPiOutputType[currentMode] == PiOutputType.Pwm)
                     {
                         OnOffValves[CurrentMode]?.Off();
                     }
@@ -629,7 +629,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 {
                     //Uscita (OnOff) scatto a] percentuale errore
                     //Controllo tempo di attivazione
-                    if (CurrentPiOutputType[currentMode] == PiOutputType.OnOff)
+                    if (CurrentPiOutputType[currentMode] == PiOutputType.Pwm)
                     {
                         if (dutyCycleprogress > dutyCycleOnTime)
                         {
@@ -662,7 +662,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             {
                 return;
             }      
-            if (CurrentPiOutputType[currentMode] == PiOutputType.OnOff)
+            if (CurrentPiOutputType[currentMode] == PiOutputType.Pwm)
             {
                 OnOffValves[CurrentMode]?.On();
             }

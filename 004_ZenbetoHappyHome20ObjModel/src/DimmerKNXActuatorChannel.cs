@@ -161,21 +161,21 @@ namespace Zenbeto.HappyHome20.ObjModel {
             LastDimmingValue = new StateProperty<float>(this, nameof(LastDimmingValue));
 
             OnOff = new StateProperty<bool>(this, nameof(OnOff),
-                new Dictionary<bool, Action> { { true, On }, { false, Off } }
+                new Dictionary<bool, System.Action> { { true, On }, { false, Off } }
             );
 
             LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep), StepPercent);
 
             IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive),
-                new Dictionary<bool, Action> { { true, StartTiming }, { false, StopTiming } }
+                new Dictionary<bool, System.Action> { { true, StartTiming }, { false, StopTiming } }
             );
 
             IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive),
-                new Dictionary<bool, Action> { { true, DelayedOn }, { false, DelayedOff } }
+                new Dictionary<bool, System.Action> { { true, DelayedOn }, { false, DelayedOff } }
             );
 
             IsLocked = new StateProperty<bool>(this, nameof(IsLocked),
-                new Dictionary<bool, Action> { { true, Lock }, { false, Unlock } }
+                new Dictionary<bool, System.Action> { { true, Lock }, { false, Unlock } }
             );
 
             ForceValue = new StateProperty<bool>(this, nameof(ForceValue), SetForceValue);

@@ -73,7 +73,7 @@ namespace Zenbeto.HappyHome20.ObjModel {
             DimmingValue = new StateProperty<float>(this, nameof(DimmingValue), DimTo);
 
             OnOff = new StateProperty<bool>(this, nameof(OnOff),
-                new Dictionary<bool, Action> { { true, On }, { false, Off } });
+                new Dictionary<bool, System.Action> { { true, On }, { false, Off } });
 
             LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep));
 

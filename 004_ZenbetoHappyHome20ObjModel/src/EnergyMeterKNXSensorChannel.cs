@@ -1,5 +1,5 @@
 using Zenbeto.HappyHome20.Attributes;
-using static Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
 
 
 namespace Zenbeto.HappyHome20.ObjModel

@@ -7,6 +7,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         Auto = 0,
         Fan1 = 1,
         Fan2 = 2,
-        Fan3 = 3
+        Fan3 = 3,
+        Off = 4
     }
 }

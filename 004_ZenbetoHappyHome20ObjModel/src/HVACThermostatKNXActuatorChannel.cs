@@ -1,11 +1,5 @@
-using Zenbeto.GalneMex.Commission;
 using Zenbeto.HappyHome20.Attributes;
-using Zenbeto.HappyHome20.CommonConf.Generated;
-using Zenbeto.HH20.Runtime.ObjBase;
-using Zenbeto.HH20.Runtime.RunTEntities;
-using Zenbeto.HappyHome20.Wrappers.Commission;
 using System;
-using Zenbeto.HappyHome20.CommonConf.Interfaces;
 using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
 
 namespace Zenbeto.HappyHome20.ObjModel
@@ -215,7 +209,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             HvacCurrentMode = new StateProperty<HvacMode>(this, nameof(HvacCurrentMode), SetHvacMode);
             CurrentHeatCool = new StateProperty<CoolHeatMode>(this, nameof(CurrentHeatCool), SetCoolHeatMode);
-            CurrentSetpoint = new StateProperty<float>(this, nameof(CurrentSetpoint), null);
+            CurrentSetpoint = new StateProperty<float>(this, nameof(CurrentSetpoint));
             
             HeatSetpointOff = new StateProperty<float>(this, nameof(HeatSetpointOff), SetHeatOffTemperature);
             HeatSetpointEco = new StateProperty<float>(this, nameof(HeatSetpointEco), SetHeatEcoTemperature);

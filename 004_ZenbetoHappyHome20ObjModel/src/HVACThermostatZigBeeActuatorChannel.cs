@@ -8,75 +8,75 @@ namespace Zenbeto.HappyHome20.ObjModel
     public class HVACThermostatZigbeeActuatorChannel : ZigbeeActuatorChannel, IHVACMode, ICoolHeat, ICurrentSetpoint, IHVACSetpoint_HeatOff, IHVACSetpoint_HeatEco, IHVACSetpoint_HeatPre, IHVACSetpoint_HeatCom, IHVACSetpoint_CoolOff, IHVACSetpoint_CoolEco, IHVACSetpoint_CoolPre, IHVACSetpoint_CoolCom
     {
         #region Properties
-        [Loggable(true)]
-        [Settable(true)]
-        [IsBinding(true)]
+        [Loggable]
+        [Settable]
+        [IsBinding]
         [ActuationMode(ActuationModes.HVACMode)]
         public IStateProperty<HvacMode> HvacCurrentMode { get; protected set; }
 
-        [Loggable(true)]
-        [Settable(true)]
-        [IsBinding(true)]
+        [Loggable]
+        [Settable]
+        [IsBinding]
         [ActuationMode(ActuationModes.CoolHeat)]
         public IStateProperty<CoolHeatMode> CurrentHeatCool { get; protected set; }
 
-        [Loggable(true)]
+        [Loggable]
         [ActuationMode(ActuationModes.CurrentSetpoint)]
         public IStateProperty<float> CurrentSetpoint { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_HeatOff)]
         public IStateProperty<float> HeatSetpointOff { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_HeatEco)]
         public IStateProperty<float> HeatSetpointEco { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_HeatPre)]
         public IStateProperty<float> HeatSetpointPre { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_HeatCom)]
         public IStateProperty<float> HeatSetpointCom { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_CoolOff)]
         public IStateProperty<float> CoolSetpointOff { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_CoolEco)]
         public IStateProperty<float> CoolSetpointEco { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_CoolPre)]
         public IStateProperty<float> CoolSetpointPre { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_CoolCom)]
         public IStateProperty<float> CoolSetpointCom { get; protected set; }
 
@@ -87,7 +87,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             HvacCurrentMode = new StateProperty<HvacMode>(this, nameof(HvacCurrentMode), SetHvacMode);
             CurrentHeatCool = new StateProperty<CoolHeatMode>(this, nameof(CurrentHeatCool), SetCoolHeatMode);
-            CurrentSetpoint = new StateProperty<float>(this, nameof(CurrentSetpoint), null);
+            CurrentSetpoint = new StateProperty<float>(this, nameof(CurrentSetpoint));
             HeatSetpointOff = new StateProperty<float>(this, nameof(HeatSetpointOff), SetHeatOffTemperature);
             HeatSetpointEco = new StateProperty<float>(this, nameof(HeatSetpointEco), SetHeatEcoTemperature);
             HeatSetpointPre = new StateProperty<float>(this, nameof(HeatSetpointPre), SetHeatPreTemperature);

@@ -1,7 +1,5 @@
 using Zenbeto.HappyHome20.Attributes;
-using Zenbeto.HappyHome20.ObjModel.ActuationModes;
 using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
-using Zenbeto.HappyHome20.ObjModel.StateProperties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -25,20 +23,20 @@ namespace Zenbeto.HappyHome20.ObjModel
         IHVACSetpoint_CoolPre,
         IHVACSetpoint_CoolCom
     {
-        public override IEnumerable<ActuationModes.ActuationModes> AllowedActuationModes =>
-            base.AllowedActuationModes.Union(new ActuationModes.ActuationModes[]
+        public override IEnumerable<ActuationModes> AllowedActuationModes =>
+            base.AllowedActuationModes.Union(new ActuationModes[]
                 {
-                    ActuationModes.ActuationModes.HVACMode,
-                    ActuationModes.ActuationModes.CoolHeat,
-                    ActuationModes.ActuationModes.CurrentSetpoint,
-                    ActuationModes.ActuationModes.HVACSetpoint_HeatOff,
-                    ActuationModes.ActuationModes.HVACSetpoint_HeatEco,
-                    ActuationModes.ActuationModes.HVACSetpoint_HeatPre,
-                    ActuationModes.ActuationModes.HVACSetpoint_HeatCom,
-                    ActuationModes.ActuationModes.HVACSetpoint_CoolOff,
-                    ActuationModes.ActuationModes.HVACSetpoint_CoolEco,
-                    ActuationModes.ActuationModes.HVACSetpoint_CoolPre,
-                    ActuationModes.ActuationModes.HVACSetpoint_CoolCom,
+                    ActuationModes.HVACMode,
+                    ActuationModes.CoolHeat,
+                    ActuationModes.CurrentSetpoint,
+                    ActuationModes.HVACSetpoint_HeatOff,
+                    ActuationModes.HVACSetpoint_HeatEco,
+                    ActuationModes.HVACSetpoint_HeatPre,
+                    ActuationModes.HVACSetpoint_HeatCom,
+                    ActuationModes.HVACSetpoint_CoolOff,
+                    ActuationModes.HVACSetpoint_CoolEco,
+                    ActuationModes.HVACSetpoint_CoolPre,
+                    ActuationModes.HVACSetpoint_CoolCom,
 
                 });
 
@@ -54,63 +52,63 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACMode)]
+        [ActuationMode(ActuationModes.HVACMode)]
         public IStateProperty<HvacMode> HvacProgrammedMode { get; protected set; }
 
         public IStateProperty<HvacMode> HvacCurrentMode { get; protected set; }
 
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.CoolHeat)]
+        [ActuationMode(ActuationModes.CoolHeat)]
         public IStateProperty<CoolHeatMode> CurrentHeatCool { get; protected set; }
         public IStateProperty<float> CurrentSetpoint { get; protected set; }
 
         [Range(2, 10)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatOff)]
         public IStateProperty<float> HeatSetpointOff { get; protected set; }
         [Range(10, 35)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatEco)]
         public IStateProperty<float> HeatSetpointEco { get; protected set; }
         [Range(10, 35)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatPre)]
         public IStateProperty<float> HeatSetpointPre { get; protected set; }
         [Range(10, 35)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatCom)]
         public IStateProperty<float> HeatSetpointCom { get; protected set; }
 
         [Range(35, 40)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolOff)]
         public IStateProperty<float> CoolSetpointOff { get; protected set; }
         [Range(10, 35)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolEco)]
         public IStateProperty<float> CoolSetpointEco { get; protected set; }
         [Range(10, 35)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolPre)]
         public IStateProperty<float> CoolSetpointPre { get; protected set; }
         [Range(10, 35)]
         [Decimals(1)]
         [Settable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolCom)]
         public IStateProperty<float> CoolSetpointCom { get; protected set; }
 
 
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.CurrentSetpoint)]
+        [ActuationMode(ActuationModes.CurrentSetpoint)]
         public virtual void CurrentSetpointUp()
         {
             AssociatedLogic.Setpoint += 0.5;
@@ -120,7 +118,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.CurrentSetpoint)]
+        [ActuationMode(ActuationModes.CurrentSetpoint)]
         public virtual void CurrentSetpointDown()
         {
             AssociatedLogic.Setpoint -= 0.5;
@@ -131,7 +129,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(2, 10)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatOff)]
         public virtual void SetHeatOffTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Off] = t;
@@ -142,7 +140,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatEco)]
         public virtual void SetHeatEcoTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Eco] = t;
@@ -153,7 +151,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatPre)]
         public virtual void SetHeatPreTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Precomfort] = t;
@@ -164,7 +162,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatCom)]
         public virtual void SetHeatComTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Comfort] = t;
@@ -178,7 +176,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(35, 40)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolOff)]
         public virtual void SetCoolOffTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Off] = t;
@@ -189,7 +187,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolEco)]
         public virtual void SetCoolEcoTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Eco] = t;
@@ -200,7 +198,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolPre)]
         public virtual void SetCoolPreTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Precomfort] = t;
@@ -211,7 +209,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(10, 35)]
         [Decimals(1)]
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolCom)]
         public virtual void SetCoolComTemperature(float t)
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Comfort] = t;
@@ -223,7 +221,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatOff)]
         public virtual void HeatOffTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Off] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Off] + 0.5;
@@ -232,7 +230,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatEco)]
         public virtual void HeatEcoTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Eco] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Eco] + 0.5;
@@ -241,7 +239,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatPre)]
         public virtual void HeatPreTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Precomfort] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Precomfort] + 0.5;
@@ -250,7 +248,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatCom)]
         public virtual void HeatComTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Comfort] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Comfort] + 0.5;
@@ -261,7 +259,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatOff)]
         public virtual void HeatOffTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Off] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Off] - 0.5;
@@ -270,7 +268,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatEco)]
         public virtual void HeatEcoTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Eco] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Eco] - 0.5;
@@ -279,7 +277,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatPre)]
         public virtual void HeatPreTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Precomfort] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Precomfort] - 0.5;
@@ -288,7 +286,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_HeatCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_HeatCom)]
         public virtual void HeatComTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Comfort] = AssociatedLogic.Setpoints[CoolHeatMode.Heat][HvacMode.Comfort] - 0.5;
@@ -298,7 +296,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolOff)]
         public virtual void CoolOffTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Off] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Off] + 0.5;
@@ -307,7 +305,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolEco)]
         public virtual void CoolEcoTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Eco] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Eco] + 0.5;
@@ -316,7 +314,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolPre)]
         public virtual void CoolPreTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Precomfort] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Precomfort] + 0.5;
@@ -325,7 +323,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolCom)]
         public virtual void CoolComTemperatureUp()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Comfort] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Comfort] + 0.5;
@@ -336,7 +334,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolOff)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolOff)]
         public virtual void CoolOffTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Off] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Off] - 0.5;
@@ -345,7 +343,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolEco)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolEco)]
         public virtual void CoolEcoTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Eco] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Eco] - 0.5;
@@ -354,7 +352,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolPre)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolPre)]
         public virtual void CoolPreTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Precomfort] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Precomfort] - 0.5;
@@ -363,7 +361,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACSetpoint_CoolCom)]
+        [ActuationMode(ActuationModes.HVACSetpoint_CoolCom)]
         public virtual void CoolComTemperatureDown()
         {
             AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Comfort] = AssociatedLogic.Setpoints[CoolHeatMode.Cool][HvacMode.Comfort] - 0.5;
@@ -375,7 +373,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACMode)]
+        [ActuationMode(ActuationModes.HVACMode)]
         public virtual void SetHvacProgrammedMode(HvacMode mode)
         {
             AssociatedLogic.HvacProgrammedMode = mode;
@@ -383,7 +381,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.HVACMode)]
+        [ActuationMode(ActuationModes.HVACMode)]
         public virtual void SetHvacMode(HvacMode mode)
         {
             AssociatedLogic.HvacCurrentMode = mode;
@@ -391,7 +389,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Actionable]
-        [ActuationMode(ActuationModes.ActuationModes.CoolHeat)]
+        [ActuationMode(ActuationModes.CoolHeat)]
         public virtual void SetCoolHeatMode(CoolHeatMode mode)
         {
             AssociatedLogic.CurrentMode = mode;

@@ -79,7 +79,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             this.HvacProgrammedMode = new VirtualStateProperty<HvacMode>(this, "HvacProgrammedMode",
                 () => AssociatedLogic.HvacProgrammedMode, this.SetProgrammedHvacMode);
             this.HvacCurrentMode = new VirtualStateProperty<HvacMode>(this, "HvacCurrentMode",
-                () => AssociatedLogic.HvacCurrentMode, null);
+                () => AssociatedLogic.HvacCurrentMode);
             this.CurrentHeatCool = new VirtualStateProperty<CoolHeatMode>(this, "CurrentHeatCool",
                 () => AssociatedLogic.CurrentMode, this.SetCoolHeatMode);
         }

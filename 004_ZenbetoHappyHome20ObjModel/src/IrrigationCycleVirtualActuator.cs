@@ -90,7 +90,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 () => this.AssociatedAlwaysOnLogic.Enabled, v => AssociatedAlwaysOnLogic.Enabled = v);
 
             IsOnBySchedule = new VirtualStateProperty<bool>(this, nameof(IsOnBySchedule),
-                () => this.AssociatedLogic.IsOnBySchedule, null);
+                () => this.AssociatedLogic.IsOnBySchedule);
 
             OnOff = new VirtualStateProperty<bool>(this, nameof(OnOff),
                 () => AssociatedLogic.IsOn, v =>

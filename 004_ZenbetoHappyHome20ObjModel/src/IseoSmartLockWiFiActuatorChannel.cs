@@ -53,7 +53,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         /// </summary>
         public IseoSmartLockWiFiActuatorChannel()
         {
-            IsLocked = new StateProperty<bool>(this, nameof(IsLocked), new Dictionary<bool, Action> { [true] = Lock, [false] = Unlock });
+            IsLocked = new StateProperty<bool>(this, nameof(IsLocked), new Dictionary<bool, System.Action> { [true] = Lock, [false] = Unlock });
             IsOpen = new VirtualStateProperty<bool>(this, nameof(IsOpen), () => !IsLocked.Feedback, (value) => IsLocked.State = !value);
         }
     }

@@ -6,7 +6,6 @@
  * actuator-side modes must match.
  */
 using Zenbeto.HappyHome20.Attributes;
-using Zenbeto.HappyHome20.Busses;
 using System;
 using System.Collections.Generic;
 using System.Linq;

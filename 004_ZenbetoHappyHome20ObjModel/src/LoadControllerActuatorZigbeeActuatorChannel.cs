@@ -1,4 +1,4 @@
-using static Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
+using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
 using Zenbeto.HappyHome20.Attributes;
 using System.Collections.Generic;
 

@@ -32,7 +32,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Zenbeto.HappyHome20.Attributes.ActuationMode(Zenbeto.HappyHome20.ObjModel.ActuationModes.PriorityOnOff)]
         public IStateProperty<bool> ForceControl { get; protected set; }
 
-        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d, null, null)]
+        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d)]
         [Zenbeto.HappyHome20.Attributes.Decimals(2)]
         [Zenbeto.HappyHome20.Attributes.Unit("%")]
         [Zenbeto.HappyHome20.Attributes.Loggable]
@@ -61,7 +61,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Zenbeto.HappyHome20.Attributes.ActuationMode(Zenbeto.HappyHome20.ObjModel.ActuationModes.RGB)]
         public IStateProperty<Zenbeto.HappyHome20.ObjModel.HSV> HSV { get; protected set; }
 
-        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d, null, null)]
+        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d)]
         [Zenbeto.HappyHome20.Attributes.Decimals(2)]
         [Zenbeto.HappyHome20.Attributes.Unit("%")]
         [Zenbeto.HappyHome20.Attributes.Loggable]
@@ -94,7 +94,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Zenbeto.HappyHome20.Attributes.ActuationMode(Zenbeto.HappyHome20.ObjModel.ActuationModes.PriorityUpDown)]
         public IStateProperty<bool> ForceUpDownControl { get; protected set; }
 
-        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d, null, null)]
+        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d)]
         [Zenbeto.HappyHome20.Attributes.Decimals(2)]
         [Zenbeto.HappyHome20.Attributes.Unit("%")]
         [Zenbeto.HappyHome20.Attributes.Loggable]
@@ -140,7 +140,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Zenbeto.HappyHome20.Attributes.Actionable]
-        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d, null, null)]
+        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d)]
         [Zenbeto.HappyHome20.Attributes.AssociatedProperty("DimmingValue")]
         [Zenbeto.HappyHome20.Attributes.ActuationMode(Zenbeto.HappyHome20.ObjModel.ActuationModes.DimmingValue)]
         public virtual void DimTo(float value)
@@ -184,7 +184,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Zenbeto.HappyHome20.Attributes.Actionable]
-        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d, null, null)]
+        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d)]
         [Zenbeto.HappyHome20.Attributes.AssociatedProperty("Position")]
         [Zenbeto.HappyHome20.Attributes.ActuationMode(Zenbeto.HappyHome20.ObjModel.ActuationModes.ShutterPosition)]
         public virtual void GoToLiftPosition(float v)
@@ -192,7 +192,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         [Zenbeto.HappyHome20.Attributes.Actionable]
-        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d, null, null)]
+        [Zenbeto.HappyHome20.Attributes.Range(0d, 1d)]
         [Zenbeto.HappyHome20.Attributes.AssociatedProperty("LamellaePosition")]
         [Zenbeto.HappyHome20.Attributes.ActuationMode(Zenbeto.HappyHome20.ObjModel.ActuationModes.LamellaePosition)]
         public virtual void GoToTiltPosition(float v)
@@ -382,9 +382,9 @@ namespace Zenbeto.HappyHome20.ObjModel
             this.VLine = new Zenbeto.HappyHome20.ObjModel.StateProperty<int>(this, "VLine");
             this.TemperatureK = new Zenbeto.HappyHome20.ObjModel.StateProperty<int>(this, "TemperatureK");
             this.State = new Zenbeto.HappyHome20.ObjModel.StateProperty<Zenbeto.RestartWifi.Backend.RestartState>(this, "State", new System.Collections.Generic.Dictionary<Zenbeto.RestartWifi.Backend.RestartState, System.Action>() {
-                { Zenbeto.RestartWifi.Backend.RestartState.Autotest, this.AutoTest },
-                { Zenbeto.RestartWifi.Backend.RestartState.Restart, this.Restart },
-                { Zenbeto.RestartWifi.Backend.RestartState.Handle, this.Down }
+                { Zenbeto.RestartWifi.Backend.RestartState.Autotesting, this.AutoTest },
+                { Zenbeto.RestartWifi.Backend.RestartState.Resetting, this.Restart },
+                { Zenbeto.RestartWifi.Backend.RestartState.LowHandle, this.Down }
                 });
             this.GeneralState = new Zenbeto.HappyHome20.ObjModel.StateProperty<Zenbeto.RestartWifi.Backend.RestartGeneralState>(this, "GeneralState");
             this.Anomalies = new Zenbeto.HappyHome20.ObjModel.StateProperty<Zenbeto.RestartWifi.Backend.RestartAnomalies>(this, "Anomalies");

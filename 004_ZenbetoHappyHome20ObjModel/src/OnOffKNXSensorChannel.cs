@@ -103,7 +103,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         /// </summary>
         public OnOffKNXSensorChannel()
         {
-            OnOff = new StateProperty<bool>(this, nameof(OnOff), new Dictionary<bool, Action>() { { true, On }, { false, Off } });
+            OnOff = new StateProperty<bool>(this, nameof(OnOff), new Dictionary<bool, System.Action>() { { true, On }, { false, Off } });
             IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive));
             IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive));
             ForceValue = new StateProperty<bool>(this, nameof(ForceValue), SetForceValue);

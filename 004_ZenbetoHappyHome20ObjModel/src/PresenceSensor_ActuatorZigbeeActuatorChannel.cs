@@ -38,7 +38,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public PresenceSensor_ActuatorZigbeeActuatorChannel()
         {
-            IsLocked = new StateProperty<bool>(this, nameof(IsLocked), new() { [true] = Lock, [false] = Unlock });
+            IsLocked = new StateProperty<bool>(this, nameof(IsLocked), new System.Collections.Generic.Dictionary<bool, System.Action> { [true] = Lock, [false] = Unlock });
             LuxThreshold = new StateProperty<double>(this, nameof(LuxThreshold), SetThreshold);
         }
     }

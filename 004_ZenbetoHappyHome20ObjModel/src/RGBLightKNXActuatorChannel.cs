@@ -224,13 +224,13 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             HSV = new StateProperty<HSV>(this, nameof(HSV), SetHSV);
             LastHSVValue = new StateProperty<HSV>(this, nameof(LastHSVValue));
-            OnOff = new StateProperty<bool>(this, nameof(OnOff), new() { [true] = On, [false] = Off });
+            OnOff = new StateProperty<bool>(this, nameof(OnOff), new System.Collections.Generic.Dictionary<bool, System.Action> { [true] = On, [false] = Off });
             DimmingValue = new StateProperty<float>(this, nameof(DimmingValue), DimTo);
             LastDimmingValue = new StateProperty<float>(this, nameof(LastDimmingValue));
             LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep));
-            IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive), new() { [true] = StartTiming, [false] = StopTiming });
-            IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive), new() { [true] = DelayedOn, [false] = DelayedOff });
-            IsLocked = new StateProperty<bool>(this, nameof(IsLocked), new() { [true] = Lock, [false] = Unlock });
+            IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive), new System.Collections.Generic.Dictionary<bool, System.Action> { [true] = StartTiming, [false] = StopTiming });
+            IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive), new System.Collections.Generic.Dictionary<bool, System.Action> { [true] = DelayedOn, [false] = DelayedOff });
+            IsLocked = new StateProperty<bool>(this, nameof(IsLocked), new System.Collections.Generic.Dictionary<bool, System.Action> { [true] = Lock, [false] = Unlock });
             ForceValue = new StateProperty<bool>(this, nameof(ForceValue), SetForceValue);
             ForceControl = new StateProperty<bool>(this, nameof(ForceControl), SetForceControl);
         }

@@ -101,7 +101,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         public RGBLightKNXSensorChannel()
         {
             HSV = new StateProperty<HSV>(this, nameof(HSV));
-            OnOff = new StateProperty<bool>(this, nameof(OnOff), new() { [true] = On, [false] = Off });
+            OnOff = new StateProperty<bool>(this, nameof(OnOff), new System.Collections.Generic.Dictionary<bool, System.Action> { [true] = On, [false] = Off });
             DimmingValue = new StateProperty<float>(this, nameof(DimmingValue), DimTo);
             LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep));
             IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive));

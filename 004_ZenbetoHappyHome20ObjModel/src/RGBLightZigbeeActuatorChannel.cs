@@ -207,15 +207,15 @@ namespace Zenbeto.HappyHome20.ObjModel
 		public RGBLightZigbeeActuatorChannel()
         {
 			HSV = new StateProperty<ObjModel.HSV>(this, nameof(HSV), SetHSV);
-			LastHSVValue = new StateProperty<ObjModel.HSV>(this, nameof(LastHSVValue), null);
+			LastHSVValue = new StateProperty<ObjModel.HSV>(this, nameof(LastHSVValue));
 			OnOff = new StateProperty<bool>(this, nameof(OnOff), new System.Collections.Generic.Dictionary<bool, System.Action>()
 			{
 				{ true, On },
 				{ false, Off }
 			});
 			DimmingValue = new StateProperty<float>(this, nameof(DimmingValue), DimTo);
-			LastDimmingValue = new StateProperty<float>(this, nameof(LastDimmingValue), null);
-			LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep), null);
+			LastDimmingValue = new StateProperty<float>(this, nameof(LastDimmingValue));
+			LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep));
 			IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive), new System.Collections.Generic.Dictionary<bool, System.Action>()
 			{
 				{ true, StartTiming },

@@ -116,16 +116,16 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public RGBLightZigbeeSensorChannel()
         {
-			HSV = new StateProperty<ObjModel.HSV>(this, nameof(HSV), null);
+			HSV = new StateProperty<ObjModel.HSV>(this, nameof(HSV));
 			OnOff = new StateProperty<bool>(this, nameof(OnOff), new System.Collections.Generic.Dictionary<bool, System.Action>()
 			{
 				{ true, On },
 				{ false, Off }
 			});
 			DimmingValue = new StateProperty<float>(this, nameof(DimmingValue), DimTo);
-			LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep), null);
-			IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive), null);
-			IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive), null);
+			LastDimmingStep = new StateProperty<int>(this, nameof(LastDimmingStep));
+			IsTimingActive = new StateProperty<bool>(this, nameof(IsTimingActive));
+			IsDelayedActive = new StateProperty<bool>(this, nameof(IsDelayedActive));
 			ForceValue = new StateProperty<bool>(this, nameof(ForceValue), SetForceValue);
 			ForceControl = new StateProperty<bool>(this, nameof(ForceControl), SetForceControl);
 		}

@@ -29,7 +29,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         /// <summary>
         /// Timer di lettura
         /// </summary>
-        public Timer ReadTimer { get; private set; }
+        public System.Threading.Timer ReadTimer { get; private set; }
         /// <summary>
         /// Numero di tentativi rimanenti per leggere con successo tutti gli attributi del canale parente
         /// </summary>
@@ -69,7 +69,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             {
                 ElveVo.FireDiagnosticLog(String.Format("Enabling periodic log of {0}", this));
                 ReadTimer?.Dispose();
-                ReadTimer = new Timer(x => {
+                ReadTimer = new System.Threading.Timer(x => {
                     try
                     {
                         ElveVo.FireDiagnosticLog(String.Format("Periodic read of {0}", this));

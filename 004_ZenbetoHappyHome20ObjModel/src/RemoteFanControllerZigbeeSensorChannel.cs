@@ -41,7 +41,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         /// </summary>
         public RemoteFanControllerZigbeeSensorChannel() : base()
         {
-            OnOff = new StateProperty<bool>(this, "OnOff", new Dictionary<bool, Action>() { { true, On }, { false, Off } });
+            OnOff = new StateProperty<bool>(this, "OnOff", new Dictionary<bool, System.Action>() { { true, On }, { false, Off } });
         }
 
         /// <summary>

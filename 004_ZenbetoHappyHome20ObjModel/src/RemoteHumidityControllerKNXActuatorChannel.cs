@@ -36,12 +36,12 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public RemoteHumidityControllerKNXActuatorChannel() : base()
         {
-            HumidifierOnOff = new StateProperty<bool>(this, nameof(HumidifierOnOff), new Dictionary<bool, Action>
+            HumidifierOnOff = new StateProperty<bool>(this, nameof(HumidifierOnOff), new Dictionary<bool, System.Action>
             {
                 [true] = TurnOnHumidification,
                 [false] = TurnOffHumidification
             });
-            DehumidifierOnOff = new StateProperty<bool>(this, nameof(DehumidifierOnOff), new Dictionary<bool, Action>
+            DehumidifierOnOff = new StateProperty<bool>(this, nameof(DehumidifierOnOff), new Dictionary<bool, System.Action>
             {
                 [true] = TurnOnDehumidification,
                 [false] = TurnOffDehumidification

@@ -53,12 +53,12 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             HeatAperture = new StateProperty<float>(this, nameof(HeatAperture), SetHeatValue);
             CoolAperture = new StateProperty<float>(this, nameof(CoolAperture), SetCoolValue);
-            HeatOnOff = new StateProperty<bool>(this, nameof(HeatOnOff), new Dictionary<bool, Action>
+            HeatOnOff = new StateProperty<bool>(this, nameof(HeatOnOff), new Dictionary<bool, System.Action>
             {
                 [true] = TurnOnHeat,
                 [false] = TurnOffHeat
             });
-            CoolOnOff = new StateProperty<bool>(this, nameof(CoolOnOff), new Dictionary<bool, Action>
+            CoolOnOff = new StateProperty<bool>(this, nameof(CoolOnOff), new Dictionary<bool, System.Action>
             {
                 [true] = TurnOnCool,
                 [false] = TurnOffCool

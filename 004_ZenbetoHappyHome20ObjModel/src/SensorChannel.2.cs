@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Zenbeto.HappyHome20.Attributes;
 using Newtonsoft.Json;
-using static Zenbeto.HappyHome20.ObjModel.FunctionChannel.Attributemap;
 
 namespace Zenbeto.HappyHome20.ObjModel
 {

@@ -179,7 +179,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 () => AssociatedLogic.CurrentMode, this.SetCoolHeatMode);
 
             CurrentSetpoint = new VirtualStateProperty<float>(this, "CurrentSetpoint",
-                () => (float)this.AssociatedLogic.ActualSetpoint, null);
+                () => (float)this.AssociatedLogic.ActualSetpoint);
 
             Setpoint = new VirtualStateProperty<float>(this, "Setpoint",
                 () => (float)AssociatedLogic.Setpoint, this.SetSetpoint);
@@ -209,13 +209,13 @@ namespace Zenbeto.HappyHome20.ObjModel
             base.Init();
 
             this.AssociatedChannels = new List<FunctionChannel>();
-            AddAssoc("TemperatureSensor", AssociatedLogic.TemperatureSensor);
-            AddAssoc("HumiditySensor", AssociatedLogic.HumiditySensor);
+            AddAssoc("TemperatureSensor", AssociatedLogic.TemperatureSensor as FunctionChannel);
+            AddAssoc("HumiditySensor", AssociatedLogic.HumiditySensor as FunctionChannel);
             AddAssoc("RemoteValveController", AssociatedLogic.ValveFunctionChannel);
             AddAssoc("RemoteValveController2", AssociatedLogic.SecondStageValveFunctionChannel);
-            AddAssoc("Fan1", AssociatedLogic.Fan1);
-            AddAssoc("Fan2", AssociatedLogic.Fan2);
-            AddAssoc("Fan3", AssociatedLogic.Fan3);
+            AddAssoc("Fan1", AssociatedLogic.Fan1 as FunctionChannel);
+            AddAssoc("Fan2", AssociatedLogic.Fan2 as FunctionChannel);
+            AddAssoc("Fan3", AssociatedLogic.Fan3 as FunctionChannel);
 
             this.CurrentHeatCool.Register(this.AssociatedLogic, "CurrentMode", false);
             this.CurrentSetpoint.Register(this.AssociatedLogic, "ActualSetpoint", true);

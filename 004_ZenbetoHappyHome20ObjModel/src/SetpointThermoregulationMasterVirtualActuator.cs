@@ -73,7 +73,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         public SetpointThermoregulationMasterVirtualActuator()
         {
             CurrentHeatCool = new VirtualStateProperty<CoolHeatMode>(this, "CurrentHeatCool",
-                () => this.AssociatedLogic.CurrentMode, null);
+                () => this.AssociatedLogic.CurrentMode);
             Setpoint = new VirtualStateProperty<float>(this, "Setpoint",
                 () => this.AssociatedLogic.Setpoint, this.SetSetpoint);
         }

@@ -8,15 +8,15 @@ namespace Zenbeto.HappyHome20.ObjModel
     public class SetpointThermostatKNXActuatorChannel : KNXActuatorChannel, ICoolHeat, ICurrentSetpoint, ISetpoint, ISetpointMode, IHVACSetpoint_HeatOff, IHVACSetpoint_CoolOff
     {
         #region Properties
-        [Loggable(true)]
-        [Settable(true)]
-        [IsBinding(true)]
+        [Loggable]
+        [Settable]
+        [IsBinding]
         [ActuationMode(ActuationModes.CoolHeat)]
         [DependantComObjs(new[] { "CoolHeat" })]
         public IStateProperty<CoolHeatMode> CurrentHeatCool { get; protected set; }
 
         [Unit("°C")]
-        [Loggable(true)]
+        [Loggable]
         [ActuationMode(ActuationModes.CurrentSetpoint)]
         [DependantComObjs(new[] { "CurrentSetpoint" })]
         public IStateProperty<float> CurrentSetpoint { get; protected set; }
@@ -24,31 +24,31 @@ namespace Zenbeto.HappyHome20.ObjModel
         [Range(2, 40)]
         [Decimals(1)]
         [Unit("°C")]
-        [Loggable(true)]
-        [Settable(true)]
-        [IsBinding(true)]
+        [Loggable]
+        [Settable]
+        [IsBinding]
         [ActuationMode(ActuationModes.Setpoint)]
         [DependantComObjs(new[] { "Setpoint" })]
         public IStateProperty<float> Setpoint { get; protected set; }
 
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.SetpointMode)]
         [DependantComObjs(new string[0])]
         public IStateProperty<SetpointMode> SetpointMode { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_HeatOff)]
         [DependantComObjs(new[] { "HeatSetpointOff" })]
         public IStateProperty<float> HeatSetpointOff { get; protected set; }
 
         [Range(2, 40)]
         [Decimals(1)]
-        [Loggable(true)]
-        [Settable(true)]
+        [Loggable]
+        [Settable]
         [ActuationMode(ActuationModes.HVACSetpoint_CoolOff)]
         [DependantComObjs(new[] { "CoolSetpointOff" })]
         public IStateProperty<float> CoolSetpointOff { get; protected set; }
@@ -58,7 +58,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         public SetpointThermostatKNXActuatorChannel() : base()
         {
             CurrentHeatCool = new StateProperty<CoolHeatMode>(this, nameof(CurrentHeatCool), SetCoolHeatMode);
-            CurrentSetpoint = new StateProperty<float>(this, nameof(CurrentSetpoint), null);
+            CurrentSetpoint = new StateProperty<float>(this, nameof(CurrentSetpoint));
             Setpoint = new StateProperty<float>(this, nameof(Setpoint), SetSetpoint);
             SetpointMode = new StateProperty<SetpointMode>(this, nameof(SetpointMode), SetSetpointMode);
             HeatSetpointOff = new StateProperty<float>(this, nameof(HeatSetpointOff), SetHeatOffTemperature);

@@ -14,7 +14,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         protected FunctionChannel fc;
         protected string name;
         protected Action<T> setter;
-        protected Dictionary<T, Action> valMap;
+        protected Dictionary<T, System.Action> valMap;
         protected T virtualValue;
 
         protected Boolean setOnce;
@@ -29,7 +29,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             Init();
         }
 
-        public StateProperty(FunctionChannel functionChannel, string propName, Dictionary<T, Action> valuesMethodMap)
+        public StateProperty(FunctionChannel functionChannel, string propName, Dictionary<T, System.Action> valuesMethodMap)
         {
             fc = functionChannel;
             name = propName;
@@ -114,7 +114,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             this.getter = getterFunc;
         }
 
-        public VirtualStateProperty(FunctionChannel functionChannel, string propName, Func<T> getterFunc, Dictionary<T, Action> valuesMethodMap) :
+        public VirtualStateProperty(FunctionChannel functionChannel, string propName, Func<T> getterFunc, Dictionary<T, System.Action> valuesMethodMap) :
             base(functionChannel, propName, valuesMethodMap)
         {
             this.getter = getterFunc;
@@ -185,5 +185,11 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             return sp != null && sp.FeedbackValid ? sp.Feedback : defaultValue;
         }
+
+        public static void Register<T>(this IStateProperty<T> sp, INotifyPropertyChanged npc, string propName, Boolean skipInitialAssignment = false) =>
+            (sp as VirtualStateProperty<T>).Register(npc, propName, skipInitialAssignment);
+
+        public static void UnRegister<T>(this IStateProperty<T> sp, INotifyPropertyChanged npc, string propName) =>
+            (sp as VirtualStateProperty<T>).UnRegister(npc, propName);
     }
 }

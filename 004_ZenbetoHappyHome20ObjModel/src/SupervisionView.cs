@@ -1,6 +1,5 @@
 using Zenbeto.HappyHome20.Attributes;
 using Zenbeto.HappyHome20.ObjModel;
-using Zenbeto.HappyHome20.ObjModel.Widgets;
 using System.Collections.Generic;
 
 namespace Zenbeto.HappyHome20.ObjModel

@@ -155,7 +155,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             SetpointMode = new StateProperty<SetpointMode>(this, nameof(SetpointMode), v => SetSetpointMode(v));
             IsThermostatInManualMode = new StateProperty<bool>(this, nameof(IsThermostatInManualMode), v => SetThermostatManualMode(v));
             IsSetpointForced = new StateProperty<bool>(this, nameof(IsSetpointForced));
-            IsTouchEnabled = new StateProperty<bool>(this, nameof(IsTouchEnabled), new Dictionary<bool, Action>
+            IsTouchEnabled = new StateProperty<bool>(this, nameof(IsTouchEnabled), new Dictionary<bool, System.Action>
                 { [true] = () => UITouchEnable(), [false] = () => UITouchDisable() });
             FloorTemperatureAlarmActive = new StateProperty<bool>(this, nameof(FloorTemperatureAlarmActive));
             IsInStandbyMode = new StateProperty<bool>(this, nameof(IsInStandbyMode));

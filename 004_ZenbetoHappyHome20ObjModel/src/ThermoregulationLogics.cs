@@ -4,7 +4,6 @@ using System.Linq;
 
 using Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces;
 using Zenbeto.HappyHome20.ObjModel;
-using Zenbeto.HappyHome20.ObjModel.Functions;
 using Zenbeto.HappyHome20.Attributes;
 
 namespace Zenbeto.HappyHome20.ObjModel

@@ -209,34 +209,34 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             Position = new StateProperty<float>(this, nameof(Position), GoToLiftPosition);
             LamellaePosition = new StateProperty<float>(this, nameof(LamellaePosition), GoToTiltPosition);
-            IsMoving = new StateProperty<Boolean>(this, nameof(IsMoving), new Dictionary<bool, Action>
+            IsMoving = new StateProperty<Boolean>(this, nameof(IsMoving), new Dictionary<bool, System.Action>
             {
                 [true] = () => { },
                 [false] = StopMovement
             });
-            MovingDirection = new StateProperty<UpDown>(this, nameof(MovingDirection), new Dictionary<UpDown, Action>
+            MovingDirection = new StateProperty<UpDown>(this, nameof(MovingDirection), new Dictionary<UpDown, System.Action>
             {
                 [UpDown.Up] = Up,
                 [UpDown.Down] = Down
             });
-            IsLocked = new StateProperty<Boolean>(this, nameof(IsLocked), new Dictionary<bool, Action>
+            IsLocked = new StateProperty<Boolean>(this, nameof(IsLocked), new Dictionary<bool, System.Action>
             {
                 [true] = Lock,
                 [false] = Unlock
             });
             ForceUpDownControl = new StateProperty<Boolean>(this, nameof(ForceUpDownControl), SetUpDownForceControl);
             ForceUpDownDirection = new StateProperty<UpDown>(this, nameof(ForceUpDownDirection), SetForceUpDownDirection);
-            WindAlarm = new StateProperty<bool>(this, nameof(WindAlarm), new Dictionary<bool, Action>
+            WindAlarm = new StateProperty<bool>(this, nameof(WindAlarm), new Dictionary<bool, System.Action>
             {
                 [true] = SetWindAlarm,
                 [false] = ResetWindAlarm
             });
-            RainAlarm = new StateProperty<bool>(this, nameof(RainAlarm), new Dictionary<bool, Action>
+            RainAlarm = new StateProperty<bool>(this, nameof(RainAlarm), new Dictionary<bool, System.Action>
             {
                 [true] = SetRainAlarm,
                 [false] = ResetRainAlarm
             });
-            IceAlarm = new StateProperty<bool>(this, nameof(IceAlarm), new Dictionary<bool, Action>
+            IceAlarm = new StateProperty<bool>(this, nameof(IceAlarm), new Dictionary<bool, System.Action>
             {
                 [true] = SetIceAlarm,
                 [false] = ResetIceAlarm

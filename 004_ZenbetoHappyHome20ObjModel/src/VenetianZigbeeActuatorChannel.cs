@@ -264,14 +264,14 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             Position = new StateProperty<float>(this, "Position", GoToLiftPosition);
             LamellaePosition = new StateProperty<float>(this, "LamellaePosition", GoToTiltPosition);
-            IsMoving = new StateProperty<bool>(this, "IsMoving", new Dictionary<bool, Action>() { { true, () => { } }, { false, StopMovement } });
-            MovingDirection = new StateProperty<UpDown>(this, "MovingDirection", new Dictionary<UpDown, Action>() { { UpDown.Up, Up }, { UpDown.Down, Down } });
-            IsLocked = new StateProperty<bool>(this, "IsLocked", new Dictionary<bool, Action>() { { true, Lock }, { false, Unlock } });
+            IsMoving = new StateProperty<bool>(this, "IsMoving", new Dictionary<bool, System.Action>() { { true, () => { } }, { false, StopMovement } });
+            MovingDirection = new StateProperty<UpDown>(this, "MovingDirection", new Dictionary<UpDown, System.Action>() { { UpDown.Up, Up }, { UpDown.Down, Down } });
+            IsLocked = new StateProperty<bool>(this, "IsLocked", new Dictionary<bool, System.Action>() { { true, Lock }, { false, Unlock } });
             ForceUpDownControl = new StateProperty<bool>(this, "ForceUpDownControl", SetUpDownForceControl);
         ForceUpDownDirection = new StateProperty<UpDown>(this, "ForceUpDownDirection", SetForceUpDownDirection);
-            WindAlarm = new StateProperty<bool>(this, "WindAlarm", new Dictionary<bool, Action>() { { true, SetWindAlarm }, { false, ResetWindAlarm } });
-            RainAlarm = new StateProperty<bool>(this, "RainAlarm", new Dictionary<bool, Action>() { { true, SetRainAlarm }, { false, ResetRainAlarm } });
-            IceAlarm = new StateProperty<bool>(this, "IceAlarm", new Dictionary<bool, Action>() { { true, SetIceAlarm }, { false, ResetIceAlarm } });
+            WindAlarm = new StateProperty<bool>(this, "WindAlarm", new Dictionary<bool, System.Action>() { { true, SetWindAlarm }, { false, ResetWindAlarm } });
+            RainAlarm = new StateProperty<bool>(this, "RainAlarm", new Dictionary<bool, System.Action>() { { true, SetRainAlarm }, { false, ResetRainAlarm } });
+            IceAlarm = new StateProperty<bool>(this, "IceAlarm", new Dictionary<bool, System.Action>() { { true, SetIceAlarm }, { false, ResetIceAlarm } });
         }
     }
 }

@@ -107,7 +107,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             Position = new StateProperty<float>(this, nameof(Position), GoToLiftPosition);
             LamellaePosition = new StateProperty<float>(this, nameof(LamellaePosition), GoToTiltPosition);
             IsMoving = new StateProperty<Boolean>(this, nameof(IsMoving), SetMoving);
-            MovingDirection = new StateProperty<UpDown>(this, nameof(MovingDirection), new Dictionary<UpDown, Action>
+            MovingDirection = new StateProperty<UpDown>(this, nameof(MovingDirection), new Dictionary<UpDown, System.Action>
             {
                 [UpDown.Up] = Up,
                 [UpDown.Down] = Down

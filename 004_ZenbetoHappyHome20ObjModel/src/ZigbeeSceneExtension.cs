@@ -3,7 +3,6 @@
  * attribute values decoded from them.
  */
 using Zenbeto.HappyHome20.Attributes;
-using Zenbeto.HappyHome20.Busses;
 
 namespace Zenbeto.HappyHome20.ObjModel
 {

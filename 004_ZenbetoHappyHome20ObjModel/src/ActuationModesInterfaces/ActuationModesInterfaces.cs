@@ -161,33 +161,6 @@ namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
     {
         IStateProperty<HvacMode?> HvacPreviousMode { get; }
     }
-    [Attributes.TSInclude]
-    public interface IOnOff
-    {
-        [Attributes.InternalUse] IStateProperty<bool> OnOffState { get; }
-
-        void On();
-
-        void Off();
-
-        void SwitchState();
-    }
-    [Attributes.TSInclude]
-    public interface IOnOffSensor
-    {
-        IStateProperty<bool> OnOffState { get; }
-    }
-
-    /// <summary>
-    /// Map the Open/Close/Stop state encoding
-    /// </summary>
-    [Attributes.TSInclude]
-    public interface IShutterUpDown
-    {
-        void MoveUp();
-        void MoveDown();
-        void Stop();
-    }
 
     /// <summary>
     /// Map the Date state encoding
@@ -214,31 +187,10 @@ namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
         IStateProperty<string> TimeoutElapsed { get; }
     }
 
-    [Attributes.TSInclude(Ignore = true)]
+    [Attributes.TSInclude]
     public interface ILibCheck
     {
         void UL_a();
-    }
-
-    [Attributes.TSInclude]
-    public interface ISetCurrentSetpoint
-    {
-        /// <summary>
-        /// Property SetpointSettingMode
-        /// </summary>
-        IStateProperty<int> SetpointSettingMode { get; }
-    }
-
-    /// <summary>
-    /// Map the Day of Week and Time state encoding
-    /// </summary>
-    [Attributes.TSInclude]
-    public interface ITime
-    {
-        IStateProperty<TimeOnly> Time { get; }
-        IStateProperty<string> TimeAsString { get; }
-        IStateProperty<DayOfTheWeek?> DayOfWeek { get; }
-        IStateProperty<string> TimeOfDayAsString { get; }
     }
 
     #endregion region Requires review and validation
@@ -583,13 +535,6 @@ namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
     public interface IDelayedSensor
     {
         IStateProperty<bool> IsDelayedActive { get; }
-    }
-
-    [Attributes.TSInclude]
-    public interface ISetpointMode
-    {
-        IStateProperty<SetpointMode> ModeCurrentSetpoint { get; }
-        void SetSetpointMode(SetpointMode mode);
     }
 
     [Attributes.TSInclude]

@@ -7,7 +7,7 @@ namespace Zenbeto.HappyHome20.ObjModel.Utils
 {
 	public static class HappyHomeClassesUtils
 	{
-		public static bool IsPtr(Type t, MemberInfo mi)
+		public static bool IsPtr(this Type t, MemberInfo mi)
 		{
 			var isPrimitive = t.IsPrimitive || typeof(string).Equals(t) || typeof(object).Equals(t) || t.IsArray;
 

@@ -5,7 +5,6 @@
  * target, and it is inherited by derived classes.
  */
 using System;
-using System.ComponentModel.DataAnnotations;
 
 
 namespace Zenbeto.HappyHome20.Attributes
