@@ -102,9 +102,7 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Content.PM.Permission[] grantResults) { }
         public virtual void Finish() => IsFinishing = true;
 
-        public virtual void SetContentView(Views.View view) { ContentViews.Clear(); ContentViews.Add(view); }
         public virtual void AddContentView(Views.View view, Views.ViewGroup.LayoutParams @params) { view.LayoutParameters = @params; ContentViews.Add(view); }
-        public void RunOnUiThread(Action action) { if (Looper.MainLooper.IsCurrentThread) action(); else Looper.MainLooper.Post(action, TimeSpan.Zero); }
 
         void Each(Action<Application.IActivityLifecycleCallbacks> call)
         {
@@ -140,9 +138,6 @@ namespace Android.App
             IsForeground = true;
             Host.NotificationManager.Notify(id, notification);
         }
-
-        public void StopForeground(bool removeNotification) { IsForeground = false; }
-        public void StopSelf() => Host.StopService(GetType());
     }
 
     public class ActivityManager : Java.Lang.Object
@@ -201,7 +196,6 @@ namespace Android.App
         readonly Dictionary<string, NotificationChannel> _channels = new Dictionary<string, NotificationChannel>();
 
         public void CreateNotificationChannel(NotificationChannel channel) { lock (_channels) _channels[channel.Id] = channel; }
-        public NotificationChannel GetNotificationChannel(string channelId) { lock (_channels) return _channels.TryGetValue(channelId, out var c) ? c : null; }
         public void Notify(int id, Notification notification) => Notify(null, id, notification);
 
         public void Notify(string tag, int id, Notification notification)
@@ -215,7 +209,6 @@ namespace Android.App
 
         public void Cancel(int id) => Cancel(null, id);
         public void Cancel(string tag, int id) { lock (_active) _active.RemoveAll(n => n.Tag == tag && n.Id == id); }
-        public void CancelAll() { lock (_active) _active.Clear(); }
         public StatusBarNotification[] GetActiveNotifications() { lock (_active) return _active.ToArray(); }
     }
 
@@ -279,7 +272,6 @@ namespace Android.App
         static Content.Res.Resources _resources;
         internal static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
         static readonly List<(BroadcastReceiver receiver, IntentFilter filter)> Registered = new List<(BroadcastReceiver, IntentFilter)>();
-        static readonly List<(IServiceConnection conn, Type service)> Bindings = new List<(IServiceConnection, Type)>();
         static int _startId;
 
         internal static readonly ActivityManager ActivityManager = new ActivityManager();
@@ -330,38 +322,6 @@ namespace Android.App
             }
             Looper.MainLooper.Post(service.OnDestroy, TimeSpan.Zero);
             return true;
-        }
-
-        internal static bool BindService(Intent intent, IServiceConnection conn)
-        {
-            var type = intent.Component.Type;
-            Looper.MainLooper.Post(() =>
-            {
-                Service service;
-                bool created = false;
-                lock (Services)
-                {
-                    if (!Services.TryGetValue(type, out service))
-                    {
-                        Services[type] = service = (Service)Activator.CreateInstance(type);
-                        created = true;
-                    }
-                }
-                if (created)
-                    service.OnCreate();
-                Bindings.Add((conn, type));
-                conn.OnServiceConnected(intent.Component, service.OnBind(intent));
-            }, TimeSpan.Zero);
-            return true;
-        }
-
-        internal static void UnbindService(IServiceConnection conn)
-        {
-            foreach (var b in Bindings.Where(b => b.conn == conn).ToList())
-            {
-                Bindings.Remove(b);
-                Looper.MainLooper.Post(() => conn.OnServiceDisconnected(new ComponentName(PackageName, b.service)), TimeSpan.Zero);
-            }
         }
 
         internal static void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { lock (Registered) Registered.Add((receiver, filter)); }

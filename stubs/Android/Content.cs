@@ -49,15 +49,10 @@ namespace Android.Content
         public virtual ComponentName StartService(Intent service) => Host.StartService(service, false);
         public virtual ComponentName StartForegroundService(Intent service) => Host.StartService(service, true);
         public virtual bool StopService(Intent service) => Host.StopService(service.Component?.Type);
-        public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => Host.BindService(service, conn);
-        public virtual void UnbindService(IServiceConnection conn) => Host.UnbindService(conn);
         public virtual void SendBroadcast(Intent intent) => Host.SendBroadcast(this, intent);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { Host.RegisterReceiver(receiver, filter); return null; }
         public virtual void UnregisterReceiver(BroadcastReceiver receiver) => Host.UnregisterReceiver(receiver);
     }
-
-    [Flags]
-    public enum Bind { None = 0, AutoCreate = 1 }
 
     [Flags]
     public enum ActivityFlags { ClearTop = 0x04000000, SingleTop = 0x20000000, NewTask = 0x10000000 }
@@ -79,9 +74,6 @@ namespace Android.Content
 
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, bool value) { _extras[name] = value; return this; }
-        public Intent PutExtra(string name, string value) { _extras[name] = value; return this; }
-        public bool GetBooleanExtra(string name, bool defaultValue) => _extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
-        public string GetStringExtra(string name) => _extras.TryGetValue(name, out var v) ? v as string : null;
     }
 
     public class IntentFilter : Java.Lang.Object
@@ -223,9 +215,5 @@ namespace Android.Content.Res
         public float FontScale { get; set; }
     }
 
-    /// <summary>The app's assets: files under Assets/ next to the program.</summary>
-    public class AssetManager : Java.Lang.Object
-    {
-        public Stream Open(string fileName) => File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", fileName));
-    }
+    public class AssetManager : Java.Lang.Object { }
 }

@@ -15,7 +15,6 @@ namespace Android.Graphics
         public byte G => (byte)(ToArgb >> 8);
         public byte B => (byte)ToArgb;
         public static Color White => new Color(255, 255, 255, 255);
-        public static Color Black => new Color(0, 0, 0, 255);
         public static Color Transparent => new Color(0);
         public static implicit operator int(Color c) => c.ToArgb;
         public override string ToString() => "#" + ((uint)ToArgb).ToString("X8");

@@ -7,13 +7,12 @@ using System.Linq;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object
     {
         public IntPtr Handle { get; }
         public Object() { }
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { Handle = handle; }
         public Class Class => Class.FromType(GetType());
-        public void Dispose() { }
     }
 
     public class Throwable : System.Exception

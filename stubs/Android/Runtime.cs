@@ -170,12 +170,4 @@ namespace Android.OS
         public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state), TimeSpan.Zero);
         public override SynchronizationContext CreateCopy() => this;
     }
-
-    public class Handler : Java.Lang.Object
-    {
-        readonly Looper _looper;
-        public Handler(Looper looper) { _looper = looper; }
-        public bool Post(Action action) { _looper.Post(action, TimeSpan.Zero); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { _looper.Post(action, TimeSpan.FromMilliseconds(delayMillis)); return true; }
-    }
 }

@@ -114,9 +114,8 @@ namespace Android.Locations
     {
         public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
         public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
 
-        readonly HashSet<string> _enabled = new HashSet<string> { GpsProvider, NetworkProvider };
+        readonly HashSet<string> _enabled = new HashSet<string> { GpsProvider };
 
         public bool IsProviderEnabled(string provider) { lock (_enabled) return _enabled.Contains(provider); }
 
@@ -147,7 +146,6 @@ namespace Android.Webkit
     public class SslErrorHandler : Java.Lang.Object
     {
         public void Cancel() { }
-        public void Proceed() { }
     }
 
     public class WebViewClient : Java.Lang.Object
