@@ -1,3 +1,4 @@
+using System.Globalization;
 using Zenbeto.HappyHome20.ObjModel;
 using JalnoVel.Models.Enum;
 using JalnoVel.Helpers;
@@ -83,7 +84,7 @@ namespace JalnoVel.Models
                 }
                 else
                 {
-                    bool isManual = float.TryParse(fromString.Replace(".", ","), out float temp);
+                    bool isManual = float.TryParse(fromString, NumberStyles.Float, CultureInfo.InvariantCulture, out float temp);
                     if (isManual)
                     {
                         return new HomeAction()
