@@ -249,6 +249,7 @@ api.Map("thermoice/{mac}/realtime", async (HttpContext c, string mac) =>
 
 #endregion
 
+Store.Started?.Invoke(app, store);
 app.Run();
 
 /// <summary>
@@ -256,6 +257,8 @@ app.Run();
 /// </summary>
 public class Store
 {
+    /// <summary>Called with the app and its store just before it runs (a test hosting the backend in-process keeps them).</summary>
+    public static Action<WebApplication, Store> Started;
     public static readonly string[] HvacModes = { "Auto", "Comfort", "Precomfort", "Eco", "Off" };
     public static readonly string[] CoolHeatModes = { "Cool", "Heat" };
     static readonly string[] Internal = { "installationId", "roles", "hiddenRoles", "smartphones", "firmware", "time", "telemetry", "channels", "stateInfo", "configParameters", "serverConfig" };
