@@ -38,6 +38,7 @@ namespace JalnoVel
         {
             SetupIOC();
             CurrentApp = this;
+            ServerParamsHelper.LoadConfigurationFile();
             RefreshNavigationContainers();
             AddSafeArea();
             MainPage = _splashContainer;

@@ -284,10 +284,15 @@ namespace Xamarin.Forms.Platform.Android
                 ((IPageController)old)?.SendDisappearing();
                 ((IPageController)page)?.SendAppearing();
             }
-            var roots = new List<Element> { _application.MainPage };
+            var roots = new List<Page> { _application.MainPage };
             roots.AddRange(_application.MainPage.Navigation.ModalStack);
             foreach (var root in roots)
+            {
+                // the window lays each root page out over the whole screen, as Android does
+                if (root.Bounds.Size != Device.Info.ScaledScreenSize)
+                    root.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
                 Render(root, ShownPath(root));
+            }
         }
 
         HashSet<Element> ShownPath(Element root)

@@ -1,9 +1,11 @@
 // Stands in for Mono.Android's Android.Text (+ .Style, .Method), Android.Util, Android.Locations, Android.Webkit and
 // Android.Net.Http: spans, filters, units, the log, the location manager (providers switchable as on a test device,
-// a change broadcasting PROVIDERS_CHANGED) and a web view that reports page start and finish to its client.
+// a change broadcasting PROVIDERS_CHANGED) and a web view that fetches pages, submits forms and reports page start and finish to its client.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
@@ -155,23 +157,63 @@ namespace Android.Webkit
         public virtual void OnReceivedSslError(WebView view, SslErrorHandler handler, Net.Http.SslError error) => handler?.Cancel();
     }
 
-    /// <summary>A web view with no engine: LoadUrl reports the page's start and finish to the client on the main thread.</summary>
+    /// <summary>
+    /// A web view with no rendering engine: LoadUrl reports the page's start to the client on the main thread, fetches an
+    /// http(s) page (a redirect is reported as the start of the page it points to, and followed), keeps its HTML and reports
+    /// the finish. SubmitForm posts the page's first form with the fields a user typed, as the browser would.
+    /// </summary>
     public class WebView : ViewGroup
     {
+        static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
         WebViewClient _client = new WebViewClient();
         public WebView(Context context) : base(context) { }
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
+
+        /// <summary>The HTML of the page shown (null while loading or when it could not be fetched).</summary>
+        public string Html { get; private set; }
+
         public void SetWebViewClient(WebViewClient client) => _client = client;
 
-        public void LoadUrl(string url)
+        public void LoadUrl(string url) => OS.Looper.MainLooper.Post(() => Navigate(url, null), TimeSpan.Zero);
+
+        /// <summary>Submits the shown page's first form with these fields (input name to value), to its action and by its method.</summary>
+        public void SubmitForm(IDictionary<string, string> fields)
         {
             OS.Looper.MainLooper.Post(() =>
             {
-                Url = url;
-                _client.OnPageStarted(this, url, null);
-                _client.OnPageFinished(this, url);
+                var form = Regex.Match(Html ?? "", "<form[^>]*>", RegexOptions.IgnoreCase).Value;
+                var target = new Uri(new Uri(Url), Regex.Match(form, "action=\"([^\"]*)\"", RegexOptions.IgnoreCase).Groups[1].Value).ToString();
+                var content = new FormUrlEncodedContent(fields);
+                if (Regex.IsMatch(form, "method=\"post\"", RegexOptions.IgnoreCase))
+                    Navigate(target, content);
+                else
+                    Navigate(target.Split('?')[0] + "?" + content.ReadAsStringAsync().Result, null);
             }, TimeSpan.Zero);
+        }
+
+        async void Navigate(string url, HttpContent body)
+        {
+            Url = url;
+            Html = null;
+            _client.OnPageStarted(this, url, null);
+            if (url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                try
+                {
+                    using (var response = body == null ? await Http.GetAsync(url) : await Http.PostAsync(url, body))
+                    {
+                        if ((int)response.StatusCode >= 300 && (int)response.StatusCode < 400 && response.Headers.Location != null)
+                        {
+                            Navigate(new Uri(new Uri(url), response.Headers.Location).ToString(), null);
+                            return;
+                        }
+                        Html = await response.Content.ReadAsStringAsync();
+                    }
+                }
+                catch (HttpRequestException) { }
+            }
+            _client.OnPageFinished(this, url);
         }
     }
 }
