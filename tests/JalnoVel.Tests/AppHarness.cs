@@ -106,7 +106,7 @@ namespace JalnoVel.Tests
             var started = new ManualResetEventSlim();
             Store.Started = (app, store) => { _backend = app; Store = store; app.Lifetime.ApplicationStarted.Register(started.Set); };
             _backendThread = new Thread(() => typeof(Store).Assembly.EntryPoint.Invoke(null, new object[]
-                { new[] { "--urls", BackendUrl.TrimEnd('/'), "--Logging:LogLevel:Default", "Warning" } })) { IsBackground = true };
+                { new[] { "--urls", BackendUrl.TrimEnd('/'), "--Logging:LogLevel:Default", "Warning", "--shutdownTimeoutSeconds", "1" } })) { IsBackground = true };
             _backendThread.Start();
             if (!started.Wait(TimeSpan.FromSeconds(30)))
                 throw new TimeoutException("backend stand-in did not start");
