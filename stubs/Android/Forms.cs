@@ -255,6 +255,9 @@ namespace Xamarin.Forms.Platform.Android
 
         public void Dispose() => Looper.MainLooper.Idle -= Refresh;
 
+        /// <summary>Raised on the main thread when a page comes on screen, before its Appearing (a stand-in addition for runners and tests).</summary>
+        public static event Action<Page> PageShown;
+
         /// <summary>The page on screen: the top modal page, else the main page, followed down through navigation, tabs and flyout.</summary>
         public Page CurrentPage => Leaf(_application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? _application.MainPage);
 
@@ -282,6 +285,7 @@ namespace Xamarin.Forms.Platform.Android
                 var old = _shown;
                 _shown = page;
                 ((IPageController)old)?.SendDisappearing();
+                PageShown?.Invoke(page);
                 ((IPageController)page)?.SendAppearing();
             }
             var roots = new List<Page> { _application.MainPage };

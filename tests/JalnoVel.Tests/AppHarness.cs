@@ -178,18 +178,17 @@ namespace JalnoVel.Tests
                 Alerts.Add(a.Title + "|" + string.Join(",", a.Buttons ?? Enumerable.Empty<string>()));
                 a.SetResult(Answers.Count > 0 ? (string)Answers.Dequeue() : a.Cancel);
             });
+            Platform.PageShown += Shown.Add;
             var evdelia = typeof(MainApplication).Assembly;
             var app = Instrumentation.NewApplication(Instrumentation.ApplicationClass(evdelia));
             Instrumentation.CallApplicationOnCreate(app);
             Activity = (FormsAppCompatActivity)Instrumentation.NewActivity(Instrumentation.MainLauncher(evdelia), null);
             Instrumentation.CallActivityOnCreate(Activity, null);
-            Shown.Add(CurrentPage);
-            Xamarin.Forms.Application.Current.PageAppearing += (sender, page) => { if (page == CurrentPage && page != Shown.Last()) Shown.Add(page); };
             Instrumentation.CallActivityOnStart(Activity);
             Instrumentation.CallActivityOnResume(Activity);
         }
 
-        /// <summary>The pages shown, in order (the first is the one shown when MainActivity's OnCreate returned).</summary>
+        /// <summary>The pages that came on screen, in order.</summary>
         public List<Page> Shown { get; } = new List<Page>();
 
         public Page CurrentPage => Activity?.Platform?.CurrentPage;
@@ -237,6 +236,7 @@ namespace JalnoVel.Tests
 
         public void Dispose()
         {
+            Platform.PageShown -= Shown.Add;
             if (Activity != null)
             {
                 Instrumentation.CallActivityOnPause(Activity);

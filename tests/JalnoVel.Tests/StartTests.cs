@@ -29,6 +29,7 @@ namespace JalnoVel.Tests
         {
             using var h = AppHarness.Start();
             Assert.True(h.RunUntil(() => h.CurrentPage is LoginPage));
+            Assert.IsType<SplashPage>(h.Shown[0]);
         }
 
         [Fact]
