@@ -159,7 +159,7 @@ namespace Android.Webkit
 
     /// <summary>
     /// A web view with no rendering engine: LoadUrl reports the page's start to the client on the main thread, fetches an
-    /// http(s) page (a redirect is reported as the start of the page it points to, and followed), keeps its HTML and reports
+    /// http(s) page on 127.0.0.1 (a redirect is reported as the start of the page it points to, and followed), keeps its HTML and reports
     /// the finish. SubmitForm posts the page's first form with the fields a user typed, as the browser would.
     /// </summary>
     public class WebView : ViewGroup
@@ -197,7 +197,8 @@ namespace Android.Webkit
             Url = url;
             Html = null;
             _client.OnPageStarted(this, url, null);
-            if (url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            // this device's network is the loopback address only: a page elsewhere (the login's http://localhost/ callback) loads nothing
+            if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.Scheme.StartsWith("http") && System.Net.IPAddress.TryParse(uri.Host, out var ip) && System.Net.IPAddress.IsLoopback(ip))
             {
                 try
                 {

@@ -13,15 +13,19 @@
 //   h.Alerts, h.Answers                           DisplayAlert/ActionSheet shown ("Title|Message"); queued answers (bool for an
 //                                                 alert, string for an action sheet; none queued: accept / cancel)
 //   h.TopPopup, h.AnswerPopup(confirm)            the top Rg popup; taps its confirm or cancel button (BasePopup)
+//   h.Requests                                    every HttpClient request the process made since Start
 //   h.StartThermostat()                           the thermostat stand-in on the ports written to customparams.json
 //   h.Activity, h.Instrumentation, h.ExternalFolder, h.AppDataFolder, h.BackendUrl
 // Dispose stops the app, the backend and the thermostat and resets the static state the next test would see.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Reactive;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -64,7 +68,11 @@ namespace JalnoVel.Tests
         public int ThermostatReplyPort { get; } = FreeUdpPort();
         public int ThermostatAccessPointPort { get; } = FreeTcpPort();
 
+        /// <summary>Every HttpClient request made in the process since Start (the app's, its web view's), by URL.</summary>
+        public List<Uri> Requests { get; } = new List<Uri>();
+
         WebApplication _backend;
+        IDisposable _requestRecorder;
         Thread _backendThread;
         CancellationTokenSource _thermostat;
         readonly SynchronizationContext _testContext = SynchronizationContext.Current;
@@ -82,6 +90,15 @@ namespace JalnoVel.Tests
             _statics ??= StaticTypes.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
             var h = new AppHarness();
+            h._requestRecorder = DiagnosticListener.AllListeners.Subscribe(Observer.Create<DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(Observer.Create<KeyValuePair<string, object>>(e =>
+                    {
+                        if (e.Key == "System.Net.Http.HttpRequestOut.Start" && e.Value.GetType().GetProperty("Request")?.GetValue(e.Value) is HttpRequestMessage request)
+                            lock (h.Requests) h.Requests.Add(request.RequestUri);
+                    }));
+            }));
             try
             {
                 h.StartBackend();
@@ -237,6 +254,7 @@ namespace JalnoVel.Tests
         public void Dispose()
         {
             Platform.PageShown -= Shown.Add;
+            _requestRecorder?.Dispose();
             if (Activity != null)
             {
                 Instrumentation.CallActivityOnPause(Activity);

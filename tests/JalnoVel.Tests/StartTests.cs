@@ -66,6 +66,10 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => h.CurrentPage is LoginPage));
             h.SignIn("anna@example.test", "anna-pass");
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+            // the settings file is read before the first request: nothing goes anywhere but the backend stand-in
+            lock (h.Requests)
+                Assert.All(h.Requests, uri => Assert.Equal("127.0.0.1", uri.Host));
+            Assert.Contains(h.Requests, uri => uri.AbsolutePath.EndsWith("identity/login"));
             Assert.NotNull(h.Store.UserOf(FreshIOC.Container.Resolve<ICacheService>().UserJwtToken));
         }
 
