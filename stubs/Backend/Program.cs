@@ -140,7 +140,7 @@ api.MapDelete("thermoice/{mac}/users/{username}", (HttpContext c, string mac, st
     {
         var name = self ? (string)u["username"] : username;
         var role = t["roles"][name];
-        if (role == null) return Store.Error(404, "User not associated");
+        if (role == null) return Results.Ok(); // nothing to remove: removing a thermostat, the app removes every user of its installation
         ((JsonObject)t["roles"]).Remove(name);
         t["hiddenRoles"][name] = role.DeepClone();
         return Results.Ok();
