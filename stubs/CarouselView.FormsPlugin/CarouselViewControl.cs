@@ -1,4 +1,4 @@
-// Stands in for CarouselView.FormsPlugin: a carousel that shows its current item as its child view.
+// Stands in for CarouselView.FormsPlugin: a carousel that shows its current item's view (the others stay, hidden).
 // The item's view comes from ItemTemplate (bound to the item), from a DataTemplate item, or is the item itself when it is a View;
 // views are kept per item, so moving back shows the same view again. Position is two-way.
 using System;
@@ -29,6 +29,7 @@ namespace CarouselView.FormsPlugin.Abstractions
         public static readonly BindableProperty IsSwipeEnabledProperty = BindableProperty.Create(nameof(IsSwipeEnabled), typeof(bool), typeof(CarouselViewControl), true);
 
         readonly Dictionary<object, View> _views = new Dictionary<object, View>();
+        readonly Grid _pages = new Grid();
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
@@ -47,6 +48,7 @@ namespace CarouselView.FormsPlugin.Abstractions
             if (newItems is INotifyCollectionChanged newCollection)
                 newCollection.CollectionChanged += OnCollectionChanged;
             _views.Clear();
+            _pages.Children.Clear();
             ShowCurrent();
         }
 
@@ -61,15 +63,17 @@ namespace CarouselView.FormsPlugin.Abstractions
         void ShowCurrent()
         {
             var items = ItemsSource?.Cast<object>().ToList();
-            if (items == null || Position < 0 || Position >= items.Count || items[Position] == null)
+            Content = _pages;
+            View view = null;
+            if (items != null && Position >= 0 && Position < items.Count && items[Position] != null && !_views.TryGetValue(items[Position], out view))
             {
-                Content = null;
-                return;
+                _views[items[Position]] = view = CreateView(items[Position]);
+                if (view != null)
+                    _pages.Children.Add(view);
             }
-            var item = items[Position];
-            if (!_views.TryGetValue(item, out var view))
-                _views[item] = view = CreateView(item);
-            Content = view;
+            // the views stay children (as the pager keeps its pages), so they keep the inherited binding context
+            foreach (var page in _pages.Children)
+                page.IsVisible = page == view;
         }
 
         View CreateView(object item)
