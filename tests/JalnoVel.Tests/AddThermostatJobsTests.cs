@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json.Nodes;
 using FreshMvvm;
 using JalnoVel.PageModels;
 using JalnoVel.PageModels.DiscoveryPageModels;
@@ -14,6 +15,7 @@ using JalnoVel.Resources;
 using JalnoVel.Services.DataService;
 using JalnoVel.Services.DiscoveryService;
 using Xamarin.Forms;
+using Xamarin.Forms.GoogleMaps;
 using Xunit;
 
 namespace JalnoVel.Tests
@@ -99,6 +101,123 @@ namespace JalnoVel.Tests
             h.Pump(TimeSpan.FromMilliseconds(500));
             Assert.Empty(discovered);
             Assert.DoesNotContain(model.ThermostatsAdd, t => t.Name == "Tardivo");
+        }
+
+        /// <summary>Opens Discovery, lets one new thermostat answer and taps it (the name view).</summary>
+        static DiscoveryPageModel PickNewThermostat(AppHarness h, string mac)
+        {
+            var model = OpenDiscovery(h);
+            Reply(h, $"GWTHERMOICE2\t1\t{mac}\tThermoICE\tID-{mac}");
+            Assert.True(h.RunUntil(() => model.ThermostatsAdd.Count == 1));
+            model.SelectedThermostatCommand.Execute(model.ThermostatsAdd[0]);
+            Assert.Equal(1, model.CarouselPosition);
+            return model;
+        }
+
+        static JsonObject StoredThermostat(AppHarness h, string mac)
+        {
+            lock (h.Store) return h.Store.Thermostats.FirstOrDefault(t => (string)t["macAddress"] == mac.ToLowerInvariant());
+        }
+
+        [Fact]
+        public void J32_AddToAnExistingInstallationWithItsBaseUsers()
+        {
+            const string mac = "AA:00:00:00:00:32";
+            using var h = Home();
+            var model = PickNewThermostat(h, mac);
+            Assert.Equal("ThermoICE", model.ThermostatNameEntryText);
+            model.ThermostatNameEntryText = "";
+            Assert.False(model.DonePageButtonIsEnabled);
+            model.ThermostatNameEntryText = "Studio";
+            model.DonePageButtonCommand.Execute(null);
+            Assert.Equal(2, model.CarouselPosition);
+            // Casa Rossi has a base user (Bruno): the users view comes first
+            model.SelectedInstallationCommand.Execute(model.Installations.Single(i => i.Name == "Casa Rossi"));
+            Assert.Equal(4, model.CarouselPosition);
+            var bruno = Assert.Single(model.Users);
+            Assert.Equal("bruno@example.test", bruno.Email);
+            model.SelectedUserCommand.Execute(bruno);
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => PopupText(h) == string.Format(AppLocalizations.discovery_page_thermostat_create_message, "Studio", "Casa Rossi")));
+            h.AnswerPopup(false);
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+            var stored = StoredThermostat(h, mac);
+            Assert.Equal(1, (int)stored["installationId"]);
+            Assert.Equal("Studio", (string)stored["name"]);
+            Assert.Equal("superuser", (string)stored["roles"]["anna@example.test"]);
+            Assert.Equal("enduser", (string)stored["roles"]["bruno@example.test"]);
+            Assert.Contains(FreshIOC.Container.Resolve<IDataService>().Installations.Single(i => i.Name == "Casa Rossi").Thermostats, t => t.Name == "Studio");
+        }
+
+        [Fact]
+        public void J32_NameMustBeNewInTheInstallationAndOtherAdminsAreAdded()
+        {
+            const string mac = "AA:00:00:00:00:33";
+            using var h = AppHarness.Start(user: "anna@example.test", seed: store =>
+            {
+                // Carla administers Casa Rossi too
+                store.Users.Add(new JsonObject { ["id"] = 3, ["username"] = "carla@example.test", ["password"] = "carla-pass", ["canChangePassword"] = true, ["language"] = "it",
+                    ["profile"] = new JsonObject { ["firstName"] = "Carla", ["lastName"] = "Verdi", ["email"] = "carla@example.test" } });
+                foreach (var t in store.ThermostatsIn(1)) t["roles"]["carla@example.test"] = "superuser";
+            });
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+            var model = PickNewThermostat(h, mac);
+            model.ThermostatNameEntryText = "Soggiorno";
+            model.DonePageButtonCommand.Execute(null);
+            model.SelectedInstallationCommand.Execute(model.Installations.Single(i => i.Name == "Casa Rossi"));
+            Assert.Equal(AppLocalizations.discovery_page_users_selection_admin_single, model.AdministrationUsersLabelText);
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => PopupText(h) == AppLocalizations.discovery_page_thermostat_already_used_name_error_message));
+            Assert.Null(StoredThermostat(h, mac));
+            h.AnswerPopup(false);
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+
+            model = PickNewThermostat(h, mac);
+            model.ThermostatNameEntryText = "Studio";
+            model.DonePageButtonCommand.Execute(null);
+            model.SelectedInstallationCommand.Execute(model.Installations.Single(i => i.Name == "Casa Rossi"));
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => StoredThermostat(h, mac)?["roles"]?["carla@example.test"] != null));
+            Assert.Equal("superuser", (string)StoredThermostat(h, mac)["roles"]["carla@example.test"]);
+            Assert.Null(StoredThermostat(h, mac)["roles"]["bruno@example.test"]);
+        }
+
+        [Fact]
+        public void J33_CreateAnInstallationWithTheThermostatAndItsTimeZone()
+        {
+            const string mac = "AA:00:00:00:00:34";
+            using var h = Home();
+            var model = PickNewThermostat(h, mac);
+            model.DonePageButtonCommand.Execute(null);
+            model.AddInstallationCommand.Execute(null);
+            Assert.Equal(3, model.CarouselPosition);
+            model.LocationMapCameraPosition = new CameraPosition(new Position(48.85, 2.35), 15);
+            model.InstallationNameEntryText = "Parigi";
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => PopupText(h) == string.Format(AppLocalizations.discovery_page_installation_and_thermostat_create_message, "Parigi", "ThermoICE")));
+            h.AnswerPopup(false);
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+            Assert.Contains(h.PageModel<HomePageModel>().Installations, i => i.Name == "Parigi");
+            JsonObject installation;
+            lock (h.Store) installation = h.Store.Installations.Single(i => (string)i["installationName"] == "Parigi");
+            Assert.Equal("Europe/Paris", (string)installation["timezone"]);
+            Assert.Equal((int)installation["id"], (int)StoredThermostat(h, mac)["installationId"]);
+        }
+
+        [Fact]
+        public void J33_InstallationNameOfAnExistingOneIsRefused()
+        {
+            const string mac = "AA:00:00:00:00:35";
+            using var h = Home();
+            var model = PickNewThermostat(h, mac);
+            model.DonePageButtonCommand.Execute(null);
+            model.AddInstallationCommand.Execute(null);
+            model.LocationMapCameraPosition = new CameraPosition(new Position(45.46, 9.19), 15);
+            model.InstallationNameEntryText = "Casa Rossi";
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => PopupText(h) == AppLocalizations.discovery_page_add_new_installation_same_name));
+            lock (h.Store) Assert.Equal(2, h.Store.Installations.Count);
+            Assert.Null(StoredThermostat(h, mac));
         }
     }
 }
