@@ -7,10 +7,17 @@ using System.Text;
 using System.Text.Json.Nodes;
 using FreshMvvm;
 using JalnoVel.PageModels;
+using JalnoVel.Models;
+using JalnoVel.Models.Enum;
+using JalnoVel.PageModels.ConfigurationThermostatPageModels.AccessPointPageModels;
+using JalnoVel.PageModels.ConfigurationThermostatPageModels.ESPTouchPageModels;
 using JalnoVel.PageModels.DiscoveryPageModels;
 using JalnoVel.Pages;
+using JalnoVel.Pages.ConfigurationThermostatPages.AccessPointPages;
+using JalnoVel.Pages.ConfigurationThermostatPages.ESPTouchPages;
 using JalnoVel.Pages.DiscoveryPages;
 using JalnoVel.Pages.Popups;
+using Picker = JalnoVel.Pages.Popups.Picker;
 using JalnoVel.Resources;
 using JalnoVel.Services.DataService;
 using JalnoVel.Services.DiscoveryService;
@@ -218,6 +225,154 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => PopupText(h) == AppLocalizations.discovery_page_add_new_installation_same_name));
             lock (h.Store) Assert.Equal(2, h.Store.Installations.Count);
             Assert.Null(StoredThermostat(h, mac));
+        }
+
+        /// <summary>The stand-in phone's Wi-Fi: the home network and the thermostat's access point in range, on "Home" or on none.</summary>
+        sealed class Wifi : IDisposable
+        {
+            readonly System.Collections.Generic.List<Android.Net.Wifi.ScanResult> _networks = Android.Net.Wifi.WifiManager.NetworksInRange;
+            readonly string _connected = Android.Net.Wifi.WifiManager.ConnectedSsid;
+
+            public Wifi(string connected)
+            {
+                Android.Net.Wifi.WifiManager.NetworksInRange = new System.Collections.Generic.List<Android.Net.Wifi.ScanResult>
+                {
+                    new Android.Net.Wifi.ScanResult { Ssid = "Home", Bssid = "aa:bb:cc:dd:ee:ff", Capabilities = "[WPA2-PSK-CCMP][ESS]" },
+                    new Android.Net.Wifi.ScanResult { Ssid = "GWTHERMOICE2_1234", Bssid = "11:22:33:44:55:66", Capabilities = "[ESS]" }
+                };
+                Android.Net.Wifi.WifiManager.ConnectedSsid = connected;
+            }
+
+            public void Dispose()
+            {
+                Android.Net.Wifi.WifiManager.NetworksInRange = _networks;
+                Android.Net.Wifi.WifiManager.ConnectedSsid = _connected;
+            }
+        }
+
+        /// <summary>Home menu, "new thermostat", then the setup method with this text.</summary>
+        static void ChooseSetupMethod(AppHarness h, string method)
+        {
+            h.PageModel<HomePageModel>().MenuCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Picker));
+            Tap(h, AppLocalizations.main_menu_new_thermostat);
+            Assert.True(h.RunUntil(() => h.TopPopup is Picker p && p.LowerOptions.Contains(method)));
+            Tap(h, method);
+        }
+
+        static void AnswerOk(AppHarness h, string text)
+        {
+            Assert.True(h.RunUntil(() => PopupText(h) == text), PopupText(h));
+            h.AnswerPopup(false);
+        }
+
+        [Fact]
+        public void J34_SetupMethodsAndEspTouchNeedsWifi()
+        {
+            using var h = Home();
+            using var wifi = new Wifi(connected: null);
+            ChooseSetupMethod(h, AppLocalizations.configuration_thermostat_page_config_wps);
+            AnswerOk(h, AppLocalizations.configuration_thermostat_page_config_wps_popup_message);
+            ChooseSetupMethod(h, AppLocalizations.configuration_thermostat_page_config_esp_touch);
+            AnswerOk(h, AppLocalizations.configuration_esp_touch_not_wifi_connected);
+            Assert.IsType<HomePage>(h.CurrentPage);
+            Android.Net.Wifi.WifiManager.ConnectedSsid = "Home";
+            ChooseSetupMethod(h, AppLocalizations.configuration_thermostat_page_config_esp_touch);
+            AnswerOk(h, AppLocalizations.configuration_thermostat_page_config_esp_touch_popup_message);
+            Assert.True(h.RunUntil(() => h.CurrentPage is ESPTouchPage));
+        }
+
+        static AccessPointPageModel OpenAccessPointSetup(AppHarness h)
+        {
+            ChooseSetupMethod(h, AppLocalizations.configuration_thermostat_page_config_wifi);
+            AnswerOk(h, AppLocalizations.configuration_thermostat_page_config_wifi_popup_message);
+            Assert.True(h.RunUntil(() => h.CurrentPage is AccessPointPage));
+            return h.PageModel<AccessPointPageModel>();
+        }
+
+        /// <summary>Home network with its password, then the thermostat's name: the access-point list (view 3).</summary>
+        static void FillWifiAndName(AppHarness h, AccessPointPageModel model, string name)
+        {
+            Assert.True(h.RunUntil(() => model.WiFiNetworks.Any(n => n.SSID == "Home")));
+            model.SelectedWiFiCommand.Execute(model.WiFiNetworks.First(n => n.SSID == "Home"));
+            Assert.Equal(1, model.CarouselPosition);
+            Assert.Equal(WiFiSecurityMode.WPA_WPA2, model.WiFiSecurityModeSelectedItem);
+            model.WiFiPasswordEntryText = "segreto";
+            model.DonePageButtonCommand.Execute(null);
+            model.ThermostatNameEntryText = name;
+            model.DonePageButtonCommand.Execute(null);
+            Assert.Equal(3, model.CarouselPosition);
+            Assert.True(h.RunUntil(() => model.WiFiNetworks.Count == 1 && model.WiFiNetworks[0].SSID == "GWTHERMOICE2_1234"));
+        }
+
+        [Fact]
+        public void J35_AccessPointSetupSendsTheLineAndOpensDiscovery()
+        {
+            using var h = Home();
+            using var wifi = new Wifi(connected: "Home");
+            var device = h.StartThermostat(new ThermostatDevice { Mac = "AA:BB:CC:00:00:35" });
+            var model = OpenAccessPointSetup(h);
+            FillWifiAndName(h, model, "Studio");
+            model.SelectedThermoIceWiFiCommand.Execute(model.WiFiNetworks[0]);
+            Assert.True(h.RunUntil(() => PopupText(h) == AppLocalizations.configuration_thermostat_page_config_wifi_success));
+            // SSID, passphrase, security mode, static IP flag, IP, gateway, subnet mask, DNS 1, DNS 2, thermostat name
+            Assert.Equal("GWTHERMOICE2\tHome\tsegreto\t2\t0\t\t\t\t\t\tStudio", device.LastConfiguration);
+            Assert.Equal("Home", device.Ssid);
+            h.AnswerPopup(false);
+            Assert.True(h.RunUntil(() => h.CurrentPage is DiscoveryPage));
+            // the thermostat now answers discovery with the name it was given
+            var discovery = h.PageModel<DiscoveryPageModel>();
+            Assert.True(h.RunUntil(() => discovery.ThermostatsAdd.Any(t => t.Name == "Studio"), Discovery));
+        }
+
+        [Fact]
+        public void J35_WifiFormChecksAndConnectionErrors()
+        {
+            using var h = Home();
+            using var wifi = new Wifi(connected: "Home");
+            var model = OpenAccessPointSetup(h);
+            model.AddManualSsidCommand.Execute(null);
+            model.WiFiSSIDEntryText = "";
+            Assert.False(model.DonePageButtonIsEnabled);
+            model.WiFiSSIDEntryText = "Ospiti";
+            Assert.True(model.DonePageButtonIsEnabled);                 // open network: no password needed
+            model.WiFiSecurityModeSelectedItem = WiFiSecurityMode.WEP;
+            Assert.False(model.DonePageButtonIsEnabled);
+            model.WiFiPasswordEntryText = "chiave";
+            Assert.True(model.DonePageButtonIsEnabled);
+            model.PreviousPageButtonCommand.Execute(null);
+            Assert.Equal(0, model.CarouselPosition);
+
+            FillWifiAndName(h, model, "Studio");
+            // an access point the phone cannot join
+            model.SelectedThermoIceWiFiCommand.Execute(new WiFiNetwork { SSID = "GWTHERMOICE2_9999", BSSID = "11:22:33:44:55:99" });
+            AnswerOk(h, AppLocalizations.configuration_thermostat_page_config_wifi_connection_error);
+            // joined, but nothing takes the configuration on the thermostat's port
+            model.SelectedThermoIceWiFiCommand.Execute(model.WiFiNetworks[0]);
+            AnswerOk(h, AppLocalizations.configuration_thermostat_page_config_wifi_connection_error_1);
+            Assert.IsType<AccessPointPage>(h.CurrentPage);
+        }
+
+        [Fact]
+        public void J36_EspTouchReturnsTheThermostatAddress()
+        {
+            using var h = Home();
+            using var wifi = new Wifi(connected: "Home");
+            ChooseSetupMethod(h, AppLocalizations.configuration_thermostat_page_config_esp_touch);
+            AnswerOk(h, AppLocalizations.configuration_thermostat_page_config_esp_touch_popup_message);
+            Assert.True(h.RunUntil(() => h.CurrentPage is ESPTouchPage));
+            var model = h.PageModel<ESPTouchPageModel>();
+            Assert.False(model.DonePageButtonIsEnabled);
+            model.WiFiPasswordEntryText = "segreto";
+            Assert.True(model.DonePageButtonIsEnabled);
+            // no thermostat in smart-config mode answers
+            model.DonePageButtonCommand.Execute(null);
+            AnswerOk(h, AppLocalizations.esp_touch_page_popup_failure_message);
+            var device = h.StartThermostat(new ThermostatDevice { Mac = "AA:BB:CC:00:00:36" });
+            model.DonePageButtonCommand.Execute(null);
+            AnswerOk(h, string.Format(AppLocalizations.esp_touch_page_popup_success_message, "127.0.0.1"));
+            Assert.Equal("Home", device.Ssid);
+            Assert.True(h.RunUntil(() => h.CurrentPage is DiscoveryPage));
         }
     }
 }
