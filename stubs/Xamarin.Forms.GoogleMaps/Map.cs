@@ -94,7 +94,9 @@ namespace Xamarin.Forms.GoogleMaps
     {
         public static readonly BindableProperty MapStyleProperty = BindableProperty.Create(nameof(MapStyle), typeof(MapStyle), typeof(Map));
         public static readonly BindableProperty MyLocationEnabledProperty = BindableProperty.Create(nameof(MyLocationEnabled), typeof(bool), typeof(Map), false);
-        public static readonly BindableProperty CameraPositionProperty = BindableProperty.Create(nameof(CameraPosition), typeof(CameraPosition), typeof(Map), null, BindingMode.TwoWay);
+        // like the package, a new map's camera is on its initial position (Rome, zoom 10), never null
+        public static readonly BindableProperty CameraPositionProperty = BindableProperty.Create(nameof(CameraPosition), typeof(CameraPosition), typeof(Map), null, BindingMode.TwoWay,
+            defaultValueCreator: b => new CameraPosition(new Position(41.89, 12.49), 10));
 
         public MapType MapType { get; set; }
         public UiSettings UiSettings { get; } = new UiSettings();
