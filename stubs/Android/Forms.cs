@@ -244,7 +244,7 @@ namespace Xamarin.Forms.Platform.Android
         static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
         readonly Context _context;
         readonly Application _application;
-        Page _shown;
+        Page _shown, _root;
 
         internal Platform(Context context, Application application)
         {
@@ -270,6 +270,10 @@ namespace Xamarin.Forms.Platform.Android
             if (renderer != null)
             {
                 Renderers.Add(element, renderer);
+                // as Forms' Android platform does when it sets a page's renderer: a page with one is platform-enabled, so its
+                // DisplayAlert/DisplayActionSheet are sent at once instead of waiting for a platform that never comes
+                if (element is Page)
+                    typeof(VisualElement).GetProperty(nameof(VisualElement.IsPlatformEnabled)).SetValue(element, true);
                 renderer.SetElement(element);
             }
             return renderer;
@@ -279,6 +283,11 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (_application.MainPage == null)
                 return;
+            // a new main page takes the whole window, the modal pages of the old one go with it (Android's Platform.SetPage)
+            if (_root != null && _application.MainPage != _root)
+                while (_application.MainPage.Navigation.ModalStack.Count > 0)
+                    _application.MainPage.Navigation.PopModalAsync(false);
+            _root = _application.MainPage;
             var page = CurrentPage;
             if (page != _shown)
             {
