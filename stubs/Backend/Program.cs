@@ -18,8 +18,10 @@ var api = app.MapGroup("/api/v1");
 
 #region identity
 
-api.MapGet("identity/login", () => Results.Content(Store.LoginPage(null), "text/html"));
-api.MapPost("identity/login", async (HttpRequest request) =>
+// the form lives at a login.do? address, one of those on which the app's login page hides its progress spinner
+api.MapGet("identity/login", (HttpRequest request) => Results.Redirect("login.do" + request.QueryString));
+api.MapGet("identity/login.do", () => Results.Content(Store.LoginPage(null), "text/html"));
+api.MapPost("identity/login.do", async (HttpRequest request) =>
 {
     var form = await request.ReadFormAsync();
     var user = store.CheckPassword(form["username"], form["password"]);
@@ -767,7 +769,7 @@ public class Store
         <!DOCTYPE html><html><head><meta name="viewport" content="width=device-width, initial-scale=1"><title>Sign in</title></head>
         <body style="font-family:sans-serif;max-width:24em;margin:2em auto">
         <h2>Sign in</h2>{{(error == null ? "" : $"<p style=\"color:#b00\">{error}</p>")}}
-        <form method="post" action="login">
+        <form method="post" action="login.do?type=thermoice-app">
         <p><label>E-mail<br><input name="username" type="email" autocomplete="username"></label></p>
         <p><label>Password<br><input name="password" type="password" autocomplete="current-password"></label></p>
         <p><button type="submit">Sign in</button></p>
