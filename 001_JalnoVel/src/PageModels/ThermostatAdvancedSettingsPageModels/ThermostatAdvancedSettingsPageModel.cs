@@ -1208,7 +1208,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
                         if (index != -2 || value == null) return;
                         decimal temperature = (decimal)value;
                         HotelSetpointMaxDelta = (float)temperature.ToDouble("0.0");
-                        DataService.CurrentThermostatConfigParameters.HotelSetpointMaxDelta = (float)UnitConversionHelper.Convert(temperature, CacheService.CurrentTemperatureUnitMeasure, TemperatureUnitMeasure.Celsius).ToDouble("0.0");
+                        DataService.CurrentThermostatConfigParameters.HotelSetpointMaxDelta = (float)UnitConversionHelper.ConvertInRange(temperature, CacheService.CurrentTemperatureUnitMeasure, TemperatureUnitMeasure.Celsius).ToDouble("0.0");
                     }
                 };
 
