@@ -467,7 +467,7 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
 
             RemoveInstallationCommand = new TKCommand(async () =>
             {
-                await RemoveInstallation(Installation);
+                await RemoveInstallation(Installation, checkIfAnotherSuperuserIsPresent: true);
             });
 
             RemoveAllThermostatButtonCommand = new TKCommand(() =>
