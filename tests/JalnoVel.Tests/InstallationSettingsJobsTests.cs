@@ -1,0 +1,216 @@
+// Jobs J26–J30 (issue 15): installation settings from the app's start (Home header → installation settings), through the
+// page model's commands as the page binds them, popups answered on PopupNavigation's stack, results checked in the app and
+// in the backend stand-in.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using JalnoVel.PageModels;
+using JalnoVel.PageModels.InstallationSettingsPageModels;
+using JalnoVel.Pages;
+using JalnoVel.Pages.InstallationSettingsPages;
+using JalnoVel.Pages.Popups;
+using JalnoVel.Resources;
+using Plugin.Geofence;
+using Xamarin.Forms;
+using Xamarin.Forms.GoogleMaps;
+using Xunit;
+
+namespace JalnoVel.Tests
+{
+    public class InstallationSettingsJobsTests
+    {
+        const string Soggiorno = "f4:0f:24:3a:c3:a0", Camera = "f4:0f:24:3a:c3:a1", OpenSpace = "f4:0f:24:3a:c3:b0";
+        const string Anna = "anna@example.test", Bruno = "bruno@example.test", Carla = "carla@example.test";
+
+        /// <summary>Home → the header's gear of the installation at that carousel position (admin) → its settings with the users loaded.</summary>
+        static InstallationSettingsPageModel OpenInstallationSettings(AppHarness h, int position = 0)
+        {
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && !Steps.HudShown));
+            var home = h.PageModel<HomePageModel>();
+            home.InstallationsCarouselPosition = position;
+            home.UserActionHeaderCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.CurrentPage is InstallationSettingsPage && !Steps.HudShown && h.PageModel<InstallationSettingsPageModel>().UserList.Count > 0));
+            return h.PageModel<InstallationSettingsPageModel>();
+        }
+
+        static string Role(AppHarness h, string mac, string user)
+        {
+            lock (h.Store) return (string)h.Store.Thermostat(mac)["roles"][user];
+        }
+
+        static void AddCarla(Store store)
+        {
+            var carla = store.Users[1].DeepClone().AsObject();
+            carla["id"] = 3;
+            carla["username"] = Carla;
+            carla["profile"]["firstName"] = "Carla";
+            carla["profile"]["email"] = Carla;
+            store.Users.Add(carla);
+        }
+
+        [Fact]
+        public void J26_AdminGrantsAdminToAnEndUserThenDeletesHim()
+        {
+            using var h = AppHarness.Start(user: Anna);
+            var settings = OpenInstallationSettings(h);
+            var bruno = settings.UserList.Single(u => u.Email == Bruno);
+            settings.UserCellTapCommand.Execute(bruno);
+            Steps.TapOption(h, AppLocalizations.installation_settings_page_settings_menu_grant_admin);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => Role(h, Camera, Bruno) == "superuser" && !Steps.HudShown));
+            Assert.Equal("superuser", Role(h, Soggiorno, Bruno));
+            bruno = settings.UserList.Single(u => u.Email == Bruno);
+            Assert.Equal(Models.Enum.UserRole.Administrator, bruno.RoleForInstallation(settings.Installation));
+            // an admin's picker offers revoke and delete
+            settings.UserCellTapCommand.Execute(bruno);
+            Steps.TapOption(h, string.Format(AppLocalizations.installation_settings_page_settings_menu_delete_user, bruno.FullName));
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => settings.UserList.All(u => u.Email != Bruno) && !Steps.HudShown));
+            Assert.Null(Role(h, Soggiorno, Bruno));
+            Assert.Null(Role(h, Camera, Bruno));
+        }
+
+        [Fact]
+        public void J27_InvitedUserGetsTheSelectedThermostat()
+        {
+            using var h = AppHarness.Start(user: Anna, seed: AddCarla);
+            var settings = OpenInstallationSettings(h);
+            settings.AddUserButtonCommand.Execute(null);
+            settings.NewUserEmailEntryText = Carla;
+            settings.AddUserThermostatCellTapCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == Camera));
+            Assert.True(settings.DonePageButtonIsEnabled);
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
+            Assert.Contains(settings.UserList, u => u.Name == Carla); // the new user is listed under the e-mail given
+            Assert.Equal("enduser", Role(h, Camera, Carla));
+            Assert.Null(Role(h, Soggiorno, Carla));
+        }
+
+        [Fact]
+        public void J27_DoneNeedsAValidEmailAndAThermostatOrAdminRoleAndAnUnknownEmailShowsCode666()
+        {
+            using var h = AppHarness.Start(user: Anna);
+            var settings = OpenInstallationSettings(h);
+            settings.AddUserButtonCommand.Execute(null);
+            foreach (var invalid in new[] { "nobody", "nobody@", "no body@example.test", "@example.test" })
+            {
+                settings.NewUserEmailEntryText = invalid;
+                Assert.False(settings.DonePageButtonIsEnabled, invalid);
+            }
+            settings.NewUserEmailEntryText = "nobody@example.test";
+            Assert.False(settings.DonePageButtonIsEnabled); // base role, no thermostat
+            settings.NewUserRoleSelected = 1;
+            Assert.True(settings.DonePageButtonIsEnabled); // an admin gets them all
+            settings.NewUserRoleSelected = 0;
+            settings.AddUserThermostatCellTapCommand.Execute(settings.AllThermostatsList.First());
+            Assert.True(settings.DonePageButtonIsEnabled);
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => h.Alerts.Count > 0));
+            Assert.Contains("666", h.Alerts.Single());
+            Assert.DoesNotContain(settings.UserList, u => u.Name == "nobody@example.test");
+        }
+
+        [Fact]
+        public void J28_RenamedInstallationIsSavedAndShownOnHome()
+        {
+            using var h = AppHarness.Start(user: Anna);
+            var settings = OpenInstallationSettings(h);
+            settings.EditInstallationNameCommand.Execute(null);
+            settings.InstallationNameEntryText = "Casa Bianchi";
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
+            lock (h.Store) Assert.Equal("Casa Bianchi", (string)h.Store.Installations.Single(i => (int)i["id"] == 1)["installationName"]);
+            settings.ClosePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && h.PageModel<HomePageModel>().HeaderBarTitleText == "Casa Bianchi"));
+        }
+
+        [Fact]
+        public void J29_NewLocationAndRadiusAreSavedAndTheMonitoredRegionIsRecreated()
+        {
+            using var h = AppHarness.Start(user: Anna);
+            var settings = OpenInstallationSettings(h);
+            CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200)); // this phone follows Soggiorno
+            settings.GeofencingCommand.Execute(null);
+            Steps.Scrolled(settings);
+            Assert.True(h.RunUntil(() => settings.GeofencingRadius == 200));
+            settings.LocationMapCameraPosition = new CameraPosition(new Position(45.07, 7.69), 15);
+            settings.GeofencingRadius = 300;
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
+            lock (h.Store)
+            {
+                var installation = h.Store.Installations.Single(i => (int)i["id"] == 1);
+                Assert.Equal(45.07, (double)installation["locationLat"], 5);
+                Assert.Equal(7.69, (double)installation["locationLong"], 5);
+                Assert.Equal(300, (int)installation["locationRadiusMeters"]);
+            }
+            Assert.True(h.RunUntil(() => CrossGeofence.Current.Regions.TryGetValue(Soggiorno, out var r) && r.Radius == 300));
+            var region = CrossGeofence.Current.Regions[Soggiorno];
+            Assert.Equal(45.07, region.Latitude, 5);
+            Assert.Equal(7.69, region.Longitude, 5);
+            Assert.False(CrossGeofence.Current.Regions.ContainsKey(Camera));
+        }
+
+        [Fact]
+        public void J29_RadiusStaysBetween100And3000Metres()
+        {
+            using var h = AppHarness.Start(user: Anna, seed: store => store.Installations.Single(i => (int)i["id"] == 1)["locationRadiusMeters"] = 50);
+            var settings = OpenInstallationSettings(h);
+            settings.GeofencingCommand.Execute(null);
+            Steps.Scrolled(settings);
+            Assert.True(h.RunUntil(() => settings.GeofencingRadius == 100));
+            var slider = AppHarness.Descendants(h.CurrentPage).OfType<Slider>().Single(s => s.Maximum == 3000);
+            Assert.Equal(100, slider.Minimum);
+        }
+
+        [Fact]
+        public void J30_EndUserLeavesAnInstallationFromHomeAfterConfirm()
+        {
+            // anna is an end user of "Ufficio" (the second installation): its header action removes it
+            using var h = AppHarness.Start(user: Anna);
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && !Steps.HudShown));
+            var home = h.PageModel<HomePageModel>();
+            home.InstallationsCarouselPosition = 1;
+            Assert.False(home.Installations[1].CurrentUserIsAdministrator);
+            home.UserActionHeaderCommand.Execute(null);
+            Steps.AssertPopup(h, string.Format(AppLocalizations.installation_settings_page_remove_installation_message, "Ufficio"), answer: true);
+            Assert.True(h.RunUntil(() => Steps.Data.Installations.All(i => i.Name != "Ufficio") && !Steps.HudShown));
+            Assert.Null(Role(h, OpenSpace, Anna));
+            Assert.Equal("superuser", Role(h, OpenSpace, Bruno));
+        }
+
+        [Fact]
+        public void J30_AdminLeavingWarnsWhenOtherUsersWouldHaveNoSuperuser()
+        {
+            // "Casa Rossi": anna is its only admin and bruno an end user → warning, nothing removed
+            using (var h = AppHarness.Start(user: Anna))
+            {
+                var settings = OpenInstallationSettings(h);
+                settings.RemoveInstallationCommand.Execute(null);
+                Steps.AssertPopup(h, AppLocalizations.installation_settings_page_remove_installation_no_superuser_but_users_warning_message);
+                Assert.Equal("superuser", Role(h, Soggiorno, Anna));
+                Assert.IsType<InstallationSettingsPage>(h.CurrentPage);
+            }
+            // with bruno admin too, anna may leave: confirm, removed, settings closed
+            using (var h = AppHarness.Start(user: Anna, seed: store =>
+                   { foreach (var mac in new[] { Soggiorno, Camera }) store.Thermostat(mac)["roles"][Bruno] = "superuser"; }))
+            {
+                var settings = OpenInstallationSettings(h);
+                settings.RemoveInstallationCommand.Execute(null);
+                Steps.AssertPopup(h, string.Format(AppLocalizations.installation_settings_page_remove_installation_message, "Casa Rossi"), answer: true);
+                Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && !Steps.HudShown));
+                Assert.Null(Role(h, Soggiorno, Anna));
+                Assert.Equal("superuser", Role(h, Soggiorno, Bruno));
+                Assert.DoesNotContain(Steps.Data.Installations, i => i.Name == "Casa Rossi");
+            }
+        }
+    }
+}
