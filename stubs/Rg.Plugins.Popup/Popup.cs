@@ -12,14 +12,20 @@ namespace Rg.Plugins.Popup
         {
         }
 
-        // Back closes the top popup unless its OnBackButtonPressed returns true; with no popup the given handler runs.
+        // Back closes the top popup unless its OnBackButtonPressed returns true (or has closed it); with no popup the given handler runs.
         public static bool SendBackPressed(Action backPressedHandler = null)
         {
             var stack = PopupNavigation.Instance.PopupStack;
             if (stack.Count > 0)
             {
-                if (!stack.Last().SendBackButtonPressed())
-                    Device.BeginInvokeOnMainThread(async () => await PopupNavigation.Instance.PopAsync());
+                var page = stack.Last();
+                // a page its own back handler already removed is not removed again (the real stack joins the running removal)
+                if (!page.SendBackButtonPressed())
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        if (PopupNavigation.Instance.PopupStack.Contains(page))
+                            await PopupNavigation.Instance.RemovePageAsync(page);
+                    });
                 return true;
             }
             backPressedHandler?.Invoke();
