@@ -155,7 +155,8 @@ namespace JalnoVel.Tests
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Camera, 45.4642, 9.19, 200));
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(OpenSpace, 40.0, 10.0, 50));
-            using var h = Home(phoneOn: new[] { Soggiorno, OpenSpace });
+            // geofencing is on for Camera: only this phone's absence from its list can stop its region
+            using var h = Home(store => store.Thermostat(Camera)["serverConfig"]["GeofencingEnable"] = true, Soggiorno, OpenSpace);
             var regions = CrossGeofence.Current;
             Assert.True(h.RunUntil(() => !regions.Regions.ContainsKey(Camera) && regions.Regions.TryGetValue(OpenSpace, out var r) && r.Latitude == 43.6158));
             Assert.True(regions.Regions.ContainsKey(Soggiorno));
