@@ -111,8 +111,8 @@ namespace JalnoVel.Tests
             settings.DonePageButtonCommand.Execute(null);
             Assert.True(h.RunUntil(() => h.TopPopup is Popup));
             h.AnswerPopup(true);
-            Assert.True(h.RunUntil(() => h.Alerts.Count > 0));
-            Assert.Contains("666", h.Alerts.Single());
+            // the app retries a refused request three times (2 + 4 + 8 s) before it shows the error
+            Assert.True(h.RunUntil(() => h.Alerts.Any(a => a.Contains("666")), System.TimeSpan.FromSeconds(30)), string.Join(";", h.Alerts));
             Assert.DoesNotContain(settings.UserList, u => u.Name == "nobody@example.test");
         }
 
