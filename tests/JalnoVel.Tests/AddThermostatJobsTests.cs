@@ -79,7 +79,7 @@ namespace JalnoVel.Tests
             var model = OpenDiscovery(h);
             var discovered = FreshIOC.Container.Resolve<IDiscoveryService>().DiscoveredThermostats;
             // the listener is up once the first broadcast is planned; a reply with too few fields is ignored
-            Reply(h, "GWTHERMOICE2\t1\tAA:00:00:00:00:01\tShort");
+            Reply(h, "GWTHERMOICE2\t1\tAA:00:00:00:00:09\tShort");
             Reply(h, "GWTHERMOICE2\t1\tAA:00:00:00:00:01\tNuovo 1\tNEW1");
             Assert.True(h.RunUntil(() => discovered.Count == 1));
             // the same MAC again replaces the first reply
@@ -91,6 +91,7 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => model.ThermostatsAlreadyAssociated.Count == 1 && model.NotAllowedLabelText != "" && model.ThermostatsAdd.Count == 2));
             Assert.Equal(new[] { "Nascosto", "Nuovo A" }, model.ThermostatsAdd.Select(t => t.Name).OrderBy(n => n));
             Assert.Single(discovered, t => t.MacAddress == "AA:00:00:00:00:01");
+            Assert.DoesNotContain(discovered, t => t.MacAddress == "AA:00:00:00:00:09");
             Assert.Equal("TI2-0011", model.ThermostatsAlreadyAssociated[0].DeviceIdentifier);
             Assert.True(model.ThermostatInInstallationsLabelIsVisible);
             Assert.Equal(string.Format(AppLocalizations.discovery_page_thermostats_not_allowed_multiple, 2), model.NotAllowedLabelText);
