@@ -639,6 +639,7 @@ public class Store
     public IResult Change(JsonObject t, Func<IResult> change)
     {
         var before = t["channels"].DeepClone().AsObject();
+        var connected = (bool)t["stateInfo"]["isConnected"];
         var result = change();
         var ice = t["channels"]["ThermoICE"];
         var temperature = (float)t["channels"]["TemperatureSensor"]["Temperature"];
@@ -654,9 +655,11 @@ public class Store
         foreach (var channel in t["channels"].AsObject())
             foreach (var p in channel.Value.AsObject())
                 if (!JsonNode.DeepEquals(p.Value, before[channel.Key]?[p.Key])) lines.Add((channel.Key, RtLine(channel.Key, p.Key, p.Value)));
+        // the device's connection goes to every subscriber, as on connecting
+        if ((bool)t["stateInfo"]["isConnected"] != connected) lines.Add(("$DEVICE", RtLine("$DEVICE", "IsConnected", !connected)));
         var mac = (string)t["macAddress"];
         foreach (var s in _subscribers.Where(s => string.Equals(s.Mac, mac, StringComparison.OrdinalIgnoreCase)).ToList())
-            foreach (var l in lines.Where(l => s.Channels.Contains(l.channel)))
+            foreach (var l in lines.Where(l => l.channel == "$DEVICE" || s.Channels.Contains(l.channel)))
                 _ = s.Send(l.line);
         return result;
     }
