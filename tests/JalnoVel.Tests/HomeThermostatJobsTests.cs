@@ -273,8 +273,8 @@ namespace JalnoVel.Tests
             double.Parse(Channel(h, mac, property), System.Globalization.CultureInfo.InvariantCulture);
 
         /// <summary>Taps a mode on the shown thermostat's mode selector: the page model's command with the selector's parameters.
-        /// (The stand-in carousel builds the display cells before the page binds the commands into its template, so the selector's
-        /// own command stays null there; on Android the pager builds them later.)</summary>
+        /// (The stand-in carousel builds the display cells before the page binds the commands into its template, so the cells'
+        /// own commands stay null there; on Android the pager builds them later.)</summary>
         static void TapMode(AppHarness h, ThermoIceMode mode)
         {
             var page = h.PageModel<ThermostatPageModel>();
@@ -287,7 +287,7 @@ namespace JalnoVel.Tests
 
         static TemperaturePopupPicker OpenSetpointPicker(AppHarness h, Thermostat thermostat)
         {
-            h.PageModel<ThermostatPageModel>().ThermostatGaugeSetpointTapCommand.Execute(thermostat);
+            h.PageModel<ThermostatPageModel>().ThermostatGaugeSetpointTapCommand.Execute(thermostat);   // as a tap on the gauge's setpoint
             Assert.True(h.RunUntil(() => h.TopPopup is TemperaturePopupPicker));
             return (TemperaturePopupPicker)h.TopPopup;
         }
