@@ -10,20 +10,18 @@ namespace AndroidX.Core.App
     public static class NotificationCompat
     {
         public const int BadgeIconNone = 0;
-        public const int BadgeIconSmall = 1;
 
         public class Builder : Java.Lang.Object
         {
             readonly Notification _n = new Notification();
             public Builder(Context context, string channelId) { _n.ChannelId = channelId; }
-            public int BadgeIconType { get; private set; } = BadgeIconSmall;
-            public Builder SetContentIntent(PendingIntent intent) { _n.ContentIntent = intent; return this; }
-            public Builder SetSmallIcon(int icon) { _n.SmallIcon = icon; return this; }
-            public Builder SetAutoCancel(bool autoCancel) { _n.AutoCancel = autoCancel; return this; }
-            public Builder SetTicker(string tickerText) { _n.Ticker = tickerText; return this; }
+            public Builder SetContentIntent(PendingIntent intent) => this;
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetTicker(string tickerText) => this;
             public Builder SetContentTitle(string title) { _n.Title = title; return this; }
             public Builder SetContentText(string text) { _n.Text = text; return this; }
-            public Builder SetBadgeIconType(int icon) { BadgeIconType = icon; return this; }
+            public Builder SetBadgeIconType(int icon) => this;
             public Notification Build() => _n;
         }
     }
@@ -54,12 +52,8 @@ namespace AndroidX.Fragment.App
 {
     public class FragmentTransaction : Java.Lang.Object
     {
-        public int Enter { get; private set; }
-        public int Exit { get; private set; }
-        public int PopEnter { get; private set; }
-        public int PopExit { get; private set; }
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) { Enter = enter; Exit = exit; return this; }
-        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) { Enter = enter; Exit = exit; PopEnter = popEnter; PopExit = popExit; return this; }
+        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
+        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
     }
 
     public class FragmentActivity : Activity { }

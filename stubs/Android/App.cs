@@ -89,9 +89,6 @@ namespace Android.App
         public Content.PM.ScreenOrientation RequestedOrientation { get; set; } = Content.PM.ScreenOrientation.Unspecified;
         public bool IsFinishing { get; private set; }
 
-        /// <summary>The content views, in the order they were added.</summary>
-        public List<Views.View> ContentViews { get; } = new List<Views.View>();
-
         protected virtual void OnCreate(Bundle savedInstanceState) => Each(c => c.OnActivityCreated(this, savedInstanceState));
         protected virtual void OnStart() => Each(c => c.OnActivityStarted(this));
         protected virtual void OnResume() => Each(c => c.OnActivityResumed(this));
@@ -102,7 +99,7 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Content.PM.Permission[] grantResults) { }
         public virtual void Finish() => IsFinishing = true;
 
-        public virtual void AddContentView(Views.View view, Views.ViewGroup.LayoutParams @params) { view.LayoutParameters = @params; ContentViews.Add(view); }
+        public virtual void AddContentView(Views.View view, Views.ViewGroup.LayoutParams @params) => view.LayoutParameters = @params;
 
         void Each(Action<Application.IActivityLifecycleCallbacks> call)
         {
@@ -156,29 +153,19 @@ namespace Android.App
     public class Notification : Java.Lang.Object
     {
         public string ChannelId { get; internal set; }
-        public string Ticker { get; internal set; }
         public string Title { get; internal set; }
         public string Text { get; internal set; }
-        public int SmallIcon { get; internal set; }
-        public bool AutoCancel { get; internal set; }
-        public PendingIntent ContentIntent { get; internal set; }
-        public IDictionary<string, object> Extras { get; } = new Dictionary<string, object>();
     }
 
     public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4 }
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; }
         public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
-        public bool Lights { get; private set; }
-        public bool Vibration { get; private set; }
-        public bool ShowBadge { get; private set; } = true;
-        public void EnableLights(bool lights) => Lights = lights;
-        public void EnableVibration(bool vibration) => Vibration = vibration;
-        public void SetShowBadge(bool showBadge) => ShowBadge = showBadge;
+        public void EnableLights(bool lights) { }
+        public void EnableVibration(bool vibration) { }
+        public void SetShowBadge(bool showBadge) { }
     }
 
     /// <summary>A notification the manager shows: its tag, id and content.</summary>
@@ -217,12 +204,7 @@ namespace Android.App
 
     public sealed class PendingIntent : Java.Lang.Object
     {
-        PendingIntent(Context context, int requestCode, Intent intent, PendingIntentFlags flags) { Context = context; RequestCode = requestCode; Intent = intent; Flags = flags; }
-        public Context Context { get; }
-        public int RequestCode { get; }
-        public Intent Intent { get; }
-        public PendingIntentFlags Flags { get; }
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, requestCode, intent, flags);
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent();
     }
 
     /// <summary>

@@ -144,8 +144,7 @@ namespace Android.Content.Res
 
         public class Theme : Java.Lang.Object
         {
-            public List<int> AppliedStyles { get; } = new List<int>();
-            public void ApplyStyle(int resId, bool force) => AppliedStyles.Add(resId);
+            public void ApplyStyle(int resId, bool force) { }
         }
 
         readonly Dictionary<string, string> _strings;

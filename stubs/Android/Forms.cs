@@ -133,9 +133,7 @@ namespace Xamarin.Forms
 
             public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
-            /// <summary>The URIs the app asked the system to open (Device.OpenUri / Launcher).</summary>
-            public static List<Uri> OpenedUris { get; } = new List<Uri>();
-            public void OpenUriAction(Uri uri) => OpenedUris.Add(uri);
+            public void OpenUriAction(Uri uri) { }
 
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {
@@ -553,9 +551,6 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
     {
         public NavigationPageRenderer(Context context) : base(context) { }
 
-        /// <summary>The transactions run so far, newest last.</summary>
-        public List<AFragmentTransaction> Transactions { get; } = new List<AFragmentTransaction>();
-
         protected override void OnElementChanged(ElementChangedEventArgs<NavigationPage> e)
         {
             if (e.OldElement != null)
@@ -576,12 +571,7 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         void OnPushed(object sender, NavigationEventArgs e) => Run(true);
         void OnPopped(object sender, NavigationEventArgs e) => Run(false);
 
-        void Run(bool isPush)
-        {
-            var transaction = new AFragmentTransaction();
-            SetupPageTransition(transaction, isPush);
-            Transactions.Add(transaction);
-        }
+        void Run(bool isPush) => SetupPageTransition(new AFragmentTransaction(), isPush);
 
         protected virtual void SetupPageTransition(AFragmentTransaction transaction, bool isPush) { }
     }

@@ -93,8 +93,7 @@ namespace Android.Graphics.Drawables
     /// <summary>An image drawable of the app's resources.</summary>
     public class BitmapDrawable : Drawable
     {
-        public BitmapDrawable(int resourceId) { ResourceId = resourceId; }
-        public int ResourceId { get; }
+        public BitmapDrawable(int resourceId) { }
         public override int IntrinsicWidth => 48;
         public override int IntrinsicHeight => 48;
     }
@@ -118,9 +117,7 @@ namespace Android.Graphics.Drawables
 
     public class LayerDrawable : Drawable
     {
-        public LayerDrawable(Drawable[] layers) { Layers = layers; Insets = new Rect[layers.Length]; }
-        public Drawable[] Layers { get; }
-        public Rect[] Insets { get; }
-        public void SetLayerInset(int index, int l, int t, int r, int b) => Insets[index] = new Rect(l, t, r, b);
+        public LayerDrawable(Drawable[] layers) { }
+        public void SetLayerInset(int index, int l, int t, int r, int b) { }
     }
 }

@@ -122,12 +122,11 @@ namespace Com.Telerik.Widget.Chart.Visualization.CartesianChart
         public int MajorLinesVisibility { get; set; }
         public int MajorXLinesRenderMode { get; set; }
         public int MajorYLinesRenderMode { get; set; }
-        public float[] MajorYLineDashArray { get; private set; }
         public int LineColor { get; set; }
         public float LineThickness { get; set; }
         public int VerticalLineColor { get; set; }
         public float VerticalLineThickness { get; set; }
-        public void SetMajorYLineDashArray(float[] dashArray) => MajorYLineDashArray = dashArray;
+        public void SetMajorYLineDashArray(float[] dashArray) { }
     }
 
     /// <summary>A Java list as the chart exposes it: Get(i) is null past the end.</summary>

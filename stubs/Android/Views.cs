@@ -100,9 +100,6 @@ namespace Android.Views
 
         public int ChildCount => _children.Count;
         public DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
-        public bool ClipToPadding { get; private set; } = true;
-        public bool ClipChildren { get; private set; } = true;
-        public bool DisallowInterceptTouchEvent { get; private set; }
 
         public virtual void AddView(View child)
         {
@@ -114,9 +111,9 @@ namespace Android.Views
 
         public virtual void RemoveView(View child) { _children.Remove(child); child.Parent = null; }
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
-        public void SetClipToPadding(bool clipToPadding) => ClipToPadding = clipToPadding;
-        public void SetClipChildren(bool clipChildren) => ClipChildren = clipChildren;
-        public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { DisallowInterceptTouchEvent = disallowIntercept; (Parent as IViewParent)?.RequestDisallowInterceptTouchEvent(disallowIntercept); }
+        public void SetClipToPadding(bool clipToPadding) { }
+        public void SetClipChildren(bool clipChildren) { }
+        public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => (Parent as IViewParent)?.RequestDisallowInterceptTouchEvent(disallowIntercept);
         protected virtual void DispatchDraw(Canvas canvas) { }
 
         internal override View Find(int id) => base.Find(id) ?? _children.Select(c => c.Find(id)).FirstOrDefault(v => v != null);
@@ -127,9 +124,6 @@ namespace Android.Views
             foreach (var c in _children.ToList())
                 c.DispatchAttachedToWindow();
         }
-
-        /// <summary>Draws the children on a canvas (there are no pixels: this runs the draw callbacks).</summary>
-        public void Draw(Canvas canvas) => DispatchDraw(canvas);
     }
 
     public class Window : Java.Lang.Object

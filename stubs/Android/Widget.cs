@@ -25,8 +25,7 @@ namespace Android.Widget
         public new class LayoutParams : ViewGroup.LayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public List<LayoutRules> Rules { get; } = new List<LayoutRules>();
-            public void AddRule(LayoutRules verb) => Rules.Add(verb);
+            public void AddRule(LayoutRules verb) { }
         }
 
         public RelativeLayout(Context context) : base(context) { }
@@ -45,8 +44,7 @@ namespace Android.Widget
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
-        public int ImageResource { get; private set; }
-        public void SetImageResource(int resId) => ImageResource = resId;
+        public void SetImageResource(int resId) { }
     }
 
     public class TextView : View
@@ -71,25 +69,21 @@ namespace Android.Widget
 
         public Typeface Typeface { get; set; }
         public TypefaceStyle TypefaceStyle { get; private set; }
-        public Color CurrentTextColor { get; private set; }
         public float TextSize { get; private set; }
         public ITransformationMethod TransformationMethod { get; set; }
         public int CompoundDrawablePadding { get; set; }
         public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; } = InputTypes.ClassText;
-        public int TextCursorDrawable { get; private set; }
         public string Hint { get => HintFormatted?.ToString(); set => HintFormatted = value == null ? null : new Java.Lang.String(value); }
         public Java.Lang.ICharSequence HintFormatted { get; set; }
-        public Color CurrentHintTextColor { get; private set; }
         public Drawable[] CompoundDrawables { get; private set; } = new Drawable[4];
 
         public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
-        public void SetTextColor(Color color) => CurrentTextColor = color;
+        public void SetTextColor(Color color) { }
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
-        public void SetTextCursorDrawable(int drawable) => TextCursorDrawable = drawable;
+        public void SetTextCursorDrawable(int drawable) { }
         public void SetFilters(IInputFilter[] filters) => _filters = filters ?? new IInputFilter[0];
-        public IInputFilter[] GetFilters() => _filters;
-        public void SetHintTextColor(Color color) => CurrentHintTextColor = color;
+        public void SetHintTextColor(Color color) { }
 
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
         {
@@ -126,7 +120,6 @@ namespace Android.Widget
         }
 
         int _value, _min, _max;
-        string[] _displayed;
 
         public NumberPicker(Context context, IAttributeSet attrs) : base(context)
         {
@@ -140,13 +133,11 @@ namespace Android.Widget
         public int MinValue { get => _min; set { _min = value; Value = _value; } }
         public int MaxValue { get => _max; set { _max = value; Value = _value; } }
         public bool WrapSelectorWheel { get; set; }
-        public string[] GetDisplayedValues() => _displayed;
 
         public void SetDisplayedValues(string[] displayedValues)
         {
             if (displayedValues != null && displayedValues.Length < _max - _min + 1)
                 throw new Java.Lang.Throwable("The length of the displayed values array must be >= " + (_max - _min + 1));
-            _displayed = displayedValues;
         }
 
         /// <summary>Turns the wheel to a value as the user would (stand-in for the touch scroll).</summary>

@@ -107,8 +107,6 @@ namespace Plugin.PushNotification
                 .SetContentText(Value(data, "body") ?? (NotificationContentTextKey == null ? null : Value(data, NotificationContentTextKey)))
                 .SetAutoCancel(true)
                 .Build();
-            foreach (var entry in data)
-                notification.Extras[entry.Key] = entry.Value;
             manager?.Notify(Value(data, "tag"), data.TryGetValue("id", out var id) && int.TryParse(id?.ToString(), out var n) ? n : 0, notification);
         }
 
