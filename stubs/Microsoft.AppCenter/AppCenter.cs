@@ -1,4 +1,4 @@
-// Stands in for Microsoft.AppCenter (+ Analytics, Crashes): sends nothing; it records the start call and the errors tracked.
+// Stands in for Microsoft.AppCenter (+ Analytics, Crashes): sends nothing and keeps nothing.
 using System;
 using System.Collections.Generic;
 
@@ -6,14 +6,7 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static string AppSecret { get; private set; }
-        public static Type[] Services { get; private set; } = new Type[0];
-
-        public static void Start(string appSecret, params Type[] services)
-        {
-            AppSecret = appSecret;
-            Services = services;
-        }
+        public static void Start(string appSecret, params Type[] services) { }
     }
 }
 
@@ -26,16 +19,6 @@ namespace Microsoft.AppCenter.Crashes
 {
     public static class Crashes
     {
-        static readonly List<(Exception Error, IDictionary<string, string> Properties)> _errors = new List<(Exception, IDictionary<string, string>)>();
-
-        public static IReadOnlyList<(Exception Error, IDictionary<string, string> Properties)> TrackedErrors
-        {
-            get { lock (_errors) return _errors.ToArray(); }
-        }
-
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
-        {
-            lock (_errors) _errors.Add((exception, properties));
-        }
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null) { }
     }
 }
