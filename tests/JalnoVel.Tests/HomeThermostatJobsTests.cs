@@ -97,7 +97,9 @@ namespace JalnoVel.Tests
             Assert.Equal(ThermoIceMode.Economy, soggiorno.Mode);
             h.AnswerPopup(false);
             TapMode(h, ThermoIceMode.Precomfort);
-            Assert.True(h.RunUntil(() => Channel(h, Soggiorno, "HvacCurrentMode") == "Precomfort"));
+            // the server's new state back on the websocket (the precomfort setpoint), before the next tap
+            Assert.True(h.RunUntil(() => Channel(h, Soggiorno, "HvacCurrentMode") == "Precomfort" && soggiorno.Setpoint == 19));
+            h.Pump(TimeSpan.FromMilliseconds(300));
             // the server refuses the next command: the mode goes back to the last valid one, with the popup
             lock (h.Store) h.Store.Thermostat(Soggiorno)["roles"].AsObject().Remove(Anna);
             TapMode(h, ThermoIceMode.Off);
