@@ -106,13 +106,9 @@ namespace Android.Graphics.Drawables
 
     public class GradientDrawable : Drawable
     {
-        public int Color { get; private set; }
-        public int StrokeWidth { get; private set; }
-        public int StrokeColor { get; private set; }
-        public float CornerRadius { get; private set; }
-        public void SetColor(int argb) => Color = argb;
-        public void SetStroke(int width, int color) { StrokeWidth = width; StrokeColor = color; }
-        public void SetCornerRadius(float radius) => CornerRadius = radius;
+        public void SetColor(int argb) { }
+        public void SetStroke(int width, int color) { }
+        public void SetCornerRadius(float radius) { }
     }
 
     public class LayerDrawable : Drawable

@@ -24,15 +24,10 @@ namespace Android.Net
         /// <summary>The device's Wi-Fi network while it is on one, else null.</summary>
         public Network ActiveNetwork => Wifi.WifiManager.ConnectedSsid == null ? null : new Network(Wifi.WifiManager.ConnectedSsid);
 
-        public Network BoundNetworkForProcess { get; private set; }
-
         /// <summary>Binds the process to the network (null unbinds); false when the device is no longer on it.</summary>
         public bool BindProcessToNetwork(Network network)
         {
-            if (network != null && network.Ssid != Wifi.WifiManager.ConnectedSsid)
-                return false;
-            BoundNetworkForProcess = network;
-            return true;
+            return network == null || network.Ssid == Wifi.WifiManager.ConnectedSsid;
         }
     }
 }
