@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Graphics and Android.Graphics.Drawables: colours, typefaces, paints, paths and
-// the drawables 002 builds. There are no pixels: the objects keep what they were given.
+// the drawables 002 builds. There are no pixels: nothing is drawn.
 using System;
 using System.Collections.Generic;
 
