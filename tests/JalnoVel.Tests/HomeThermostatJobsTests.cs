@@ -190,7 +190,7 @@ namespace JalnoVel.Tests
             analytics.TelemetryAggregationSelectedItem = TelemetryAggregationType.Weekly;
             Assert.True(h.RunUntil(() => Filled(analytics, 7)));
             foreach (var term in new[] { "Temperature", "Humidity", "Ignitions" })
-                Assert.Contains(h.Requests, u => u.AbsolutePath.EndsWith("/telemetry/" + term) && u.Query.Contains("aggregation=Weekly"));
+                lock (h.Requests) Assert.Contains(h.Requests, u => u.AbsolutePath.EndsWith("/telemetry/" + term) && u.Query.Contains("aggregation=Weekly"));
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace JalnoVel.Tests
             // the login page shown in the web view is the stand-in's, fetched from the file's ms.oauth.endpoint
             // (through its login.do? address, where the progress spinner leaves the form visible)
             Assert.True(h.RunUntil(() => LoginWebView(h)?.Html?.Contains("<form") == true && h.TopPopup == null));
-            Assert.Contains(h.Requests, uri => uri.ToString() == api + "identity/login?type=thermoice-app");
+            lock (h.Requests) Assert.Contains(h.Requests, uri => uri.ToString() == api + "identity/login?type=thermoice-app");
             Assert.Equal(api + "identity/login.do?type=thermoice-app", LoginWebView(h).Url);
             Assert.Equal(api, ServerParamsHelper.BackendApiUrl(ServerParamsHelper.ServerEnvironment.Production));
             Assert.Equal("ws://" + api.Substring("http://".Length), ServerParamsHelper.WebSocketApiUrl(ServerParamsHelper.ServerEnvironment.Production));
