@@ -1,4 +1,4 @@
-// Stands in for Plugin.PushNotification (Android): the manager's settings and categories, the token and the
+// Stands in for Plugin.PushNotification (Android): the manager's settings, the token and the
 // received/opened events. There is no Firebase: the stand-in device hands a push's data to RegisterData, a new token
 // to RegisterToken and a tap on a notification to RegisterAction. A received push that is not "silent" is posted
 // with the NotificationManager under its "tag" and "id", titled by "title", with "body" (or the content-text key).
@@ -67,7 +67,6 @@ namespace Plugin.PushNotification
         public static string DefaultNotificationChannelName { get; set; } = "General";
         public static string NotificationContentTextKey { get; set; }
         public static int IconResource { get; set; }
-        public static NotificationUserCategory[] Categories { get; private set; } = new NotificationUserCategory[0];
 
         static Context _context;
 
@@ -79,7 +78,6 @@ namespace Plugin.PushNotification
         public static void Initialize(Context context, NotificationUserCategory[] notificationCategories, bool resetToken, bool createDefaultNotificationChannel = true, bool autoRegistration = true)
         {
             _context = context;
-            Categories = notificationCategories ?? new NotificationUserCategory[0];
             if (resetToken)
                 Instance.Token = null;
             if (createDefaultNotificationChannel && (int)Android.OS.Build.VERSION.SdkInt >= 26)
