@@ -74,11 +74,7 @@ namespace Xamarin.Forms.GoogleMaps
 
     public sealed class MapStyle
     {
-        MapStyle(string json) { JsonStyle = json; }
-
-        public string JsonStyle { get; }
-
-        public static MapStyle FromJson(string json) => new MapStyle(json);
+        public static MapStyle FromJson(string json) => new MapStyle();
     }
 
     public sealed class UiSettings
