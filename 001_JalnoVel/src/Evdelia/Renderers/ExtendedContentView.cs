@@ -63,16 +63,26 @@ namespace Evdelia.Renderers
 
             if (propertyName == CommandProperty.PropertyName && Command != null && _tapGestureRecognizer == null)
             {
-                _tapGestureRecognizer = new TapGestureRecognizer();
-                _tapGestureRecognizer.Tapped += (sender, args) =>
-                {
-                    if (Command != null && Command.CanExecute(null))
-                    {
-                        Command.Execute(null);
-                    }
-                };
+                _tapGestureRecognizer = TapCommandRecognizer(() => Command);
                 GestureRecognizers.Add(_tapGestureRecognizer);
             }
+        }
+
+        /// <summary>
+        /// A tap recognizer that runs the command the getter returns at tap time.
+        /// </summary>
+        internal static TapGestureRecognizer TapCommandRecognizer(System.Func<ICommand> command)
+        {
+            var tapGestureRecognizer = new TapGestureRecognizer();
+            tapGestureRecognizer.Tapped += (sender, args) =>
+            {
+                var currentCommand = command();
+                if (currentCommand != null && currentCommand.CanExecute(null))
+                {
+                    currentCommand.Execute(null);
+                }
+            };
+            return tapGestureRecognizer;
         }
     }
 }

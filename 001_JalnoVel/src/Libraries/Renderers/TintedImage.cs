@@ -35,14 +35,7 @@ namespace JalnoVel.Libraries.Renderers
 
             if (propertyName == CommandProperty.PropertyName && Command != null && _tapGestureRecognizer == null)
             {
-                _tapGestureRecognizer = new TapGestureRecognizer();
-                _tapGestureRecognizer.Tapped += (sender, args) =>
-                {
-                    if (Command != null && Command.CanExecute(null))
-                    {
-                        Command.Execute(null);
-                    }
-                };
+                _tapGestureRecognizer = Evdelia.Renderers.ExtendedContentView.TapCommandRecognizer(() => Command);
                 GestureRecognizers.Add(_tapGestureRecognizer);
             }
         }
