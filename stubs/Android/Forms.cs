@@ -230,7 +230,8 @@ namespace Xamarin.Forms.Platform.Android
 
         public override void OnBackPressed()
         {
-            if (_application?.MainPage?.SendBackButtonPressed() == true)
+            // as Forms' Android platform: the back press goes to the top modal page when there is one, else to the main page
+            if ((_application?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? _application?.MainPage)?.SendBackButtonPressed() == true)
                 return;
             base.OnBackPressed();
         }

@@ -258,7 +258,9 @@ namespace JalnoVel.Tests
             Tap(h, AppLocalizations.main_menu_usage_statistics);
             Assert.True(h.RunUntil(() => h.CurrentPage is AnalyticsPage));
             Assert.Equal(ScreenOrientation.Landscape, h.Activity.RequestedOrientation);
-            h.PageModel<AnalyticsPageModel>().CloseButtonCommand.Execute(null);
+            // no close button on Android: back closes the modal statistics page (once its loading popup is gone)
+            Assert.True(h.RunUntil(() => h.TopPopup == null));
+            h.Activity.OnBackPressed();
             Assert.True(h.RunUntil(() => h.CurrentPage is ThermostatPage));
             Assert.Equal(ScreenOrientation.Portrait, h.Activity.RequestedOrientation);
 
@@ -270,6 +272,18 @@ namespace JalnoVel.Tests
             Assert.IsType<ThermostatPage>(h.CurrentPage);
             h.Activity.OnBackPressed();
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+        }
+
+        [Fact]
+        public void AndroidHead_BackOnThermostatSettingsAsksToSaveTheChange()
+        {
+            using var h = Home();
+            var settings = Steps.OpenSettings(h, Soggiorno);
+            settings.SettingsCellTapCommand.Execute(SettingType.HEAT_COMFORT);
+            Steps.PickTemperature(h, 22.5m);
+            Steps.CloseAndAnswer(h, new Command(h.Activity.OnBackPressed), true);
+            Assert.True(h.RunUntil(() => h.CurrentPage is ThermostatPage));
+            Assert.Equal(22.5f, Steps.Channel(h, Soggiorno, "HeatSetpointCom"));
         }
 
         static void Tap(AppHarness h, string text)
