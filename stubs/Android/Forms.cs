@@ -4,7 +4,8 @@
 // animation ticker; Device.Info; ISystemResourcesProvider) and registers every [assembly: ExportRenderer].
 // LoadApplication makes the app current, sends its start, and from then on, after each batch of main-thread work,
 // the Platform sends Appearing/Disappearing when the shown page changes and gives every element of the shown pages
-// the renderer registered for it (created with the activity, handed its element), so renderers run as on a device.
+// and of the shown popups (Rg.Plugins.Popup's stack) the renderer registered for it (created with the activity, handed
+// its element), so renderers run as on a device.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,6 +21,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
@@ -237,7 +239,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>Shows the app's pages: tracks the shown page and keeps a renderer for each element of the shown pages.</summary>
+    /// <summary>Shows the app's pages: tracks the shown page and keeps a renderer for each element of the shown pages and popups.</summary>
     public class Platform : IDisposable
     {
         static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
@@ -298,6 +300,8 @@ namespace Xamarin.Forms.Platform.Android
             }
             var roots = new List<Page> { _application.MainPage };
             roots.AddRange(_application.MainPage.Navigation.ModalStack);
+            // the popup plugin puts each shown popup's renderer over the window (its elements get theirs as a page's do)
+            roots.AddRange(PopupNavigation.Instance.PopupStack);
             foreach (var root in roots)
             {
                 // the window lays each root page out over the whole screen, as Android does

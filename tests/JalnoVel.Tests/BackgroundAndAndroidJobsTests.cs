@@ -11,6 +11,7 @@ using Android.Locations;
 using FreshMvvm;
 using Evdelia.Renderers;
 using JalnoVel.CustomViews;
+using JalnoVel.CustomViews.Pickers;
 using JalnoVel.Droid.Receivers;
 using JalnoVel.Droid.Services;
 using JalnoVel.Models.Enum;
@@ -28,6 +29,7 @@ using JalnoVel.Services.DataService;
 using JalnoVel.Services.LocationService;
 using Plugin.Geofence;
 using Plugin.PushNotification;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -308,15 +310,16 @@ namespace JalnoVel.Tests
             (typeof(JalnoVel.Libraries.Renderers.ExtendedDatePicker), typeof(Evdelia.Droid.Renderers.ExtendedDatePickerRenderer)),
             (typeof(CustomMap), typeof(Evdelia.Droid.Renderers.CustomMapRenderer)),
             (typeof(ExtendedRadCartesianChart), typeof(Evdelia.Droid.Renderers.ExtendedRadCartesianChartRenderer)),
+            (typeof(XamForms.PickerView.PickerView), typeof(XamForms.PickerView.Droid.PickerViewRenderer)),
         };
 
-        /// <summary>Checks every element of the app's pages (main page and modal pages) against its exported renderer; returns the renderers seen.</summary>
+        /// <summary>Checks every element of the app's pages (main page, modal pages, popups) against its exported renderer; returns the renderers seen.</summary>
         static IEnumerable<Type> CheckRenderers(AppHarness h)
         {
             h.Pump(TimeSpan.FromMilliseconds(100));
             var app = Xamarin.Forms.Application.Current;
             var seen = new List<Type>();
-            foreach (var root in new Element[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack))
+            foreach (var root in new Element[] { app.MainPage }.Concat(app.MainPage.Navigation.ModalStack).Concat(PopupNavigation.Instance.PopupStack))
                 foreach (var element in AppHarness.Descendants(root).OfType<VisualElement>())
                 {
                     var exported = Exported.Where(e => e.Element.IsInstanceOfType(element)).OrderBy(e => Depth(e.Element)).LastOrDefault();
@@ -346,7 +349,15 @@ namespace JalnoVel.Tests
             var thermostat = FreshIOC.Container.Resolve<IDataService>().Installations.SelectMany(i => i.Thermostats).First(t => t.MacAddress == Soggiorno);
             h.PageModel<HomePageModel>().ThermostatCellTapCommand.Execute(thermostat);
             Assert.True(h.RunUntil(() => h.CurrentPage is ThermostatPage));
+            // popups: the setpoint wheels with their buttons, the menu
+            h.PageModel<ThermostatPageModel>().ThermostatGaugeSetpointTapCommand.Execute(thermostat);
+            Assert.True(h.RunUntil(() => h.TopPopup is TemperaturePopupPicker));
+            seen.UnionWith(CheckRenderers(h));
+            h.AnswerPopup(false);
+            Assert.True(h.RunUntil(() => h.TopPopup == null));
             h.PageModel<ThermostatPageModel>().MenuButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Picker));
+            seen.UnionWith(CheckRenderers(h));
             Tap(h, AppLocalizations.main_menu_usage_statistics);
             Assert.True(h.RunUntil(() => h.CurrentPage is AnalyticsPage));
             seen.UnionWith(CheckRenderers(h));
@@ -368,8 +379,7 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => h.PageModel<DiscoveryPageModel>() != null));
             h.PageModel<DiscoveryPageModel>().CarouselPosition = 3;
             seen.UnionWith(CheckRenderers(h));
-            // the app's buttons (and PickerView wheels) appear only in popups, which the stand-in platform does not render
-            Assert.Empty(Exported.Where(e => !typeof(Button).IsAssignableFrom(e.Element)).Select(e => e.Renderer).Except(seen));
+            Assert.Empty(Exported.Select(e => e.Renderer).Except(seen));
         }
 
         #endregion
