@@ -327,7 +327,11 @@ namespace JalnoVel.Tests
             var uuid = Steps.Cache.InstallationUuid;
             Assert.Contains(Steps.Phones(h, Soggiorno), p => p == uuid);
             Assert.True(Plugin.Geofence.CrossGeofence.Current.Regions.ContainsKey(Soggiorno));
-            settings.GeofencingEnabledDeviceDeleteCommand.Execute(settings.GeofencingEnabledDevices.First(p => p.SmartphoneId == "phone-x"));
+            // the other phone's row in the view's list, tapped on its delete image
+            var list = AppHarness.Descendants(AppHarness.Descendants(h.CurrentPage).OfType<ThermostatEnduserGeofencingView>().Single()).OfType<ListView>().Single();
+            var row = ((ViewCell)list.TemplatedItems.Single(c => AppHarness.Descendants(((ViewCell)c).View).OfType<Label>().Any(l => l.Text == "Other phone"))).View;
+            var delete = AppHarness.Descendants(row).OfType<View>().Single(v => v.IsVisible && v.GestureRecognizers.Count > 0);
+            ((TapGestureRecognizer)delete.GestureRecognizers[0]).SendTapped(delete);
             Assert.True(h.RunUntil(() => settings.GeofencingEnabledDevices.Count == 1));
             Assert.Equal(new[] { uuid }, Steps.Phones(h, Soggiorno));
         }

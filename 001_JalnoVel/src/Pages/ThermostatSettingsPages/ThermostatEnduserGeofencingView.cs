@@ -155,8 +155,8 @@ namespace JalnoVel.Pages.ThermostatSettingsPages
             {
                 ((ListView)sender).SelectedItem = null;
             };
-            devicesList.SetBinding(Xamarin.Forms.ItemsView.ItemTemplateProperty, new Binding(nameof(ThermostatSettingsPageModel.GeofencingEnabledDeviceDataTemplate)));
-            devicesList.SetBinding(Xamarin.Forms.ItemsView.ItemsSourceProperty, new Binding(nameof(ThermostatSettingsPageModel.GeofencingEnabledDevices)));
+            devicesList.SetBinding(Xamarin.Forms.ListView.ItemTemplateProperty, new Binding(nameof(ThermostatSettingsPageModel.GeofencingEnabledDeviceDataTemplate)));
+            devicesList.SetBinding(Xamarin.Forms.ListView.ItemsSourceProperty, new Binding(nameof(ThermostatSettingsPageModel.GeofencingEnabledDevices)));
             devicesList.SetBinding(Xamarin.Forms.VisualElement.HeightRequestProperty, new Binding(nameof(ThermostatSettingsPageModel.GeofencingDevicesListHeight)));
 
             var devicesListContentView = new ExtendedContentView
