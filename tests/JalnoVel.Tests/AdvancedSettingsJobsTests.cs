@@ -61,6 +61,9 @@ namespace JalnoVel.Tests
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
+            // the algorithm field shows the option's label, not the enum name
+            var algorithm = AppHarness.Descendants(h.CurrentPage).OfType<PickerEnumField<ThermoregulationAlgorithm>>().Single();
+            Assert.Contains(AppHarness.Descendants(algorithm).OfType<Xamarin.Forms.Label>(), l => l.Text == AppLocalizations.thermoregulationalgorithm_heatonly);
             advanced.HeatControlAlgorithmButtonCommand.Execute(null);
             Steps.Scrolled(advanced);
             advanced.AlgorithmParams.Algo = ControlAlgoritm.PI;

@@ -1,8 +1,9 @@
 /*
  * Enum helpers. The display text of a value is the AppLocalizations string named by its
- * [Display(Name)] (the name itself when no such string exists, the value's name when the field
- * has no [Display]). The wire string of a value is its [EnumMember(Value)] or, without one, its
- * name; GetEnumValueFromString reverses that and throws on an unknown string.
+ * [Display(Name)] (the name itself when no such string exists); without [Display], the string
+ * named "<enum type>_<value>" in lower case (the value's name when there is none). The wire string
+ * of a value is its [EnumMember(Value)] or, without one, its name; GetEnumValueFromString reverses
+ * that and throws on an unknown string.
  */
 using System;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace JalnoVel.Helpers.Extensions
             var name = Field(value)?.GetCustomAttribute<DisplayAttribute>()?.Name;
             if (name == null)
             {
-                return value.ToString();
+                return AppLocalizations.ResourceManager.GetString($"{typeof(T).Name}_{value}".ToLower(), AppLocalizations.Culture) ?? value.ToString();
             }
             return AppLocalizations.ResourceManager.GetString(name, AppLocalizations.Culture) ?? name;
         }
