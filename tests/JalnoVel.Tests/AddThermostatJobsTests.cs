@@ -98,6 +98,10 @@ namespace JalnoVel.Tests
 
             model.SearchEntryText = "nuo";
             Assert.Equal("Nuovo A", Assert.Single(model.ThermostatsAdd).Name);
+            // the next round's replies keep the search
+            Reply(h, "GWTHERMOICE2\t1\tAA:00:00:00:00:03\tNascosto\tHID3\tCasa Rossi");
+            Assert.True(h.RunUntil(() => discovered.Last().MacAddress == "AA:00:00:00:00:03"));
+            Assert.Equal("Nuovo A", Assert.Single(model.ThermostatsAdd).Name);
             model.SearchEntryText = "";
             Assert.Equal(2, model.ThermostatsAdd.Count);
 

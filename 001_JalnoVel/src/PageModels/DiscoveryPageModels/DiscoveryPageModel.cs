@@ -855,7 +855,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
         {
             if (eventArgs.Action == NotifyCollectionChangedAction.Add)
             {
-                var alreadyAssociatedThermostatsList = new List<Thermostat>(this.ThermostatsAdd);
+                var alreadyAssociatedThermostatsList = new List<Thermostat>(DataService.ThermostatsAdd);
                 var alreadyAssociatedThermostatsToInstallationList = new List<Thermostat>(this.ThermostatsAlreadyAssociated);
 
                 foreach (Thermostat newThermostat in eventArgs.NewItems)
@@ -910,17 +910,17 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                     }                    
                 }
 
-                this.ThermostatsAdd = alreadyAssociatedThermostatsList;
+                DataService.ThermostatsAdd = new ObservableCollection<Thermostat>(alreadyAssociatedThermostatsList);
                 this.ThermostatsAlreadyAssociated = alreadyAssociatedThermostatsToInstallationList;
             }
 
-            DataService.ThermostatsAdd = new ObservableCollection<Thermostat>(this.ThermostatsAdd);
-            UpdateUI();
+            FilterThermostats();
         }
         #endregion
 
         private void StartDiscoveryProcess()
         {
+            DataService.ThermostatsAdd = new ObservableCollection<Thermostat>();
             ThermostatsAdd = new List<Thermostat>();
             ThermostatsAlreadyAssociated = new List<Thermostat>();
             _thermostatsNotAllowedList = new List<string>();
