@@ -171,6 +171,11 @@ namespace JalnoVel.Tests
                 store.Users.Add(new JsonObject { ["id"] = 3, ["username"] = "carla@example.test", ["password"] = "carla-pass", ["canChangePassword"] = true, ["language"] = "it",
                     ["profile"] = new JsonObject { ["firstName"] = "Carla", ["lastName"] = "Verdi", ["email"] = "carla@example.test" } });
                 foreach (var t in store.ThermostatsIn(1)) t["roles"]["carla@example.test"] = "superuser";
+                // Camera moves to a new installation "Baita": Anna and Carla administer it, no base user
+                var baita = store.Installations[0].DeepClone().AsObject();
+                baita["id"] = 3; baita["installationName"] = "Baita";
+                store.Installations.Add(baita);
+                store.Thermostat("f4:0f:24:3a:c3:a1")["installationId"] = 3;
             });
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
             var model = PickNewThermostat(h, mac);
@@ -192,6 +197,23 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => StoredThermostat(h, mac)?["roles"]?["carla@example.test"] != null));
             Assert.Equal("superuser", (string)StoredThermostat(h, mac)["roles"]["carla@example.test"]);
             Assert.Null(StoredThermostat(h, mac)["roles"]["bruno@example.test"]);
+
+            Assert.True(h.RunUntil(() => PopupText(h) == string.Format(AppLocalizations.discovery_page_thermostat_create_message, "Studio", "Casa Rossi")));
+            h.AnswerPopup(false);
+            Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
+            // in Baita the refusal leaves the installations view: back, another name, Baita again
+            model = PickNewThermostat(h, "AA:00:00:00:00:35");
+            model.ThermostatNameEntryText = "Camera";
+            model.DonePageButtonCommand.Execute(null);
+            model.SelectedInstallationCommand.Execute(model.Installations.Single(i => i.Name == "Baita"));
+            Assert.True(h.RunUntil(() => PopupText(h) == AppLocalizations.discovery_page_thermostat_already_used_name_error_message));
+            h.AnswerPopup(false);
+            model.PreviousPageButtonCommand.Execute(null);
+            model.ThermostatNameEntryText = "Cucina";
+            model.DonePageButtonCommand.Execute(null);
+            model.SelectedInstallationCommand.Execute(model.Installations.Single(i => i.Name == "Baita"));
+            Assert.True(h.RunUntil(() => (string)StoredThermostat(h, "AA:00:00:00:00:35")?["roles"]?["carla@example.test"] == "superuser"));
+            Assert.Equal(3, (int)StoredThermostat(h, "AA:00:00:00:00:35")["installationId"]);
         }
 
         [Fact]

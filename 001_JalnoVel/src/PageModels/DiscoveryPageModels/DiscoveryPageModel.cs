@@ -516,6 +516,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
                 if (parameter is Installation installation)
                 {
                     SelectedInstallation = installation;
+                    _dictionarySelectedUsers.Clear();
 
                     if (SelectedInstallation.Users != null && SelectedInstallation.Users.Count > 0 && SelectedInstallation.Users.Count(item => item.RoleForInstallation(SelectedInstallation).Equals(UserRole.Administrator)) > 1)
                     {
