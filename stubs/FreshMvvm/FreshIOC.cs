@@ -29,11 +29,6 @@ namespace FreshMvvm
         IRegisterOptions UsingConstructor<T>(Func<T> constructor);
     }
 
-    public class ResolutionException : Exception
-    {
-        public ResolutionException(Type type) : base("Unable to resolve type: " + type.FullName) { }
-    }
-
     internal class FreshTinyIOC : IFreshIOC
     {
         private class Entry : IRegisterOptions
@@ -90,7 +85,7 @@ namespace FreshMvvm
             {
                 if (name.Length == 0 && CanConstruct(type))
                     return Construct(type);
-                throw new ResolutionException(type);
+                throw new Exception("Unable to resolve type: " + type.FullName);
             }
             if (!entry.Singleton)
                 return Create(entry);
@@ -112,7 +107,7 @@ namespace FreshMvvm
                 if (parameters.All(p => CanResolve(p.ParameterType) || p.HasDefaultValue))
                     return constructor.Invoke(parameters.Select(p => CanResolve(p.ParameterType) ? Resolve(p.ParameterType, "") : p.DefaultValue).ToArray());
             }
-            throw new ResolutionException(type);
+            throw new Exception("Unable to resolve type: " + type.FullName);
         }
     }
 }

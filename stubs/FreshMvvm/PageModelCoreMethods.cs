@@ -44,8 +44,6 @@ namespace FreshMvvm
             var pageModel = FreshIOC.Container.Resolve<T>();
             var page = FreshPageModelResolver.ResolvePageModel(data, pageModel);
             pageModel.CurrentNavigationServiceName = _currentPageModel.CurrentNavigationServiceName;
-            if (string.IsNullOrWhiteSpace(pageModel.PreviousNavigationServiceName))
-                pageModel.PreviousNavigationServiceName = _currentPageModel.PreviousNavigationServiceName;
             await Navigation(_currentPageModel.CurrentNavigationServiceName).PushPage(page, pageModel, modal, animate);
         }
 
@@ -54,8 +52,6 @@ namespace FreshMvvm
             if (_currentPageModel.IsModalFirstChild)
             {
                 // the page model is the root of a navigation pushed with PushPageModelWithNewNavigation: pop that whole navigation
-                var navigation = Navigation(_currentPageModel.CurrentNavigationServiceName);
-                navigation.NotifyChildrenPageWasPopped();
                 FreshIOC.Container.Unregister<IFreshNavigationService>(_currentPageModel.CurrentNavigationServiceName);
                 await Navigation(_currentPageModel.PreviousNavigationServiceName).PopPage(true, animate);
                 return true;
