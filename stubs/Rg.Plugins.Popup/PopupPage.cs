@@ -1,9 +1,7 @@
-// Stands in for Rg.Plugins.Popup's PopupPage: a ContentPage shown on the popup stack; a background click asks
-// OnBackgroundClicked whether to close it.
-using System.Threading.Tasks;
+// Stands in for Rg.Plugins.Popup's PopupPage: a ContentPage shown on the popup stack, with the background-click
+// settings the app sets and overrides.
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Interfaces.Animations;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Pages
@@ -34,12 +32,5 @@ namespace Rg.Plugins.Popup.Pages
         }
 
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
-
-        // What the platform calls when the dimmed background around the content is tapped.
-        public async Task SendBackgroundClick()
-        {
-            if (OnBackgroundClicked())
-                await PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
