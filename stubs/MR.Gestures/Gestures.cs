@@ -1,5 +1,4 @@
-// Stands in for MR.Gestures: Forms views with the gesture events the app handles. The stand-in device
-// raises them through the Raise* methods, as the touch screen would.
+// Stands in for MR.Gestures: Forms views with the gesture events the app handles.
 using System;
 using Xamarin.Forms;
 
@@ -11,8 +10,6 @@ namespace MR.Gestures
 
     public class PanEventArgs : EventArgs
     {
-        public PanEventArgs(Point deltaDistance) { DeltaDistance = deltaDistance; }
-
         public Point DeltaDistance { get; }
     }
 
@@ -20,18 +17,12 @@ namespace MR.Gestures
     {
         public event EventHandler<DownUpEventArgs> Down;
         public event EventHandler<DownUpEventArgs> Up;
-
-        public void RaiseDown() => Down?.Invoke(this, new DownUpEventArgs());
-        public void RaiseUp() => Up?.Invoke(this, new DownUpEventArgs());
     }
 
     public class AbsoluteLayout : Xamarin.Forms.AbsoluteLayout
     {
         public event EventHandler<PanEventArgs> Panning;
         public event EventHandler<PanEventArgs> Panned;
-
-        public void RaisePanning(Point deltaDistance) => Panning?.Invoke(this, new PanEventArgs(deltaDistance));
-        public void RaisePanned() => Panned?.Invoke(this, new PanEventArgs(Point.Zero));
     }
 
     public class Grid : Xamarin.Forms.Grid { }
@@ -39,8 +30,6 @@ namespace MR.Gestures
     public class Label : Xamarin.Forms.Label
     {
         public event EventHandler<TapEventArgs> Tapped;
-
-        public void RaiseTapped() => Tapped?.Invoke(this, new TapEventArgs());
     }
 }
 
