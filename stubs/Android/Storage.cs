@@ -1,6 +1,6 @@
 // Stands in for Mono.Android's Android.OS.Environment and Java.IO.File: the device's external-storage folder (where
 // customparams.json lies). Environment.ExternalStorageFolder is the stand-in device setting; unset, it is the
-// environment variable JV_EXTERNAL_STORAGE, else the current directory.
+// current directory.
 namespace Android.OS
 {
     public static class Environment
@@ -8,8 +8,7 @@ namespace Android.OS
         /// <summary>Stand-in device setting: the folder of the external storage.</summary>
         public static string ExternalStorageFolder { get; set; }
 
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(ExternalStorageFolder
-            ?? System.Environment.GetEnvironmentVariable("JV_EXTERNAL_STORAGE") ?? System.Environment.CurrentDirectory);
+        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(ExternalStorageFolder ?? System.Environment.CurrentDirectory);
     }
 }
 

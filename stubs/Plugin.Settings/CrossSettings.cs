@@ -1,6 +1,6 @@
 // Stands in for Xam.Plugins.Settings (Plugin.Settings): CrossSettings.Current, a key/value store kept in
-// settings.json in the app's data folder (SettingsImplementation.Folder, else the JV_APPDATA environment
-// variable, else LocalApplicationData), so stored values survive a restart.
+// settings.json in the app's data folder (SettingsImplementation.Folder, else LocalApplicationData), so stored
+// values survive a restart.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,8 +36,7 @@ namespace Plugin.Settings
 
         public static string Folder { get; set; }
 
-        public static string FilePath => Path.Combine(Folder ?? Environment.GetEnvironmentVariable("JV_APPDATA")
-            ?? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "settings.json");
+        public static string FilePath => Path.Combine(Folder ?? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "settings.json");
 
         public string GetValueOrDefault(string key, string defaultValue) => Get(key, defaultValue);
 
