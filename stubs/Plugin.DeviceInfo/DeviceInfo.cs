@@ -1,5 +1,5 @@
-// Stands in for Xam.Plugin.DeviceInfo: the stand-in device's idiom, maker and model (settable; the maker and model
-// default to the environment variables JV_DEVICE_MANUFACTURER and JV_DEVICE_MODEL, else "Generic" and the host name).
+// Stands in for Xam.Plugin.DeviceInfo: the stand-in device's idiom, maker and model (the maker and model are the
+// environment variables JV_DEVICE_MANUFACTURER and JV_DEVICE_MODEL, else "Generic" and the host name).
 using System;
 using Plugin.DeviceInfo.Abstractions;
 
@@ -12,9 +12,9 @@ namespace Plugin.DeviceInfo
 {
     public class DeviceInfoImplementation
     {
-        public Idiom Idiom { get; set; } = Idiom.Phone;
-        public string Manufacturer { get; set; } = Environment.GetEnvironmentVariable("JV_DEVICE_MANUFACTURER") ?? "Generic";
-        public string Model { get; set; } = Environment.GetEnvironmentVariable("JV_DEVICE_MODEL") ?? Environment.MachineName;
+        public Idiom Idiom { get; } = Idiom.Phone;
+        public string Manufacturer { get; } = Environment.GetEnvironmentVariable("JV_DEVICE_MANUFACTURER") ?? "Generic";
+        public string Model { get; } = Environment.GetEnvironmentVariable("JV_DEVICE_MODEL") ?? Environment.MachineName;
     }
 
     public static class CrossDeviceInfo

@@ -1,6 +1,6 @@
-// Stands in for Xam.Plugin.Geolocator: the device's position, taken from the stand-in device's settings —
-// the Latitude/Longitude set on CrossGeolocator.Current, else the environment variables JV_LATITUDE and JV_LONGITUDE
-// (invariant decimals). With neither, there is no fix and GetPositionAsync fails, as it does on a phone without one.
+// Stands in for Xam.Plugin.Geolocator: the device's position, taken from the stand-in device's settings, the
+// environment variables JV_LATITUDE and JV_LONGITUDE (invariant decimals). Without them, there is no fix and
+// GetPositionAsync fails, as it does on a phone without one.
 // JV_GPS_ENABLED=0 turns location off.
 using System;
 using System.Globalization;
@@ -28,18 +28,14 @@ namespace Plugin.Geolocator
 {
     public class GeolocatorImplementation
     {
-        double? _latitude, _longitude;
-
-        public double? Latitude { get => _latitude ?? Setting("JV_LATITUDE"); set => _latitude = value; }
-        public double? Longitude { get => _longitude ?? Setting("JV_LONGITUDE"); set => _longitude = value; }
         public bool IsGeolocationEnabled { get; set; } = Environment.GetEnvironmentVariable("JV_GPS_ENABLED") != "0";
         public bool IsGeolocationAvailable { get; set; } = true;
         public double DesiredAccuracy { get; set; }
 
         public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
         {
-            var latitude = Latitude;
-            var longitude = Longitude;
+            var latitude = Setting("JV_LATITUDE");
+            var longitude = Setting("JV_LONGITUDE");
             if (!IsGeolocationEnabled || latitude == null || longitude == null)
                 return Task.FromException<Position>(new TimeoutException("No position fix within " + timeout));
             return Task.FromResult(new Position(latitude.Value, longitude.Value));
