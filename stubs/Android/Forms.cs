@@ -26,7 +26,6 @@ using Xamarin.Forms.Platform.Android;
 using AColor = Android.Graphics.Color;
 using AView = Android.Views.View;
 using AViewGroup = Android.Views.ViewGroup;
-using AMotionEvent = Android.Views.MotionEvent;
 using AActivity = Android.App.Activity;
 using AListView = Android.Widget.ListView;
 using AEditText = Android.Widget.EditText;
@@ -376,7 +375,6 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) => ElementChanged?.Invoke(this, e);
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
-        public override bool DispatchTouchEvent(AMotionEvent e) => base.DispatchTouchEvent(e);
     }
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
