@@ -106,11 +106,6 @@ namespace JalnoVel.Services.RestService
 
         #region Session
 
-        public static string GetLoginWebViewUrl()
-        {
-            return ServerParamsHelper.OAuthApiUrl(ServerParamsHelper.ServerEnvironment.Production);
-        }
-
         string IRestServices.GetLoginWebViewUrl()
         {
             return ServerParamsHelper.OAuthApiUrl(Environment);
@@ -474,6 +469,8 @@ namespace JalnoVel.Services.RestService
 
         public async Task<List<LocalizedSmartphone>> GetEnabledSmartphonesForGeofencing(Thermostat thermostat)
         {
+            // The page models read CacheService.InstallationUuid to enable this phone after listing (J19): make the id
+            // here, as the demo service does, when no push registration has made it yet.
             DeviceUuid();
             return await Call<List<LocalizedSmartphone>>(RestMethod.GET, ThermostatPath(thermostat) + "/geofencing/smartphones");
         }
