@@ -136,15 +136,7 @@ namespace JalnoVel.CustomViews
                 }
             };
 
-            var tapGestureRecognizer = new TapGestureRecognizer();
-            tapGestureRecognizer.Tapped += (sender, args) =>
-            {
-                if (DataEntryTapCommand != null && DataEntryTapCommand.CanExecute(null))
-                {
-                    DataEntryTapCommand.Execute(null);
-                }
-            };
-            GestureRecognizers.Add(tapGestureRecognizer);
+            GestureRecognizers.Add(TapCommandRecognizer(() => DataEntryTapCommand));
 
             CornerRadius = UIConstants.DefaultCornerRadius;
             Padding = UIConstants.Padding16;
