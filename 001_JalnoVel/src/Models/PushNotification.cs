@@ -9,32 +9,25 @@ namespace JalnoVel.Models
         {
             Execute = 0, // esegue la comunicazione
             Cancel = 1,  // cancella la comunicazione
-            Open = Execute,
-            Silence = Cancel,
         }
 
         public enum UiType
         {
             DIALOG, // una comunicazione con "testo+si+no"
             HIDE,   // una comunicazione "silenziosa"
-            Silence = HIDE,
         }
 
         public enum DirectionType
         {
             ENTER,  // ho raggiunto la TI
-            EXIT,   // ho lasciato la TI
-            DayNight = EXIT
+            EXIT    // ho lasciato la TI
         }
 
         public enum CategoryType
         {
             NORMAL,
             GEOFENCING,
-            GEOFENCING_PING,
-            Generic = NORMAL,
-            Geofencing = GEOFENCING,
-            Ping = GEOFENCING_PING
+            GEOFENCING_PING
         }
 
         [JsonProperty("action")]

@@ -116,14 +116,14 @@ namespace JalnoVel.Droid
                 PushNotificationManager.NotificationContentTextKey = "message";
                 PushNotificationManager.IconResource = Resource.Drawable.fcm_push_icon;
             }
-            // The GEOFENCING category offers two actions whose ids are the ActionType names Open
-            // and Silence, with labels read from string resources.
+            // The GEOFENCING category offers two actions whose ids are the ActionType names Execute
+            // and Cancel, with labels read from string resources.
             PushNotificationManager.Initialize(this, new NotificationUserCategory[] {
                 new NotificationUserCategory("GEOFENCING",
                     new List<NotificationUserAction>
                     {
-                        new NotificationUserAction(ActionType.Open.ToString(), Application.Context.Resources.GetString(Resource.String.NotificationActionOpen)),
-                        new NotificationUserAction(ActionType.Silence.ToString(), Application.Context.Resources.GetString(Resource.String.NotificationActionSilence))
+                        new NotificationUserAction(ActionType.Execute.ToString(), Application.Context.Resources.GetString(Resource.String.NotificationActionOpen)),
+                        new NotificationUserAction(ActionType.Cancel.ToString(), Application.Context.Resources.GetString(Resource.String.NotificationActionSilence))
                     }
                 )
             }, false, true, true);
@@ -141,15 +141,15 @@ namespace JalnoVel.Droid
                 pn.SendTime = pn.SendTime.ToLocalTime();
 
                 // A push that carries an action goes only to the action handler and skips
-                // everything below. The Silence fallback never applies here, because ActionToDo is
+                // everything below. The Cancel fallback never applies here, because ActionToDo is
                 // already known to be non-null.
                 if (pn.ActionToDo != null)
                 {
-                    pushNotificationService.OnGeofenceNotificationAction(pn, pn.ActionToDo ?? ActionType.Silence);
+                    pushNotificationService.OnGeofenceNotificationAction(pn, pn.ActionToDo ?? ActionType.Cancel);
                     return;
                 }
 
-                if (pn.Category.Equals(CategoryType.Geofencing))
+                if (pn.Category.Equals(CategoryType.GEOFENCING))
                 {
                     // The id is the hash of a new Guid, so it is an arbitrary int that may be
                     // negative.
@@ -161,12 +161,12 @@ namespace JalnoVel.Droid
                     // body template is chosen by Direction, day-to-night or night-to-day, and gets
                     // NewCommand.
                     p.Data.Add("title", string.Format(Application.Context.Resources.GetString(Resource.String.PushNotificationGenericTitle), pn.InstallationName, pn.ThermoIceName));
-                    p.Data.Add("body", string.Format(Application.Context.Resources.GetString(pn.Direction.Equals(DirectionType.DayNight) ? Resource.String.PushNotificationBodyDayNight : Resource.String.PushNotificationBodyNightDay), pn.NewCommand));
+                    p.Data.Add("body", string.Format(Application.Context.Resources.GetString(pn.Direction.Equals(DirectionType.EXIT) ? Resource.String.PushNotificationBodyDayNight : Resource.String.PushNotificationBodyNightDay), pn.NewCommand));
 
-                    // A Silence notice is marked silent and cancels every earlier notice stored
+                    // A HIDE notice is marked silent and cancels every earlier notice stored
                     // for the same device. Any other notice has its id recorded so a later silence
                     // can cancel it.
-                    if (pn.Ui.Equals(UiType.Silence))
+                    if (pn.Ui.Equals(UiType.HIDE))
                     {
                         p.Data.Add("silent", "true");
                         ClearGeofencePushNotification(pn.ThermoIceId);
@@ -179,7 +179,7 @@ namespace JalnoVel.Droid
 
                 // Ping pushes are always marked silent, but they still reach OnGeofencingPing
                 // below.
-                if (pn.Category.Equals(CategoryType.Ping))
+                if (pn.Category.Equals(CategoryType.GEOFENCING_PING))
                 {
                     p.Data.Add("silent", "true");
                 }
@@ -190,15 +190,15 @@ namespace JalnoVel.Droid
                 {
                     switch (pn.Category)
                     {
-                        case CategoryType.Generic:
+                        case CategoryType.NORMAL:
                             pushNotificationService.OnReceive(pn);
                             break;
 
-                        case CategoryType.Geofencing:
+                        case CategoryType.GEOFENCING:
                             pushNotificationService.OnGeofenceReceive(pn);
                             break;
 
-                        case CategoryType.Ping:
+                        case CategoryType.GEOFENCING_PING:
                             pushNotificationService.OnGeofencingPing(pn);
                             break;
                     }
