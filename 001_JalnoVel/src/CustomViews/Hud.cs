@@ -3,8 +3,8 @@
  * Instance. ShowProgress rebuilds the content as a looping spinner with an optional message and
  * pushes the page. When forceClose is true it first pops a Hud already on the stack; when it is
  * false and a Hud is shown, it pushes nothing. ShowDefiniteProgress builds a progress animation
- * with a looping spinner at its centre and a percentage label on its first call, and later calls
- * only update the progress and the text. Dismiss pops Hud pages from the top of the popup stack
+ * with a looping spinner at its centre and a percentage label when no progress animation is shown
+ * (first call, or after ShowProgress replaced it), and later calls only update the progress and the text. Dismiss pops Hud pages from the top of the popup stack
  * until another page or an empty stack is reached.
  */
 using System.Linq;

@@ -603,7 +603,7 @@ namespace JalnoVel.PageModels.ThermostatAdvancedSettingsPageModels
             {
                 _humidityRegulationModeSelected = value;
                 HumidityThresholdIsExpanded =
-                    !value.Equals(HumidityRegulationMode.Disabled); // Expand if thermostat sensor is selected.
+                    !value.Equals(HumidityRegulationMode.Disabled); // Expand if humidity regulation is enabled.
                 RaisePropertyChanged();
             }
         }
