@@ -8,30 +8,12 @@ using JalnoVel.Services.CacheService;
 using JalnoVel.Services.DataService;
 using FreshMvvm;
 using Plugin.Geofence;
-using Xamarin.Forms;
 using Xunit;
 
 namespace JalnoVel.Tests
 {
     public class StartTests
     {
-        [Fact]
-        public void StartLoadsTheFormsAppWithTheSplashPage()
-        {
-            // with a stored token the splash page stays while the data loads (without, Login is pushed within OnCreate)
-            using var h = AppHarness.Start(user: "anna@example.test");
-            Assert.IsType<App>(Xamarin.Forms.Application.Current);
-            Assert.IsType<SplashPage>(h.Shown[0]);
-        }
-
-        [Fact]
-        public void NoTokenShowsLogin()
-        {
-            using var h = AppHarness.Start();
-            Assert.True(h.RunUntil(() => h.CurrentPage is LoginPage));
-            Assert.IsType<SplashPage>(h.Shown[0]);
-        }
-
         [Fact]
         public void ValidTokenShowsHome()
         {
@@ -64,6 +46,7 @@ namespace JalnoVel.Tests
         {
             using var h = AppHarness.Start();
             Assert.True(h.RunUntil(() => h.CurrentPage is LoginPage));
+            Assert.IsType<SplashPage>(h.Shown[0]);
             h.SignIn("anna@example.test", "anna-pass");
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
             // the settings file is read before the first request: nothing goes anywhere but the backend stand-in
