@@ -20,7 +20,7 @@ namespace JalnoVel.Tests
     public class InstallationSettingsJobsTests
     {
         const string Soggiorno = "f4:0f:24:3a:c3:a0", Camera = "f4:0f:24:3a:c3:a1", OpenSpace = "f4:0f:24:3a:c3:b0";
-        const string Anna = "anna@example.test", Bruno = "bruno@example.test", Carla = "carla@example.test";
+        const string Anna = "anna@example.test", Bruno = "bruno@example.test", Carla = "carla@example.test", Dario = "dario@example.test", Elena = "elena@example.test";
 
         /// <summary>Home → the header's gear of the installation at that carousel position (admin) → its settings with the users loaded.</summary>
         static InstallationSettingsPageModel OpenInstallationSettings(AppHarness h, int position = 0)
@@ -38,22 +38,51 @@ namespace JalnoVel.Tests
             lock (h.Store) return (string)h.Store.Thermostat(mac)["roles"][user];
         }
 
-        static void AddCarla(Store store)
+        static void AddInvitees(Store store)
         {
-            var carla = store.Users[1].DeepClone().AsObject();
-            carla["id"] = 3;
-            carla["username"] = Carla;
-            carla["profile"]["firstName"] = "Carla";
-            carla["profile"]["email"] = Carla;
-            store.Users.Add(carla);
+            foreach (var email in new[] { Carla, Dario, Elena })
+            {
+                var user = store.Users[1].DeepClone().AsObject();
+                user["id"] = store.Users.Count + 1;
+                user["username"] = email;
+                user["profile"]["firstName"] = email;
+                user["profile"]["email"] = email;
+                store.Users.Add(user);
+            }
+        }
+
+        /// <summary>Add user: the e-mail, the role (0 user, 1 administrator) and the thermostats ticked; Done, confirm, back on the settings.</summary>
+        static void Invite(AppHarness h, InstallationSettingsPageModel settings, string email, int role, params string[] macs)
+        {
+            settings.AddUserButtonCommand.Execute(null);
+            settings.NewUserEmailEntryText = email;
+            settings.NewUserRoleSelected = role;
+            foreach (var mac in macs)
+                settings.AddUserThermostatCellTapCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == mac));
+            Assert.True(settings.DonePageButtonIsEnabled);
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
         }
 
         [Fact]
         public void J26_AdminGrantsAdminToAnEndUserThenDeletesHim()
         {
-            using var h = AppHarness.Start(user: Anna);
+            using var h = AppHarness.Start(user: Anna, seed: store => store.Thermostat(Camera)["roles"][Bruno] = "enduser");
             var settings = OpenInstallationSettings(h);
             var bruno = settings.UserList.Single(u => u.Email == Bruno);
+            // his thermostat list: untick Camera and confirm → he keeps only Soggiorno, at the backend and in his row
+            settings.UserCellTapCommand.Execute(bruno);
+            Steps.TapOption(h, AppLocalizations.installation_settings_page_settings_menu_thermostat_list);
+            settings.UserThermostatSelectedCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == Camera));
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => Role(h, Camera, Bruno) == null && !Steps.HudShown));
+            Assert.Equal("enduser", Role(h, Soggiorno, Bruno));
+            bruno = settings.UserList.Single(u => u.Email == Bruno);
+            Assert.Single(bruno.ThermostatsForInstallation(settings.Installation));
             settings.UserCellTapCommand.Execute(bruno);
             Steps.TapOption(h, AppLocalizations.installation_settings_page_settings_menu_grant_admin);
             Assert.True(h.RunUntil(() => h.TopPopup is Popup));
@@ -75,19 +104,16 @@ namespace JalnoVel.Tests
         [Fact]
         public void J27_InvitedUserGetsTheSelectedThermostat()
         {
-            using var h = AppHarness.Start(user: Anna, seed: AddCarla);
+            using var h = AppHarness.Start(user: Anna, seed: AddInvitees);
             var settings = OpenInstallationSettings(h);
-            settings.AddUserButtonCommand.Execute(null);
-            settings.NewUserEmailEntryText = Carla;
-            settings.AddUserThermostatCellTapCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == Camera));
-            Assert.True(settings.DonePageButtonIsEnabled);
-            settings.DonePageButtonCommand.Execute(null);
-            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
-            h.AnswerPopup(true);
-            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
+            Invite(h, settings, Carla, 0, Camera);
             Assert.Contains(settings.UserList, u => u.Name == Carla); // the new user is listed under the e-mail given
             Assert.Equal("enduser", Role(h, Camera, Carla));
             Assert.Null(Role(h, Soggiorno, Carla));
+            // an administrator (no thermostat list shown) gets every thermostat
+            Invite(h, settings, Dario, 1);
+            Assert.Equal("superuser", Role(h, Soggiorno, Dario));
+            Assert.Equal("superuser", Role(h, Camera, Dario));
         }
 
         [Fact]

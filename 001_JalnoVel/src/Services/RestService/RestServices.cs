@@ -278,11 +278,15 @@ namespace JalnoVel.Services.RestService
         }
 
         /// <summary>
-        /// Give the user the role on each thermostat
+        /// Make these the user's thermostats in the installation, with the role (an Administrator gets every thermostat of the installation)
         /// </summary>
         public async Task AssociateThermostat(List<Thermostat> thermostats, Installation installation, User user, UserRole userRole)
         {
+            if (userRole == UserRole.Administrator)
+                thermostats = installation.Thermostats.ToList();
+
             await CallForEach(thermostats, thermostat => Associate(thermostat, installation, new List<User.AssociatedUser> { AssociatedUser(user, thermostat, userRole) }, null));
+            await DisassociateThermostats(installation.Thermostats.Where(item => !thermostats.Exists(thermostat => thermostat.MacAddress.Equals(item.MacAddress))).ToList(), user);
         }
 
         /// <summary>
