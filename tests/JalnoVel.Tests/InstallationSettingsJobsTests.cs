@@ -114,6 +114,11 @@ namespace JalnoVel.Tests
             Invite(h, settings, Dario, 1);
             Assert.Equal("superuser", Role(h, Soggiorno, Dario));
             Assert.Equal("superuser", Role(h, Camera, Dario));
+            // a second invite in the same visit starts with nothing ticked
+            Invite(h, settings, Elena, 0, Soggiorno);
+            Assert.Equal("enduser", Role(h, Soggiorno, Elena));
+            Assert.Null(Role(h, Camera, Elena));
+            Assert.Single(settings.UserList.Single(u => u.Name == Elena).ThermostatsForInstallation(settings.Installation));
         }
 
         [Fact]

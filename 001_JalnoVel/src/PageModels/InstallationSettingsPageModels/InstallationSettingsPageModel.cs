@@ -503,6 +503,7 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
                 CarouselPosition = 3;
                 NewUserEmailEntryText = String.Empty;
                 IsUserBaseRoleSelected = true;
+                UserInstallationSelectedThermostats = new List<Thermostat>();
                 AllThermostatsList = Installation.Thermostats;
                 AllThermostatsListHeight = _allThermostatsList.Count * UIConstants.DefaultItemListCellHeight;
             });
