@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
+using JalnoVel.CustomViews;
 using JalnoVel.PageModels;
 using JalnoVel.PageModels.InstallationSettingsPageModels;
 using JalnoVel.Pages;
@@ -12,7 +13,6 @@ using JalnoVel.Pages.Popups;
 using JalnoVel.Resources;
 using Plugin.Geofence;
 using Xamarin.Forms;
-using Xamarin.Forms.GoogleMaps;
 using Xunit;
 
 namespace JalnoVel.Tests
@@ -163,30 +163,42 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && h.PageModel<HomePageModel>().HeaderBarTitleText == "Casa Bianchi"));
         }
 
+        static bool Shown(Element element) => element == null || (!(element is VisualElement v) || v.IsVisible) && Shown(element.Parent);
+
         [Fact]
         public void J29_NewLocationAndRadiusAreSavedAndTheMonitoredRegionIsRecreated()
         {
-            using var h = AppHarness.Start(user: Anna);
+            // this phone follows Soggiorno (enabled at the backend before Home checks the monitored regions)
+            using var h = AppHarness.Start(user: Anna, seed: store => store.Thermostat(Soggiorno)["smartphones"].AsArray().Add(new JsonObject { ["smartphone_Id"] = "phone-1", ["localizationEnabled"] = true }));
+            Steps.Cache.InstallationUuid = "phone-1";
             var settings = OpenInstallationSettings(h);
-            CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200)); // this phone follows Soggiorno
+            CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             settings.GeofencingCommand.Execute(null);
             Steps.Scrolled(settings);
             Assert.True(h.RunUntil(() => settings.GeofencingRadius == 200));
-            settings.LocationMapCameraPosition = new CameraPosition(new Position(45.07, 7.69), 15);
-            settings.GeofencingRadius = 300;
+            h.Pump(TimeSpan.FromSeconds(0.5)); // the map takes one new position each half second
+            // search an address and pick it: the map goes there, the list closes and the radius slider is back
+            var search = AppHarness.Descendants(h.CurrentPage).OfType<SearchTextFieldView>().Single();
+            search.SearchIconCommand.Execute(true);
+            AppHarness.Descendants(search).OfType<Entry>().Single().Text = "Torino";
+            Assert.True(h.RunUntil(() => settings.PlacesListIsVisible && settings.PlacesItemsList?.Count == 1));
+            settings.SelectedPlaceCommand.Execute(settings.PlacesItemsList[0]);
+            var slider = AppHarness.Descendants(h.CurrentPage).OfType<Slider>().Single(s => s.Maximum == 3000);
+            Assert.True(h.RunUntil(() => settings.LocationMapCameraPosition.Target.Latitude == 45.0712 && Shown(slider)));
+            slider.Value = 300;
             settings.DonePageButtonCommand.Execute(null);
             Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
             lock (h.Store)
             {
                 var installation = h.Store.Installations.Single(i => (int)i["id"] == 1);
-                Assert.Equal(45.07, (double)installation["locationLat"], 5);
-                Assert.Equal(7.69, (double)installation["locationLong"], 5);
+                Assert.Equal(45.0712, (double)installation["locationLat"], 5);
+                Assert.Equal(7.6853, (double)installation["locationLong"], 5);
                 Assert.Equal(300, (int)installation["locationRadiusMeters"]);
             }
             Assert.True(h.RunUntil(() => CrossGeofence.Current.Regions.TryGetValue(Soggiorno, out var r) && r.Radius == 300));
             var region = CrossGeofence.Current.Regions[Soggiorno];
-            Assert.Equal(45.07, region.Latitude, 5);
-            Assert.Equal(7.69, region.Longitude, 5);
+            Assert.Equal(45.0712, region.Latitude, 5);
+            Assert.Equal(7.6853, region.Longitude, 5);
             Assert.False(CrossGeofence.Current.Regions.ContainsKey(Camera));
         }
 

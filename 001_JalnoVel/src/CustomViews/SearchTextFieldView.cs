@@ -185,7 +185,7 @@ namespace JalnoVel.CustomViews
             else
             {
                 _entry.Unfocus();
-                _entry.Text = null;
+                _entry.Text = string.Empty;
                 SearchBarClosed?.Invoke(this, EventArgs.Empty);
             }
         }
