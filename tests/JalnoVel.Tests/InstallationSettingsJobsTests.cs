@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
+using JalnoVel.CustomViews;
 using JalnoVel.PageModels;
 using JalnoVel.PageModels.InstallationSettingsPageModels;
 using JalnoVel.Pages;
@@ -12,7 +13,6 @@ using JalnoVel.Pages.Popups;
 using JalnoVel.Resources;
 using Plugin.Geofence;
 using Xamarin.Forms;
-using Xamarin.Forms.GoogleMaps;
 using Xunit;
 
 namespace JalnoVel.Tests
@@ -20,7 +20,7 @@ namespace JalnoVel.Tests
     public class InstallationSettingsJobsTests
     {
         const string Soggiorno = "f4:0f:24:3a:c3:a0", Camera = "f4:0f:24:3a:c3:a1", OpenSpace = "f4:0f:24:3a:c3:b0";
-        const string Anna = "anna@example.test", Bruno = "bruno@example.test", Carla = "carla@example.test";
+        const string Anna = "anna@example.test", Bruno = "bruno@example.test", Carla = "carla@example.test", Dario = "dario@example.test", Elena = "elena@example.test";
 
         /// <summary>Home → the header's gear of the installation at that carousel position (admin) → its settings with the users loaded.</summary>
         static InstallationSettingsPageModel OpenInstallationSettings(AppHarness h, int position = 0)
@@ -38,22 +38,51 @@ namespace JalnoVel.Tests
             lock (h.Store) return (string)h.Store.Thermostat(mac)["roles"][user];
         }
 
-        static void AddCarla(Store store)
+        static void AddInvitees(Store store)
         {
-            var carla = store.Users[1].DeepClone().AsObject();
-            carla["id"] = 3;
-            carla["username"] = Carla;
-            carla["profile"]["firstName"] = "Carla";
-            carla["profile"]["email"] = Carla;
-            store.Users.Add(carla);
+            foreach (var email in new[] { Carla, Dario, Elena })
+            {
+                var user = store.Users[1].DeepClone().AsObject();
+                user["id"] = store.Users.Count + 1;
+                user["username"] = email;
+                user["profile"]["firstName"] = email;
+                user["profile"]["email"] = email;
+                store.Users.Add(user);
+            }
+        }
+
+        /// <summary>Add user: the e-mail, the role (0 user, 1 administrator) and the thermostats ticked; Done, confirm, back on the settings.</summary>
+        static void Invite(AppHarness h, InstallationSettingsPageModel settings, string email, int role, params string[] macs)
+        {
+            settings.AddUserButtonCommand.Execute(null);
+            settings.NewUserEmailEntryText = email;
+            settings.NewUserRoleSelected = role;
+            foreach (var mac in macs)
+                settings.AddUserThermostatCellTapCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == mac));
+            Assert.True(settings.DonePageButtonIsEnabled);
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
         }
 
         [Fact]
         public void J26_AdminGrantsAdminToAnEndUserThenDeletesHim()
         {
-            using var h = AppHarness.Start(user: Anna);
+            using var h = AppHarness.Start(user: Anna, seed: store => store.Thermostat(Camera)["roles"][Bruno] = "enduser");
             var settings = OpenInstallationSettings(h);
             var bruno = settings.UserList.Single(u => u.Email == Bruno);
+            // his thermostat list: untick Camera and confirm → he keeps only Soggiorno, at the backend and in his row
+            settings.UserCellTapCommand.Execute(bruno);
+            Steps.TapOption(h, AppLocalizations.installation_settings_page_settings_menu_thermostat_list);
+            settings.UserThermostatSelectedCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == Camera));
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
+            h.AnswerPopup(true);
+            Assert.True(h.RunUntil(() => Role(h, Camera, Bruno) == null && !Steps.HudShown));
+            Assert.Equal("enduser", Role(h, Soggiorno, Bruno));
+            bruno = settings.UserList.Single(u => u.Email == Bruno);
+            Assert.Single(bruno.ThermostatsForInstallation(settings.Installation));
             settings.UserCellTapCommand.Execute(bruno);
             Steps.TapOption(h, AppLocalizations.installation_settings_page_settings_menu_grant_admin);
             Assert.True(h.RunUntil(() => h.TopPopup is Popup));
@@ -75,19 +104,21 @@ namespace JalnoVel.Tests
         [Fact]
         public void J27_InvitedUserGetsTheSelectedThermostat()
         {
-            using var h = AppHarness.Start(user: Anna, seed: AddCarla);
+            using var h = AppHarness.Start(user: Anna, seed: AddInvitees);
             var settings = OpenInstallationSettings(h);
-            settings.AddUserButtonCommand.Execute(null);
-            settings.NewUserEmailEntryText = Carla;
-            settings.AddUserThermostatCellTapCommand.Execute(settings.AllThermostatsList.Single(t => t.MacAddress == Camera));
-            Assert.True(settings.DonePageButtonIsEnabled);
-            settings.DonePageButtonCommand.Execute(null);
-            Assert.True(h.RunUntil(() => h.TopPopup is Popup));
-            h.AnswerPopup(true);
-            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
+            Invite(h, settings, Carla, 0, Camera);
             Assert.Contains(settings.UserList, u => u.Name == Carla); // the new user is listed under the e-mail given
             Assert.Equal("enduser", Role(h, Camera, Carla));
             Assert.Null(Role(h, Soggiorno, Carla));
+            // an administrator (no thermostat list shown) gets every thermostat
+            Invite(h, settings, Dario, 1);
+            Assert.Equal("superuser", Role(h, Soggiorno, Dario));
+            Assert.Equal("superuser", Role(h, Camera, Dario));
+            // a second invite in the same visit starts with nothing ticked
+            Invite(h, settings, Elena, 0, Soggiorno);
+            Assert.Equal("enduser", Role(h, Soggiorno, Elena));
+            Assert.Null(Role(h, Camera, Elena));
+            Assert.Single(settings.UserList.Single(u => u.Name == Elena).ThermostatsForInstallation(settings.Installation));
         }
 
         [Fact]
@@ -132,30 +163,42 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && h.PageModel<HomePageModel>().HeaderBarTitleText == "Casa Bianchi"));
         }
 
+        static bool Shown(Element element) => element == null || (!(element is VisualElement v) || v.IsVisible) && Shown(element.Parent);
+
         [Fact]
         public void J29_NewLocationAndRadiusAreSavedAndTheMonitoredRegionIsRecreated()
         {
-            using var h = AppHarness.Start(user: Anna);
+            // this phone follows Soggiorno (enabled at the backend before Home checks the monitored regions)
+            using var h = AppHarness.Start(user: Anna, seed: store => store.Thermostat(Soggiorno)["smartphones"].AsArray().Add(new JsonObject { ["smartphone_Id"] = "phone-1", ["localizationEnabled"] = true }));
+            Steps.Cache.InstallationUuid = "phone-1";
             var settings = OpenInstallationSettings(h);
-            CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200)); // this phone follows Soggiorno
+            CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             settings.GeofencingCommand.Execute(null);
             Steps.Scrolled(settings);
             Assert.True(h.RunUntil(() => settings.GeofencingRadius == 200));
-            settings.LocationMapCameraPosition = new CameraPosition(new Position(45.07, 7.69), 15);
-            settings.GeofencingRadius = 300;
+            h.Pump(TimeSpan.FromSeconds(0.5)); // the map takes one new position each half second
+            // search an address and pick it: the map goes there, the list closes and the radius slider is back
+            var search = AppHarness.Descendants(h.CurrentPage).OfType<SearchTextFieldView>().Single();
+            search.SearchIconCommand.Execute(true);
+            AppHarness.Descendants(search).OfType<Entry>().Single().Text = "Torino";
+            Assert.True(h.RunUntil(() => settings.PlacesListIsVisible && settings.PlacesItemsList?.Count == 1));
+            settings.SelectedPlaceCommand.Execute(settings.PlacesItemsList[0]);
+            var slider = AppHarness.Descendants(h.CurrentPage).OfType<Slider>().Single(s => s.Maximum == 3000);
+            Assert.True(h.RunUntil(() => settings.LocationMapCameraPosition.Target.Latitude == 45.0712 && Shown(slider)));
+            slider.Value = 300;
             settings.DonePageButtonCommand.Execute(null);
             Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.AssociatedThermostats && !Steps.HudShown));
             lock (h.Store)
             {
                 var installation = h.Store.Installations.Single(i => (int)i["id"] == 1);
-                Assert.Equal(45.07, (double)installation["locationLat"], 5);
-                Assert.Equal(7.69, (double)installation["locationLong"], 5);
+                Assert.Equal(45.0712, (double)installation["locationLat"], 5);
+                Assert.Equal(7.6853, (double)installation["locationLong"], 5);
                 Assert.Equal(300, (int)installation["locationRadiusMeters"]);
             }
             Assert.True(h.RunUntil(() => CrossGeofence.Current.Regions.TryGetValue(Soggiorno, out var r) && r.Radius == 300));
             var region = CrossGeofence.Current.Regions[Soggiorno];
-            Assert.Equal(45.07, region.Latitude, 5);
-            Assert.Equal(7.69, region.Longitude, 5);
+            Assert.Equal(45.0712, region.Latitude, 5);
+            Assert.Equal(7.6853, region.Longitude, 5);
             Assert.False(CrossGeofence.Current.Regions.ContainsKey(Camera));
         }
 
