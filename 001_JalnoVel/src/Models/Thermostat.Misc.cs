@@ -180,8 +180,8 @@ namespace JalnoVel.Models
                                         ConfigParameters.Timetables[i, z][j].H &&
                                         configParameters.Timetables[i, z][j].M ==
                                         ConfigParameters.Timetables[i, z][j].M &&
-                                        configParameters.Timetables[i, z][j].T ==
-                                        ConfigParameters.Timetables[i, z][j].T)
+                                        Equals(configParameters.Timetables[i, z][j].T,
+                                        ConfigParameters.Timetables[i, z][j].T))
                                     {
                                         continue;
                                     }
