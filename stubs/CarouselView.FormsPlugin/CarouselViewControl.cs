@@ -1,6 +1,8 @@
 // Stands in for CarouselView.FormsPlugin: a carousel that shows its current item's view (the others stay, hidden).
 // The item's view comes from ItemTemplate (bound to the item), from a DataTemplate item, or is the item itself when it is a View;
 // views are kept per item, so moving back shows the same view again. Position is two-way.
+// As the plugin's pager, it makes the current item's view when it lays its pages out, after the main-thread work at hand
+// (so a page can still add bindings to the template after setting ItemsSource).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,15 +51,18 @@ namespace CarouselView.FormsPlugin.Abstractions
                 newCollection.CollectionChanged += OnCollectionChanged;
             _views.Clear();
             _pages.Children.Clear();
-            ShowCurrent();
+            Device.BeginInvokeOnMainThread(ShowCurrent);
         }
 
-        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => ShowCurrent();
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Device.BeginInvokeOnMainThread(ShowCurrent);
 
         void OnPositionChanged()
         {
-            ShowCurrent();
-            Scrolled?.Invoke(this, new ScrolledEventArgs { NewValue = 100 });
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                ShowCurrent();
+                Scrolled?.Invoke(this, new ScrolledEventArgs { NewValue = 100 });
+            });
         }
 
         void ShowCurrent()

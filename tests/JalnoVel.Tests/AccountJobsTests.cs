@@ -80,6 +80,7 @@ namespace JalnoVel.Tests
             // the page follows carousel moves at most every 0.5 s (a user's tap comes later than that)
             h.Pump(TimeSpan.FromMilliseconds(600));
             model.EditDataButtonCommand.Execute(null);
+            h.Pump(TimeSpan.FromMilliseconds(100));   // the carousel lays the edit view out
             model.PhoneNumberEntryText = "3330000001";
             Assert.True(done.IsEnabled);
             foreach (var (set, reset) in new (Action, Action)[]

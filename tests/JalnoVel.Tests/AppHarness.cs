@@ -240,6 +240,19 @@ namespace JalnoVel.Tests
         public static IEnumerable<Element> Descendants(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
 
+        /// <summary>Taps the view as a finger would: the first tap recognizer on it or on a view holding it, if that view is enabled.</summary>
+        public static void Tap(View view)
+        {
+            for (Element e = view; e != null; e = e.Parent)
+                if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    Assert.True(v.IsEnabled, v + " is disabled");
+                    tap.SendTapped(v);
+                    return;
+                }
+            throw new InvalidOperationException(view + " takes no tap");
+        }
+
         public PopupPage TopPopup => PopupNavigation.Instance.PopupStack.LastOrDefault();
 
         /// <summary>Taps the confirm (or cancel) button of the top popup, a BasePopup.</summary>

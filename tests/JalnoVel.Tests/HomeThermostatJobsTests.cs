@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using FreshMvvm;
+using JalnoVel.CustomViews;
 using JalnoVel.CustomViews.Pickers;
 using JalnoVel.Models;
 using JalnoVel.Models.Enum;
@@ -73,7 +74,9 @@ namespace JalnoVel.Tests
         public void J8_ChangeMode()
         {
             using var h = StartOnHome(Anna);
+            Steps.Cache.CurrentTemperatureUnitMeasure = TemperatureUnitMeasure.Fahrenheit;
             var camera = OpenThermostat(h, Camera);
+            Assert.True(h.RunUntil(() => Gauge(h).SetpointLabel.Text == "65.3°"));   // 18.5 °C
             TapMode(h, ThermoIceMode.Comfort);
             Assert.True(h.RunUntil(() => Channel(h, Camera, "HvacCurrentMode") == "Comfort"));
             Assert.Equal(ThermoIceMode.Comfort, camera.Mode);
@@ -114,7 +117,7 @@ namespace JalnoVel.Tests
         {
             using var h = StartOnHome(Anna);
             var soggiorno = OpenThermostat(h, Soggiorno);   // Comfort, not manual
-            var picker = OpenSetpointPicker(h, soggiorno);
+            var picker = OpenSetpointPicker(h);
             Assert.Equal((10m, 35m, 21.5m), (picker.MinValue, picker.MaxValue, picker.TemperatureValue));
             PickTemperature(h, picker, 22.5m);
             // the override reaches the server, comes back on the websocket, and GetThermostat reads it (issue 9)
@@ -124,6 +127,9 @@ namespace JalnoVel.Tests
             var read = new Thermostat { MacAddress = Soggiorno };
             h.Run(() => FreshIOC.Container.Resolve<IRestServices>().GetThermostat(read, GetThermostatInfos.OnlyProperties));
             Assert.Equal((22.5, true), (read.Setpoint, read.IsSetpointForced));
+            // the gauge's up: a tenth more, sent once the taps have stopped for 3 s
+            AppHarness.Tap((View)typeof(ThermostatGaugeView).GetField("_increseSetpointImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Gauge(h)));
+            Assert.True(h.RunUntil(() => Number(h, Soggiorno, "CurrentSetpoint") == 22.6));
         }
 
         [Fact]
@@ -137,14 +143,14 @@ namespace JalnoVel.Tests
             });
             // manual, administrator: SetSetpoint
             var soggiorno = OpenThermostat(h, Soggiorno);
-            PickTemperature(h, OpenSetpointPicker(h, soggiorno), 23m);
+            PickTemperature(h, OpenSetpointPicker(h), 23m);
             Assert.True(h.RunUntil(() => Number(h, Soggiorno, "Setpoint") == 23));
             h.PageModel<ThermostatPageModel>().PreviousPageButtonCommand.Execute(null);
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));
             // manual, hotel mode for an end user: SetCurrentSetpoint (the server refuses SetSetpoint to him), within
             // the manual setpoint ± HotelSetpointMaxDelta (22 ± 3), the wheel offering no other whole degrees
             var openSpace = OpenThermostat(h, OpenSpace);
-            var picker = OpenSetpointPicker(h, openSpace);
+            var picker = OpenSetpointPicker(h);
             Assert.Equal((19m, 25m), (picker.MinValue, picker.MaxValue));
             Assert.Equal(new[] { "25", "24", "23", "22", "21", "20", "19" }, picker.TemperatureIntValues);
             PickTemperature(h, picker, 24m);
@@ -274,22 +280,25 @@ namespace JalnoVel.Tests
         static double Number(AppHarness h, string mac, string property) =>
             double.Parse(Channel(h, mac, property), System.Globalization.CultureInfo.InvariantCulture);
 
-        /// <summary>Taps a mode on the shown thermostat's mode selector: the page model's command with the selector's parameters.
-        /// (The stand-in carousel builds the display cells before the page binds the commands into its template, so the cells'
-        /// own commands stay null there; on Android the pager builds them later.)</summary>
-        static void TapMode(AppHarness h, ThermoIceMode mode)
+        /// <summary>The display cell the thermostat page shows, once its carousel has laid it out.</summary>
+        static ThermostatDisplayCell Cell(AppHarness h)
         {
-            var page = h.PageModel<ThermostatPageModel>();
-            page.ThermoIceModeSelectedCommand.Execute(new ThermostatPageModel.ThermoIceSelectedModeParameters
-            {
-                Thermostat = page.Thermostats[page.ThermostatsCarouselPosition],
-                ThermoIceMode = mode
-            });
+            ThermostatDisplayCell cell = null;
+            Assert.True(h.RunUntil(() => (cell = AppHarness.Descendants(h.CurrentPage).OfType<ThermostatDisplayCell>().FirstOrDefault(c => c.IsVisible)) != null));
+            return cell;
         }
 
-        static TemperaturePopupPicker OpenSetpointPicker(AppHarness h, Thermostat thermostat)
+        static ThermostatGaugeView Gauge(AppHarness h) => AppHarness.Descendants(Cell(h)).OfType<ThermostatGaugeView>().Single();
+
+        /// <summary>Taps a mode's icon in the mode selector of the shown display cell.</summary>
+        static void TapMode(AppHarness h, ThermoIceMode mode) =>
+            AppHarness.Tap((View)typeof(ModeSelector).GetField("_" + mode.ToString().ToLowerInvariant() + "Mode", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(AppHarness.Descendants(Cell(h)).OfType<ModeSelector>().Single()));
+
+        /// <summary>Taps the setpoint on the shown display cell's gauge.</summary>
+        static TemperaturePopupPicker OpenSetpointPicker(AppHarness h)
         {
-            h.PageModel<ThermostatPageModel>().ThermostatGaugeSetpointTapCommand.Execute(thermostat);   // as a tap on the gauge's setpoint
+            Gauge(h).SetpointLabel.RaiseTapped();
             Assert.True(h.RunUntil(() => h.TopPopup is TemperaturePopupPicker));
             return (TemperaturePopupPicker)h.TopPopup;
         }
