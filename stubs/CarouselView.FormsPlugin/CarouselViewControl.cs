@@ -2,7 +2,8 @@
 // The item's view comes from ItemTemplate (bound to the item), from a DataTemplate item, or is the item itself when it is a View;
 // views are kept per item, so moving back shows the same view again. Position is two-way.
 // As the plugin's pager, it makes the current item's view when it lays its pages out, after the main-thread work at hand
-// (so a page can still add bindings to the template after setting ItemsSource).
+// (so a page can still add bindings to the template after setting ItemsSource); a move to another position reports its
+// progress in Scrolled, below 100 when it starts and 100 once the new page is in place.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,6 +59,7 @@ namespace CarouselView.FormsPlugin.Abstractions
 
         void OnPositionChanged()
         {
+            Scrolled?.Invoke(this, new ScrolledEventArgs { NewValue = 0 });
             Device.BeginInvokeOnMainThread(() =>
             {
                 ShowCurrent();

@@ -21,6 +21,8 @@ using Picker = JalnoVel.Pages.Popups.Picker;
 using JalnoVel.Resources;
 using JalnoVel.Services.DataService;
 using JalnoVel.Services.DiscoveryService;
+using JalnoVel.CustomViews;
+using Plugin.Geolocator;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xunit;
@@ -30,6 +32,7 @@ namespace JalnoVel.Tests
     public class AddThermostatJobsTests
     {
         static readonly TimeSpan Discovery = TimeSpan.FromSeconds(12);
+        static readonly TimeSpan Pause = TimeSpan.FromMilliseconds(600);   // the page follows carousel moves at most every 0.5 s, a user's taps come later
 
         static AppHarness Home(string user = "anna@example.test")
         {
@@ -117,6 +120,7 @@ namespace JalnoVel.Tests
             var model = OpenDiscovery(h);
             Reply(h, $"GWTHERMOICE2\t1\t{mac}\tThermoICE\tID-{mac}");
             Assert.True(h.RunUntil(() => model.ThermostatsAdd.Count == 1));
+            h.Pump(Pause);
             model.SelectedThermostatCommand.Execute(model.ThermostatsAdd[0]);
             Assert.Equal(1, model.CarouselPosition);
             return model;
@@ -196,12 +200,19 @@ namespace JalnoVel.Tests
             const string mac = "AA:00:00:00:00:34";
             using var h = Home();
             var model = PickNewThermostat(h, mac);
-            model.DonePageButtonCommand.Execute(null);
-            model.AddInstallationCommand.Execute(null);
-            Assert.Equal(3, model.CarouselPosition);
-            model.LocationMapCameraPosition = new CameraPosition(new Position(48.85, 2.35), 15);
-            model.InstallationNameEntryText = "Parigi";
-            model.DonePageButtonCommand.Execute(null);
+            var page = (DiscoveryPage)h.CurrentPage;
+            h.Pump(Pause);
+            AppHarness.Tap(page.DonePageButton);
+            // the phone is in Paris: the new installation's map centres on it
+            (CrossGeolocator.Current.Latitude, CrossGeolocator.Current.Longitude) = (48.85, 2.35);
+            h.Pump(Pause);
+            h.Tap(AppLocalizations.discovery_page_installation_selection_new_installation);
+            var centred = h.RunUntil(() => model.LocationMapCameraPosition?.Target.Equals(new Position(48.85, 2.35)) == true);
+            (CrossGeolocator.Current.Latitude, CrossGeolocator.Current.Longitude) = (null, null);
+            Assert.True(centred);
+            var creation = AppHarness.Descendants(page).OfType<InstallationCreationView>().Single();
+            AppHarness.Descendants(creation).OfType<ValidableEntry>().Single().ExtendedEntry.Text = "Parigi";
+            AppHarness.Tap(page.DonePageButton);
             Assert.True(h.RunUntil(() => PopupText(h) == string.Format(AppLocalizations.discovery_page_installation_and_thermostat_create_message, "Parigi", "ThermoICE")));
             h.AnswerPopup(false);
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage));

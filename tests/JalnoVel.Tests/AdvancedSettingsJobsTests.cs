@@ -61,11 +61,13 @@ namespace JalnoVel.Tests
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
-            advanced.HeatControlAlgorithmButtonCommand.Execute(null);
-            Steps.Scrolled(advanced);
-            advanced.AlgorithmParams.Algo = ControlAlgoritm.PI;
-            advanced.AlgorithmParamsAlgoSelectedCommand.Execute(null);
-            advanced.BandwidthDataEditCommand.Execute(null);
+            h.Tap(AppLocalizations.thermostat_advanced_settings_page_thermoregulation_temperature_control);
+            h.Tap(advanced.HeatControlAlgorithmButtonText);
+            // On/Off shows its stored hysteresis (0.2 °C)
+            Assert.True(h.RunUntil(() => AppHarness.Descendants(h.CurrentPage).OfType<DataEditView>()
+                .Any(v => v.Text == AppLocalizations.thermostat_advanced_settings_page_control_algorithm_hysteresis && v.ValueText == "0.2")));
+            h.Tap(AppLocalizations.controlalgoritm_pi);
+            h.Tap(AppLocalizations.thermostat_advanced_settings_page_control_algorithm_bandwidth);
             Steps.PickTemperature(h, 3m);
             SaveOnClose(h, advanced);
             Assert.Equal(1, (int)Steps.Config(h, Soggiorno, "AlgoParams.Heat.Algo"));

@@ -253,6 +253,15 @@ namespace JalnoVel.Tests
             throw new InvalidOperationException(view + " takes no tap");
         }
 
+        /// <summary>Taps the label showing this text on the shown page, once the page has it.</summary>
+        public void Tap(string text)
+        {
+            Label label = null;
+            if (!RunUntil(() => (label = Descendants(CurrentPage).OfType<Label>().FirstOrDefault(l => l.Text == text)) != null))
+                throw new TimeoutException(text + " not shown");
+            Tap(label);
+        }
+
         public PopupPage TopPopup => PopupNavigation.Instance.PopupStack.LastOrDefault();
 
         /// <summary>Taps the confirm (or cancel) button of the top popup, a BasePopup.</summary>
