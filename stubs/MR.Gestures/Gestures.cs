@@ -1,4 +1,5 @@
-// Stands in for MR.Gestures: Forms views with the gesture events the app handles.
+// Stands in for MR.Gestures: Forms views with the gesture events the app handles. A label's tap is raised
+// through RaiseTapped, as the touch screen would.
 using System;
 using Xamarin.Forms;
 
@@ -30,6 +31,8 @@ namespace MR.Gestures
     public class Label : Xamarin.Forms.Label
     {
         public event EventHandler<TapEventArgs> Tapped;
+
+        public void RaiseTapped() => Tapped?.Invoke(this, new TapEventArgs());
     }
 }
 

@@ -174,7 +174,6 @@ namespace JalnoVel.Tests
             var settings = OpenInstallationSettings(h);
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             settings.GeofencingCommand.Execute(null);
-            Steps.Scrolled(settings);
             Assert.True(h.RunUntil(() => settings.GeofencingRadius == 200));
             h.Pump(TimeSpan.FromSeconds(0.5)); // the map takes one new position each half second
             // search an address and pick it: the map goes there, the list closes and the radius slider is back
@@ -208,7 +207,6 @@ namespace JalnoVel.Tests
             using var h = AppHarness.Start(user: Anna, seed: store => store.Installations.Single(i => (int)i["id"] == 1)["locationRadiusMeters"] = 50);
             var settings = OpenInstallationSettings(h);
             settings.GeofencingCommand.Execute(null);
-            Steps.Scrolled(settings);
             Assert.True(h.RunUntil(() => settings.GeofencingRadius == 100));
             var slider = AppHarness.Descendants(h.CurrentPage).OfType<Slider>().Single(s => s.Maximum == 3000);
             Assert.Equal(100, slider.Minimum);

@@ -203,7 +203,6 @@ namespace JalnoVel.Tests
             Steps.PickTemperature(h, 16m);
             var advanced = Steps.OpenAdvanced(h, settings);
             advanced.HeatControlAlgorithmButtonCommand.Execute(null);
-            Steps.Scrolled(advanced);
             using var log = new RequestLog();
             advanced.HysteresisTemperatureDataEditCommand.Execute(null);
             Steps.PickTemperature(h, 0.5m);
@@ -417,13 +416,6 @@ namespace JalnoVel.Tests
             settings.AdvancedSettingsButtonCommand.Execute(null);
             Assert.True(h.RunUntil(() => h.CurrentPage is ThermostatAdvancedSettingsPage && !HudShown));
             return h.PageModel<ThermostatAdvancedSettingsPageModel>();
-        }
-
-        /// <summary>The carousel has finished scrolling to the page model's position (the page reports it).</summary>
-        public static void Scrolled(ModalBasePageModel model)
-        {
-            model.CarouselScrolled = false;
-            model.CarouselScrolled = true;
         }
 
         public static double HudProgress()
