@@ -36,6 +36,7 @@ using Evdelia.Renderers;
 using FreshMvvm;
 using JalnoVel.Droid;
 using JalnoVel.Helpers;
+using JalnoVel.Services.DataService;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Plugin.Geofence;
@@ -283,6 +284,9 @@ namespace JalnoVel.Tests
                 Instrumentation.CallActivityOnStop(Activity);
                 Instrumentation.CallActivityOnDestroy(Activity);
                 Looper.MainLooper.RunPending();
+                // the app's thermostats go with it: a Home polling left running (a carousel move can leave a second one) finds
+                // none, so it cannot stop a later test's geofence regions from what it last saw
+                FreshIOC.Container.Resolve<IDataService>().CurrentThermostats = new System.Collections.ObjectModel.ObservableCollection<JalnoVel.Models.Thermostat>();
             }
             _thermostat?.Cancel();
             if (_backend != null)
