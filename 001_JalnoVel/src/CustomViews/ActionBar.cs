@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using JalnoVel.Pages;
 using Evdelia.Renderers;
@@ -21,7 +22,16 @@ namespace JalnoVel.CustomViews
         public static BindableProperty ChildrenProperty = BindableProperty.Create(
             propertyName: nameof(Children),
             returnType: typeof(IList<View>),
-            defaultValue: new List<View>(),
+            defaultValueCreator: bindable =>
+            {
+                var list = new ObservableCollection<View>();
+                list.CollectionChanged += (s, e) =>
+                {
+                    var bar = (ActionBar) bindable;
+                    bar.UpdateChildren(bar.Children, bar._separatorColor);
+                };
+                return list;
+            },
             declaringType: typeof(ActionBar),
             defaultBindingMode: BindingMode.OneWay
         );
@@ -103,8 +113,16 @@ namespace JalnoVel.CustomViews
 
             if (propertyName != null && propertyName.Equals(IsModalStyleProperty.PropertyName))
             {
-                this.BackgroundColor = Color.White;
-                this._separatorColor = UIConstants.DarkTealColor.MultiplyAlpha(0.5);
+                if (this.IsModalStyle)
+                {
+                    this.BackgroundColor = Color.White;
+                    this._separatorColor = UIConstants.DarkTealColor.MultiplyAlpha(0.5);
+                }
+                else
+                {
+                    this.BackgroundColor = UIConstants.DarkTealColor;
+                    this._separatorColor = Color.White.MultiplyAlpha(0.5);
+                }
                 this.UpdateChildren(this.Children, _separatorColor);
             }
 
