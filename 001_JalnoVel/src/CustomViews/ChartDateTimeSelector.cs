@@ -60,7 +60,8 @@ namespace JalnoVel.CustomViews
             base.OnPropertyChanged(propertyName);
 
             if (propertyName != null && (propertyName.Equals(DateProperty.PropertyName)
-                                         || propertyName.Equals(DateTimeAggregationTypeProperty.PropertyName)))
+                                         || propertyName.Equals(DateTimeAggregationTypeProperty.PropertyName)
+                                         || propertyName.Equals(LanguageProperty.PropertyName)))
             {
                 await _itemLabel.FadeTo(0, UIConstants.ShortAnimationTime);
                 UpdateDateTimeFormat();
