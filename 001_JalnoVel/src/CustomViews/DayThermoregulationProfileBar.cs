@@ -32,7 +32,7 @@ namespace JalnoVel.CustomViews
         private ExtendedContentView _defaultBar;
         private TemperatureUnitMeasure _temperatureUnitMeasure;
         public Color BarColor = UIConstants.CoolColor;
-        public bool InvertAlphaFactor = false;
+        public bool InvertAlphaFactor = true;
 
         public static readonly BindableProperty ThermoregulationProfileIntervalsProperty = BindableProperty.Create(
             nameof(ThermoregulationProfileIntervals),
@@ -77,6 +77,7 @@ namespace JalnoVel.CustomViews
 
             if (null != propertyName && TemperatureUnitMeasureProperty.PropertyName.Equals(propertyName)) {
                 _temperatureUnitMeasure = TemperatureUnitMeasure;
+                DrawIntervals(true);
             }
 
             if (null != propertyName && ThermoregulationProfileSeasonProperty.PropertyName.Equals(propertyName)) {
@@ -204,7 +205,7 @@ namespace JalnoVel.CustomViews
                 }
 
                 TimeSpan duration = thermoregulationInterval.EndTime - thermoregulationInterval.BeginTime;
-                float minutesDuration = duration.Hours * 60 + duration.Minutes;
+                float minutesDuration = (float) duration.TotalMinutes;
                 double width = _defaultBar.Width * minutesDuration / 1440;
 
                 bool? lastInterval = ThermoregulationProfileIntervals?.GetList().Last().Equals(thermoregulationInterval);
