@@ -52,7 +52,7 @@ namespace JalnoVel.CustomViews
                 }
             };
 
-            AbsoluteLayout.SetLayoutBounds(Map, new Rectangle(0, 0, 1, _mapHeight));
+            AbsoluteLayout.SetLayoutBounds(Map, new Rectangle(0, 0, 1, 1));
             AbsoluteLayout.SetLayoutFlags(Map, AbsoluteLayoutFlags.All);
 
             var positionMarker = new Image
