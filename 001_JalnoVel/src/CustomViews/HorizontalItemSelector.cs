@@ -85,9 +85,14 @@ namespace JalnoVel.CustomViews
                 // L'animazione nel CarouselView va disabilitata in attesa che l'ISource sia stato caricato
                 _itemLabelCarousel.AnimateTransition = false;
 
-                if (ItemSource != null && ItemSource.GetItem(0) != null)
+                if (ItemSource != null && ItemSource.GetItem(0) != null && !Equals(SelectedItem, ItemSource.GetItem(0)))
                 {
                     SelectedItem = ItemSource.GetItem(0);
+                }
+                else
+                {
+                    await Task.Delay(TimeSpan.FromMilliseconds(UIConstants.LongAnimationTime));
+                    _itemLabelCarousel.AnimateTransition = true;
                 }
             }
 
@@ -96,7 +101,7 @@ namespace JalnoVel.CustomViews
                 // Every change of SelectedItem ends here, whether it comes from ShowItem, from the
                 // ItemSource branch above or from a binding; the item is mapped back to its index
                 // in ItemSource.
-                int newPosition = ItemSource.GetList().IndexOf(SelectedItem);
+                int newPosition = ItemSource?.GetList().IndexOf(SelectedItem) ?? -1;
 
                 // An item not found in ItemSource leaves the carousel where it was, and animation
                 // stays as it is.
