@@ -15,7 +15,7 @@ namespace JalnoVel.CustomViews
         /// The default is null and the binding is one-way, so the label keeps its localized default
         /// message until Text is actually given a value.
         /// </summary>
-        private static readonly Xamarin.Forms.BindableProperty TextProperty =
+        public static readonly Xamarin.Forms.BindableProperty TextProperty =
             Xamarin.Forms.BindableProperty.Create(nameof(Text), typeof(string), typeof(LoaderCellView), null, Xamarin.Forms.BindingMode.OneWay);
 
         public string Text {
