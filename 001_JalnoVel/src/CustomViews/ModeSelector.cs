@@ -122,6 +122,7 @@ namespace JalnoVel.CustomViews
         public ModeSelector()
         {
             SetupUI();
+            UpdateUIForSelectedMode();
         }
 
         protected override void OnBindingContextChanged()
