@@ -126,6 +126,7 @@ namespace JalnoVel.CustomViews.Pickers
             }
             // Both lists are filled before this call, because SetupUI hands them to the wheels as
             // ItemsSource.
+            _selectedYear = firstYear;
             SetupUI();
         }
 
