@@ -222,10 +222,15 @@ namespace JalnoVel.CustomViews.Pickers
 
             // IndexOf compares with Equals, so the value must equal an item in both type and
             // content. A boxed 5 doesn't match the string "5". When no match is found, the wheel
-            // moves to the first item, and through the handler ValueSelected then becomes that
-            // item: with items {1, 2, 3} and a value of 5, ValueSelected ends up as 1.
-            var index = ItemSource.GetList().IndexOf(value);
+            // moves to the first item, and ValueSelected then becomes that item, directly when the
+            // wheel is already there: with items {1, 2, 3} and a value of 5, ValueSelected ends up as 1.
+            var list = ItemSource.GetList();
+            var index = list.IndexOf(value);
             _picker.SelectedIndex = index != -1 ? index : 0;
+            if (index == -1 && _picker.SelectedIndex == 0 && list.Count > 0)
+            {
+                ValueSelected = list[0];
+            }
         }
     }
 }
