@@ -83,7 +83,7 @@ namespace JalnoVel.CustomViews
         private Color _primaryColor = UIConstants.DarkTealColor;
         /// <summary>
         /// These styles drop to the 14-point variants once a three-option list is built, and
-        /// nothing here sets them back to 16.
+        /// return to the 16-point variants for any other count.
         /// </summary>
         private Style _selectedFontStyle = UIConstants.SemiBold16TextStyle;
         private Style _unselectedFontStyle = UIConstants.Regular16TextStyle;
@@ -228,11 +228,18 @@ private void SetupUI()
                 _selectedFontStyle = UIConstants.SemiBold14TextStyle;
                 _unselectedFontStyle = UIConstants.Regular14TextStyle;
             }
+            else
+            {
+                _selectedFontStyle = UIConstants.SemiBold16TextStyle;
+                _unselectedFontStyle = UIConstants.Regular16TextStyle;
+            }
             
-            // Positions come from IndexOf, so a duplicate string takes its first match. Both
-            // copies then highlight together, and tapping either one selects the first.
+            // Positions are counted while walking the list, so each copy of a duplicate string
+            // keeps its own index.
+            var nextIndex = 0;
             foreach (var stringOption in children)
             {
+                var optionIndex = nextIndex++;
                 _buttonsLayout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
                 View childView;
@@ -243,7 +250,7 @@ private void SetupUI()
                         VerticalOptions = LayoutOptions.Center,
                         HorizontalOptions = LayoutOptions.Center,
                         Source = stringOption,
-                        TintColor = SelectedIndexSegment == children.IndexOf(stringOption) ? _primaryColor.Equals(Color.Transparent) ? UIConstants.DarkTealColor : _primaryColor : _accentColor.MultiplyAlpha(0.5),
+                        TintColor = SelectedIndexSegment == optionIndex ? _primaryColor.Equals(Color.Transparent) ? UIConstants.DarkTealColor : _primaryColor : _accentColor.MultiplyAlpha(0.5),
                         InputTransparent = true
                     };
                 }
@@ -251,12 +258,12 @@ private void SetupUI()
                 {
                     childView = new Label
                     {
-                        Style = SelectedIndexSegment == children.IndexOf(stringOption) ? _selectedFontStyle : _unselectedFontStyle,
+                        Style = SelectedIndexSegment == optionIndex ? _selectedFontStyle : _unselectedFontStyle,
                         VerticalTextAlignment = TextAlignment.Center,
                         HorizontalTextAlignment = TextAlignment.Center,
                         Text = stringOption,
                         Margin = new Thickness(UIConstants.Padding4, 0),
-                        TextColor = SelectedIndexSegment == children.IndexOf(stringOption) ? _primaryColor.Equals(Color.Transparent) ? UIConstants.DarkTealColor : _primaryColor : _accentColor.MultiplyAlpha(0.5),
+                        TextColor = SelectedIndexSegment == optionIndex ? _primaryColor.Equals(Color.Transparent) ? UIConstants.DarkTealColor : _primaryColor : _accentColor.MultiplyAlpha(0.5),
                         MaxLines = 2
                     };
                 }
@@ -268,14 +275,14 @@ private void SetupUI()
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     IsClippedToBounds = true,
-                    BackgroundColor = SelectedIndexSegment == children.IndexOf(stringOption) ? _accentColor : _primaryColor,
+                    BackgroundColor = SelectedIndexSegment == optionIndex ? _accentColor : _primaryColor,
                     Content = childView,
                     Command = new TKCommand(() =>
                     {
                         // This assignment raises OnPropertyChanged, which refreshes the row before
                         // the command runs. If the same index is tapped again, the value does not
                         // change, but the command still runs.
-                        SelectedIndexSegment = children.IndexOf(stringOption);
+                        SelectedIndexSegment = optionIndex;
 
                         if (SelectedCommand != null && SelectedCommand.CanExecute(SelectedIndexSegment))
                         {
