@@ -67,8 +67,8 @@ namespace JalnoVel.CustomViews
                 else
                 {
                     var tempInt = (int)Math.Truncate(TemperatureValue);
-                    decimal tempDecimal = TemperatureValue - (decimal)tempInt;
-                    _temperatureIntLabel.Text = tempInt.ToString() + "°";
+                    decimal tempDecimal = Math.Abs(TemperatureValue - (decimal)tempInt);
+                    _temperatureIntLabel.Text = (TemperatureValue < 0 && tempInt == 0 ? "-" : "") + tempInt.ToString() + "°";
                     _temperatureDecimalLabel.Text = "." + ((int)Math.Truncate(tempDecimal * 10)).ToString();
                 }
             }
