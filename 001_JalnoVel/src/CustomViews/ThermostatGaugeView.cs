@@ -231,6 +231,7 @@ namespace JalnoVel.CustomViews
         private readonly DelayedMethodCaller _updateGaugeViewCaller = new DelayedMethodCaller((int)UIConstants.LongAnimationTime);
         
         private readonly Subject<double> SetpointChangedSubject = new Subject<double>();
+        private IDisposable _setpointSubscription;
 
         #endregion
 
@@ -287,7 +288,7 @@ namespace JalnoVel.CustomViews
                         Task.Run(async () =>
                         {
                             await Task.Delay(1000);
-                            InputTransparent = false;
+                            Device.BeginInvokeOnMainThread(() => InputTransparent = false);
                         });
                     }
                     
@@ -304,7 +305,7 @@ namespace JalnoVel.CustomViews
                         }
                         else
                         {
-                            _thermostat.SetpointNotNull = _thermostat.CurrentHvacSetpoint(_temperatureUnitMeasure, ThermoIceMode)
+                            _thermostat.SetpointNotNull = _thermostat.CurrentHvacSetpoint(TemperatureUnitMeasure.Celsius, ThermoIceMode)
                                 .ToFloat();
                         }
 
@@ -329,7 +330,7 @@ namespace JalnoVel.CustomViews
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (ThermoIceIsConnected)
+                    if (_thermostat != null && ThermoIceIsConnected)
                     {
                         UpdateTemperatureInView();
                         if (!ThermoIceMode.Equals(ThermoIceMode.Off))
@@ -359,7 +360,8 @@ namespace JalnoVel.CustomViews
             
             if (propertyName != null && propertyName.Equals(SetpointCommandProperty.PropertyName))
             {
-                SetpointChangedSubject
+                _setpointSubscription?.Dispose();
+                _setpointSubscription = SetpointChangedSubject
                     .Throttle(TimeSpan.FromSeconds(3), Scheduler.Default)
                     .Subscribe(setpoint =>
                     {
@@ -657,8 +659,8 @@ namespace JalnoVel.CustomViews
 
             using (var path = new SKPath())
             {
-                if ((_thermostat.CurrentHeatCool.Equals(CoolHeatMode.Cool) && _setpointSweepAngle < 0) || 
-                    (_thermostat.CurrentHeatCool.Equals(CoolHeatMode.Heat) && _setpointSweepAngle > 0))
+                if (_thermostat != null && ((_thermostat.CurrentHeatCool.Equals(CoolHeatMode.Cool) && _setpointSweepAngle < 0) || 
+                    (_thermostat.CurrentHeatCool.Equals(CoolHeatMode.Heat) && _setpointSweepAngle > 0)))
                 {
                     // baseline del setpoint
                     path.AddArc(circleRect, _setpointStartAngle, _setpointSweepAngle);
@@ -939,7 +941,7 @@ namespace JalnoVel.CustomViews
         
         private float CalculateArcSweepAngle(bool zoomIn)
         {
-            double lastTemperature = (_thermostat?.Temperature ?? _minTemp) - (_thermostat?.SetpointNotNull ?? 20);
+            double lastTemperature = (_thermostat?.TemperatureRanged ?? _minTemp) - (_thermostat?.SetpointNotNull ?? 20);
 
             if (zoomIn)
             {
