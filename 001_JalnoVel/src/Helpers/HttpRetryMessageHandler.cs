@@ -107,9 +107,9 @@ namespace JalnoVel.Helpers
                         else
                         {
                             // Custom timeout for requests
-                            CancellationTokenSource timeoutToken = new CancellationTokenSource();
-                            // This token is separate from the caller's; the caller's token reaches
-                            // only Polly, which observes it between attempts and during waits.
+                            CancellationTokenSource timeoutToken = CancellationTokenSource.CreateLinkedTokenSource(token);
+                            // This token is linked to the one Polly passes in, so the caller's
+                            // cancellation also ends the attempt in flight.
                             timeoutToken.CancelAfter(TimeoutInSeconds * 1000);
 
                             // Log the HTTP Request
@@ -119,7 +119,9 @@ namespace JalnoVel.Helpers
 
                             // Hands the request to the inner HttpClientHandler passed to the
                             // constructor.
-                            return base.SendAsync(request, timeoutToken.Token);
+                            Task<HttpResponseMessage> sendTask = base.SendAsync(request, timeoutToken.Token);
+                            sendTask.ContinueWith(t => timeoutToken.Dispose(), TaskScheduler.Default);
+                            return sendTask;
                         }
                     }, new Dictionary<string, object>
                     {
