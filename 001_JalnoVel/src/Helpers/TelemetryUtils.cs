@@ -38,9 +38,9 @@ namespace JalnoVel.Helpers
 
                     break;
                 case TelemetryAggregationType.Month:
-                    // Always 30 entries from the first of the month, whatever the month's actual
-                    // length.
-                    for (var i = 0; i < 30; i++)
+                    // One entry per day of the current month, from the first of the month.
+                    var daysInMonth = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
+                    for (var i = 0; i < daysInMonth; i++)
                     {
                         var current = DateTime.Now;
                         var start = current.GetFirstDayOfMonth();
