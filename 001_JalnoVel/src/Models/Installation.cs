@@ -87,11 +87,14 @@ namespace JalnoVel.Models
             set
             {
                 // Fills the existing collection instead of replacing it, so bindings keep the same
-                // instance and see CollectionChanged per added item. ThermostatsListHeight is not
-                // recomputed and PropertyChanged is not raised on this path.
+                // instance and see CollectionChanged per added item. ThermostatsListHeight is then
+                // recomputed and PropertyChanged is raised.
                 Thermostats.Clear();
                 // A null or missing array leaves Thermostats empty after the Clear above.
                 value?.ToList().ForEach(Thermostats.Add);
+                ThermostatsListHeight = Thermostats.Count * UIConstants.DefaultItemListCellHeight;
+                OnPropertyChanged(nameof(Thermostats));
+                OnPropertyChanged(nameof(ThermostatsListHeight));
             }
         }
 
@@ -137,7 +140,8 @@ namespace JalnoVel.Models
         public bool CurrentUserIsAdministrator { get; set; }
 
         /// <summary>
-        /// No change notification: the Thermostats setter derives it, and Clone copies it directly.
+        /// No change notification of its own: the Thermostats and IotDevices setters derive it, and
+        /// Clone copies it directly.
         /// </summary>
         [JsonIgnore] 
         public int ThermostatsListHeight
@@ -230,7 +234,7 @@ namespace JalnoVel.Models
         }
 
         /// <summary>
-        /// Only the Thermostats setter raises this event.
+        /// Only the Thermostats and IotDevices setters raise this event.
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
