@@ -29,7 +29,8 @@ namespace JalnoVel.Models
         {
             if (obj == null) return false;
             LocalizedSmartphone b = obj as LocalizedSmartphone;
-            return this.SmartphoneId.Equals(b.SmartphoneId);
+            if (b == null) return false;
+            return string.Equals(this.SmartphoneId, b.SmartphoneId);
         }
     }
 }
