@@ -171,7 +171,7 @@ namespace JalnoVel.Models
                     mean = mean + (float)item.Value;
                 }
             });
-            return (mean == null || !atLeastOneIsNotNull) ? null : (mean / values.Count);
+            return (mean == null || !atLeastOneIsNotNull) ? null : (mean / values.Count(v => v.Value != null));
         }
     }
 }
