@@ -41,7 +41,7 @@ namespace JalnoVel.Models
 
         public bool ServerConfigsAreEqual(ThermoICEServerConfig serverConfig)
         {
-            if (serverConfig == null)
+            if (serverConfig == null || ServerConfigs == null)
                 return false;
             Boolean isEqual =
                 serverConfig.GeofencingEnable == ServerConfigs.GeofencingEnable &&
@@ -159,9 +159,9 @@ namespace JalnoVel.Models
             }
             else if (configParameters.Timetables != null && ConfigParameters.Timetables != null)
             {
-                isEqualTimetables = true;
-                if (configParameters.Timetables.Length == ConfigParameters.Timetables.Length && 
-                    configParameters.Timetables.Length == numThermoIceRegulations * numWeekDays)
+                isEqualTimetables = configParameters.Timetables.Length == ConfigParameters.Timetables.Length &&
+                    configParameters.Timetables.Length == numThermoIceRegulations * numWeekDays;
+                if (isEqualTimetables)
                 {
                     for (var i = 0; i < numThermoIceRegulations; i++)
                     {
