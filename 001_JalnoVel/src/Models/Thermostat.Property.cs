@@ -29,6 +29,7 @@ namespace JalnoVel.Models
                 if (IsConnectedBS.IsDisposed)
                 {
                     TKLog.Log("???????");
+                    return;
                 }
                 IsConnectedBS.OnNext(value);
             }
