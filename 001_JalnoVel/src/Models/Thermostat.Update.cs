@@ -121,7 +121,7 @@ namespace JalnoVel.Models
                     }
                     else
                     {
-                        var channelValue = Convert.ChangeType(val, channelProperty.PropertyType.GetGenericArguments()[0]);
+                        var channelValue = Convert.ChangeType(val, channelPropertyUnderlyingType);
                         var thisPropertyType = thisProperty == null
                             ? null
                             : (Nullable.GetUnderlyingType(thisProperty.PropertyType) ?? thisProperty.PropertyType);
