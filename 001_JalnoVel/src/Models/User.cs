@@ -607,7 +607,7 @@ namespace JalnoVel.Models
                 {
                     foreach (var role in currentUser.Roles)
                     {
-                        var iotDeviceInstallation = currentUser.IotDeviceToInstallation[role.Key];
+                        currentUser.IotDeviceToInstallation.TryGetValue(role.Key, out var iotDeviceInstallation);
                         if (iotDeviceInstallation != null && iotDeviceInstallation.Equals(installation.Name))
                         {
                             isAdmin = EnumExtensions<UserRole>.GetEnumValueString(UserRole.Administrator) == role.Value || role.Value.Equals(InstallerRole);
