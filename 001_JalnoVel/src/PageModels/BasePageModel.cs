@@ -514,10 +514,22 @@ namespace JalnoVel.PageModels
                 catch (RestServices.RestServicesException exception)
                 {
                     TKLog.Log("Errore durante il recupero dei dettagli del termostato {0}", exception.Message);
+                    await HandleApiError(exception);
+                    await CoreMethods.PushPageModel<HomePageModel>(true);
+                    if (Application.Current.MainPage.Navigation.NavigationStack.Count > 0)
+                    {
+                        CoreMethods.RemoveFromNavigation<SplashPageModel>(true);
+                    }
                 }
                 catch (RestServices.MultipleCallsException multipleCallsException)
                 {
                     TKLog.Log("Errore M durante il recupero dei dettagli del termostato {0}", multipleCallsException.Message);
+                    await HandleMultipleCallsApiError(multipleCallsException);
+                    await CoreMethods.PushPageModel<HomePageModel>(true);
+                    if (Application.Current.MainPage.Navigation.NavigationStack.Count > 0)
+                    {
+                        CoreMethods.RemoveFromNavigation<SplashPageModel>(true);
+                    }
                 }
             }
             else
@@ -848,7 +860,7 @@ namespace JalnoVel.PageModels
         {
             var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
             var status = results.ContainsKey(Permission.Location) ? results[Permission.Location] : PermissionStatus.Denied;
-            if (status != PermissionStatus.Unknown)
+            if (status != PermissionStatus.Granted && status != PermissionStatus.Unknown)
             {
                 await ShowErrorPopup(AppLocalizations.location_popup_error_message);
             }
