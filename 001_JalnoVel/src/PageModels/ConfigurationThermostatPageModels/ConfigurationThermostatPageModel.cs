@@ -211,6 +211,8 @@ namespace JalnoVel.PageModels.ConfigurationThermostatPageModels
             _gpsIsEnabledDisposable?.Dispose();
             NetworkService.StopScanWiFiNetworks();
             _discoveryTimer?.Change(Timeout.Infinite, Timeout.Infinite);
+            _discoveryTimer?.Dispose();
+            _discoveryTimer = null;
         }
 
         private void UpdateUI(WiFiFilter wiFiFilter)
