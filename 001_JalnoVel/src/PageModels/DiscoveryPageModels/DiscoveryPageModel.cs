@@ -363,6 +363,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
             set
             {
                 this._users = this.FilterUsers(value);
+                this.RaisePropertyChanged(nameof(this.Users));
             }
         }
 
@@ -1002,7 +1003,7 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
             }
             catch (Services.RestService.RestServices.RestServicesException restServicesException)
             {
-                HandleApiError(restServicesException);
+                await HandleApiError(restServicesException);
             }
         }
 
