@@ -382,6 +382,7 @@ namespace JalnoVel.PageModels
         private Subject<int> _installationPositionSelectedSubject;
 
         private System.IDisposable _pollingDisposable;
+        private int _pollingRound;
 
         public HomePageModel(Services.IContainer container) : base(container)
         {
@@ -566,14 +567,21 @@ namespace JalnoVel.PageModels
                         string regionId = pair.Key;
                         Thermostat regionThermostat = installation.Thermostats.FirstOrDefault(item => item.MacAddress.Equals(regionId));
 
-                        if (regionThermostat != null)
+                        try
                         {
-                            List<LocalizedSmartphone> enabledDevices = await RestServices.GetEnabledSmartphonesForGeofencing(regionThermostat);
-                            int counter = enabledDevices.Count(enabledDevice => enabledDevice.SmartphoneId.Equals(CacheService.InstallationUuid));
-                            if (counter == 0)
+                            if (regionThermostat != null)
                             {
-                                await GeofencingStopMonitoring(regionThermostat);
+                                List<LocalizedSmartphone> enabledDevices = await RestServices.GetEnabledSmartphonesForGeofencing(regionThermostat);
+                                int counter = enabledDevices.Count(enabledDevice => enabledDevice.SmartphoneId.Equals(CacheService.InstallationUuid));
+                                if (counter == 0)
+                                {
+                                    await GeofencingStopMonitoring(regionThermostat);
+                                }
                             }
+                        }
+                        catch (Exception e)
+                        {
+                            TKLog.Log(e.Message);
                         }
 
                         bool regionChanged = !(Math.Round(region.Longitude, 5).Equals(Math.Round(installation.Longitude.GetValueOrDefault(), 5))
@@ -758,6 +766,7 @@ namespace JalnoVel.PageModels
 
         private async Task GetCurrentThermostatInfos()
         {
+            int pollingRound = _pollingRound;
             List<Task<Thermostat>> tasks = new List<Task<Thermostat>>();
 
             DataService.CurrentThermostats?.ToList().ForEach(thermostat => {
@@ -777,13 +786,14 @@ namespace JalnoVel.PageModels
                 await Task.Run(CheckThermostatsGeofenceEnabled);
             }
 
-            if (_pollingDisposable != null)
+            if (_pollingDisposable != null && pollingRound == _pollingRound)
             {
                 PlanAnotherPolling(true);
             }
         }
 
         private void PlanAnotherPolling(bool useTimer = true) {
+            _pollingRound++;
             _pollingDisposable = Observable.Timer(TimeSpan.FromSeconds(useTimer ? ThermostatsCallsDelaySec : 0)).Subscribe(x =>
             {
                 GetCurrentThermostatInfos();
