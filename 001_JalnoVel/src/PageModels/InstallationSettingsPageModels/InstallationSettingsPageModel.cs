@@ -582,6 +582,9 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
                 {
                     case InstallationSetupPosition.Geofencing:
                         /* Update Modified Installation */
+                        var previousLatitude = Installation.Latitude;
+                        var previousLongitude = Installation.Longitude;
+                        var previousRadius = Installation.Radius;
                         Installation.Latitude = LocationMapCameraPosition.Target.Latitude;
                         Installation.Longitude = LocationMapCameraPosition.Target.Longitude;
                         Installation.Radius = GeofencingRadius;
@@ -601,10 +604,18 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
                         }
                         catch (RestServicesException responseException)
                         {
+                            Installation.Latitude = previousLatitude;
+                            Installation.Longitude = previousLongitude;
+                            Installation.Radius = previousRadius;
+
                             await HandleApiError(responseException);
                         }
                         catch (MultipleCallsException responseException)
                         {
+                            Installation.Latitude = previousLatitude;
+                            Installation.Longitude = previousLongitude;
+                            Installation.Radius = previousRadius;
+
                             await HandleMultipleCallsApiError(responseException);
                         }
                         break;
@@ -1077,7 +1088,7 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
 
         async Task UpdateGeofenceRegions()
         {
-            Installation.Thermostats.ForEach((thermostat) =>
+            foreach (var thermostat in Installation.Thermostats)
             {
                 var geofenceRegions = new Dictionary<string, GeofenceCircularRegion>();
 
@@ -1086,7 +1097,7 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
                     geofenceRegions.Add(pair.Key, pair.Value);
                 });
 
-                geofenceRegions.ForEach(async pair =>
+                foreach (var pair in geofenceRegions)
                 {
                     var region = pair.Value;
                     var regionId = pair.Key;
@@ -1098,8 +1109,8 @@ namespace JalnoVel.PageModels.InstallationSettingsPageModels
                             await ResetGeofenceMonitoring(thermostat);
                         }
                     }
-                });
-            });
+                }
+            }
         }
     }
 }
