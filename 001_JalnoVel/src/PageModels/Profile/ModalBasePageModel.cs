@@ -96,8 +96,8 @@ namespace JalnoVel.PageModels.Profile
 
                 if (value)
                 {
-                    Task.Delay(TimeSpan.FromMilliseconds(1000));
-                    OnCarouselScrolled(CarouselPosition);
+                    Task.Delay(TimeSpan.FromMilliseconds(1000)).ContinueWith(_ =>
+                        Device.BeginInvokeOnMainThread(() => OnCarouselScrolled(CarouselPosition)));
                 }
 
                 RaisePropertyChanged(nameof(CarouselScrolled));
