@@ -235,6 +235,7 @@ namespace JalnoVel.PageModels.ThermostatPageModels
 
         private IDisposable _webSocketDisposable;
         private IDisposable _pollingDisposable;
+        private readonly object _pollingLock = new object();
 
         public ThermostatPageModel(IContainer container) : base(container)
         {
@@ -673,20 +674,29 @@ namespace JalnoVel.PageModels.ThermostatPageModels
 
             CurrentThermostat.UpdateAutoThermoregulationProfileInterval();
 
-            _pollingDisposable = Observable.Timer(TimeSpan.FromSeconds(29))
-                .Subscribe((x) =>
-                {
-                    if (_pollingDisposable != null)
+            lock (_pollingLock)
+            {
+                _pollingDisposable = Observable.Timer(TimeSpan.FromSeconds(29))
+                    .Subscribe((x) =>
                     {
-                        PlanAnotherPolling();
-                    }
-                });
+                        lock (_pollingLock)
+                        {
+                            if (_pollingDisposable != null)
+                            {
+                                PlanAnotherPolling();
+                            }
+                        }
+                    });
+            }
         }
 
         private void StopPolling()
         {
-            _pollingDisposable?.Dispose();
-            _pollingDisposable = null;
+            lock (_pollingLock)
+            {
+                _pollingDisposable?.Dispose();
+                _pollingDisposable = null;
+            }
         }
 
         private async void Back()
