@@ -119,6 +119,7 @@ namespace JalnoVel.PageModels
                         {
                             await Hud.Instance.ShowProgress(AppLocalizations.generic_wait, true);
                             List<Func<Task>> operations = new List<Func<Task>>();
+                            bool finishedWithoutErrors = true;
                             
                             //temperatures settings
                             if (DataService.SettingsValues != null)
@@ -226,10 +227,12 @@ namespace JalnoVel.PageModels
                                 }
                                 catch (RestServicesException e)
                                 {
+                                    finishedWithoutErrors = false;
                                     await HandleApiError(e);
                                 }
                                 catch (MultipleCallsException e)
                                 {
+                                    finishedWithoutErrors = false;
                                     await HandleMultipleCallsApiError(e);
                                 }
 
@@ -245,10 +248,12 @@ namespace JalnoVel.PageModels
                                 }
                                 catch (RestServicesException e)
                                 {
+                                    finishedWithoutErrors = false;
                                     await HandleApiError(e);
                                 }
                                 catch (MultipleCallsException e)
                                 {
+                                    finishedWithoutErrors = false;
                                     await HandleMultipleCallsApiError(e);
                                 }
                             }
@@ -264,16 +269,21 @@ namespace JalnoVel.PageModels
                                 }
                                 catch (RestServicesException e)
                                 {
+                                    finishedWithoutErrors = false;
                                     await HandleApiError(e);
                                 }
                                 catch (MultipleCallsException e)
                                 {
+                                    finishedWithoutErrors = false;
                                     await HandleMultipleCallsApiError(e);
                                 }
                             }
                             await Hud.Instance.Dismiss();
                             
-                            actionIfFinishedWithoutErrors?.Invoke();
+                            if (finishedWithoutErrors)
+                            {
+                                actionIfFinishedWithoutErrors?.Invoke();
+                            }
                         }
                         else
                         {
