@@ -802,6 +802,7 @@ namespace JalnoVel.Models
                 };
             }
 
+            _editProfile.StateOrProvince = null;
             if (AddressStateOrProvince != null)
             {
                 _editProfile.StateOrProvince = new EditProfileInnerValue()
@@ -818,6 +819,7 @@ namespace JalnoVel.Models
                 };
             }
 
+            _editProfile.UserSubType = null;
             if (JobSpecialization != null)
             {
                 _editProfile.UserSubType = new EditProfileInnerValue()

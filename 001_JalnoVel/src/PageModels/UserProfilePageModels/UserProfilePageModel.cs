@@ -522,7 +522,8 @@ namespace JalnoVel.PageModels.UserProfilePageModels
                     }
                     else
                     {
-                        SelectedProvince = null;
+                        _selectedProvince = null;
+                        RaisePropertyChanged(nameof(SelectedProvince));
                     }
 
                     RaisePropertyChanged();
@@ -590,6 +591,11 @@ namespace JalnoVel.PageModels.UserProfilePageModels
                     if (JobSpecializations.Count > 0)
                     {
                         SelectedJobSpecialization = JobSpecializations[0];
+                    }
+                    else
+                    {
+                        _selectedJobSpecialization = null;
+                        RaisePropertyChanged(nameof(SelectedJobSpecialization));
                     }
 
                     RaisePropertyChanged();
