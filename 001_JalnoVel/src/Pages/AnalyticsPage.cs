@@ -186,16 +186,17 @@ namespace JalnoVel.Pages
 
             canvas.Clear();
 
-            var lineColor = new SKPaint
+            using (var dashEffect = (Device.RuntimePlatform.Equals("Android")) ?
+                             SKPathEffect.CreateDash(new[] { 2f, 20f }, 22) :
+                             SKPathEffect.CreateDash(new[] { 2f, 9f }, 11))
+            using (var lineColor = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = SKColors.White,
                 StrokeWidth = 2f,
                 StrokeCap = SKStrokeCap.Round,
-                PathEffect = (Device.RuntimePlatform.Equals("Android")) ?
-                             SKPathEffect.CreateDash(new[] { 2f, 20f }, 22) :
-                             SKPathEffect.CreateDash(new[] { 2f, 9f }, 11),
-            };
+                PathEffect = dashEffect,
+            })
 
             using (var path = new SKPath())
             {
