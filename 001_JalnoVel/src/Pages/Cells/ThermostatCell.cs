@@ -101,6 +101,8 @@ namespace JalnoVel.Pages.Cells
             {
                 if (BindingContext is Thermostat)
                 {
+                    CompositeDisposable.ForEach(disposable => disposable.Dispose());
+                    CompositeDisposable.Clear();
                     Thermostat = (Thermostat)BindingContext;
                     UpdateSeparatorVisibility();
                     UpdateUiContent();
@@ -345,6 +347,7 @@ namespace JalnoVel.Pages.Cells
                                 break;
                         }
 
+                        _heatCoolModeImage.IsVisible = false;
                         if (Thermostat.CurrentHeatCool != null)
                         {
                             _heatCoolModeImage.IsVisible = true;
