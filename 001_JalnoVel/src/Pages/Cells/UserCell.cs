@@ -113,7 +113,8 @@ namespace JalnoVel.Pages.Cells
             if ( propertyName.Equals( IsSelectableProperty.PropertyName ) )
             {
                 _cellContent.FadeTo( opacity: IsSelectable ? 0.5 : 1d, length: 0, easing: null );
-                _selectorItem.FadeTo( opacity: IsSelectable ? 0 : 1, length: 0, easing: null );
+                _isSelected = false;
+                _selectorItem.FadeTo( opacity: 0, length: 0, easing: null );
             }
         }
 
