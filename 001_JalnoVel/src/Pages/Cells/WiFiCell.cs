@@ -10,7 +10,7 @@ namespace JalnoVel.Pages.Cells
 
         private WiFiNetwork WiFiNetwork { get; set; }
 
-        public static readonly BindableProperty CellTapCommandProperty = BindableProperty.Create( propertyName: nameof( CellTapCommand ), returnType: typeof( ICommand ), declaringType: typeof( InstallationCell ), defaultValue: null, defaultBindingMode: BindingMode.OneWay );
+        public static readonly BindableProperty CellTapCommandProperty = BindableProperty.Create( propertyName: nameof( CellTapCommand ), returnType: typeof( ICommand ), declaringType: typeof( WiFiCell ), defaultValue: null, defaultBindingMode: BindingMode.OneWay );
 
         public ICommand CellTapCommand
         {
