@@ -202,7 +202,8 @@ namespace JalnoVel.Pages
 
             // The Auto, Star and Auto rows let the header and button bars take their natural
             // height and give the content whatever is left. The single column is fixed to the main
-            // page width read at construction, so it does not follow later size changes.
+            // page width read at construction when one is known, else it takes the full width, so
+            // it does not follow later size changes.
             var placeHolderLayout = new Grid
             {
                 RowSpacing = 0,
@@ -214,7 +215,7 @@ namespace JalnoVel.Pages
                 },
                 ColumnDefinitions =
                 {
-                    new ColumnDefinition { Width = Application.Current.MainPage.Width }
+                    new ColumnDefinition { Width = (Application.Current?.MainPage?.Width ?? -1) > 0 ? new GridLength(Application.Current.MainPage.Width) : new GridLength(1, GridUnitType.Star) }
                 },
                 Children =
                 {
