@@ -53,7 +53,7 @@ namespace JalnoVel.Pages
                 // Only the last character is dropped each time. Setting Text raises TextChanged
                 // again, so the handler repeats until the text fits: pasting 13 characters into a
                 // 10-character limit trims three times.
-                if (entry.Text.Length > this.MaxLength)
+                if (entry.Text != null && entry.Text.Length > this.MaxLength)
                 {
                     String source = entry.Text;
                     source = source.Remove(source.Length - 1);
@@ -109,7 +109,7 @@ namespace JalnoVel.Pages
                 validableEntry.ExtendedEntry.TextChanged += (sender, args) =>
                 {
                     if (CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ",")
-                        validableEntry.ExtendedEntry.Text = validableEntry.ExtendedEntry.Text.Replace(",", ".");
+                        validableEntry.ExtendedEntry.Text = validableEntry.ExtendedEntry.Text?.Replace(",", ".");
                 };
             }
 
