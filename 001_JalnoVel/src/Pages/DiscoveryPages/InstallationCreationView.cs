@@ -26,6 +26,9 @@ namespace JalnoVel.Pages.DiscoveryPages
 
         SearchTextFieldView _locationSearchField;
 
+        IDisposable _currentLocationSubscription;
+        IDisposable _showPlacesSearchSubscription;
+
         public InstallationCreationView()
         {
             SetupUI();
@@ -35,10 +38,15 @@ namespace JalnoVel.Pages.DiscoveryPages
         {
             base.OnBindingContextChanged();
 
+            _currentLocationSubscription?.Dispose();
+            _currentLocationSubscription = null;
+            _showPlacesSearchSubscription?.Dispose();
+            _showPlacesSearchSubscription = null;
+
             if (BindingContext is DiscoveryPageModel pageModel)
             {
                 _placeCellTemplate.SetBinding(PlaceCell.CellTapCommandProperty, new Binding("SelectedPlaceCommand", source: pageModel));
-                pageModel.GetCurrentLocationPositionSubject()
+                _currentLocationSubscription = pageModel.GetCurrentLocationPositionSubject()
                          .ThrottleFirst(TimeSpan.FromMilliseconds(500), Scheduler.Default)
                          .Subscribe(locationPosition =>
                          {
@@ -46,7 +54,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                              var position = new Xamarin.Forms.GoogleMaps.Position(locationPosition.Latitude, locationPosition.Longitude);
                              _locationMap.Map.MoveCamera(CameraUpdateFactory.NewPositionZoom(new Xamarin.Forms.GoogleMaps.Position(position.Latitude, position.Longitude), 15));
                          });
-                pageModel.GetShowPlacesSearchLayoutSubject()
+                _showPlacesSearchSubscription = pageModel.GetShowPlacesSearchLayoutSubject()
                          .ThrottleFirst(TimeSpan.FromMilliseconds(500), Scheduler.Default)
                          .Subscribe(show => _locationSearchField.SearchIconCommand.Execute(show));
             }
