@@ -93,6 +93,7 @@ namespace JalnoVel.Pages.DiscoveryPages
                 Children =
                 {
                     contentThermostatsAddListView,
+                    thermostatsAddNotFoundLabel,
                     loaderCell,
                 }
             };
