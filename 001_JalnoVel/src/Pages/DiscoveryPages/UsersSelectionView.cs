@@ -50,6 +50,9 @@ namespace JalnoVel.Pages.DiscoveryPages
                     nameof(model.SelectedInstallation),
                     source: model));
 
+                while (_selectUsersFormattedString.Spans.Count > 1)
+                    _selectUsersFormattedString.Spans.RemoveAt(1);
+
                 _selectUsersFormattedString.Spans.Add(new Span
                 {
                     Text = $" {model.ThermostatNameEntryText}",
