@@ -414,7 +414,8 @@ namespace JalnoVel.Pages
 
                 AbsoluteLayout.SetLayoutFlags(_installationsListScrollView, AbsoluteLayoutFlags.SizeProportional);
 
-                _contentLayout.Children.Add(_installationsListScrollView);
+                if (!_contentLayout.Children.Contains(_installationsListScrollView))
+                    _contentLayout.Children.Add(_installationsListScrollView);
             }
         }
 
