@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using JalnoVel.CustomViews;
 using JalnoVel.Helpers.Extensions;
@@ -23,6 +24,7 @@ namespace JalnoVel.Pages.InstallationSettingsPages
 
         float _locationMapHeight = 300;
         DataTemplate _placeCellTemplate;
+        CompositeDisposable _subscriptions;
 
         public InstallationGeofencingView()
         {
@@ -33,13 +35,16 @@ namespace JalnoVel.Pages.InstallationSettingsPages
         {
             base.OnBindingContextChanged();
 
+            _subscriptions?.Dispose();
+            _subscriptions = new CompositeDisposable();
+
             if (BindingContext is InstallationSettingsPageModel viewModel)
             {
                 _placeCellTemplate.SetBinding(PlaceCell.CellTapCommandProperty,
                     new Binding(nameof(viewModel.SelectedPlaceCommand), source: viewModel));
                 
                 // Location listener on Map
-                viewModel.GetCurrentLocationPositionSubject()
+                _subscriptions.Add(viewModel.GetCurrentLocationPositionSubject()
                     .ThrottleFirst(TimeSpan.FromMilliseconds(500), Scheduler.Default)
                     .Subscribe(locationPosition =>
                 {
@@ -48,14 +53,14 @@ namespace JalnoVel.Pages.InstallationSettingsPages
                     var position = new Position(locationPosition.Latitude, locationPosition.Longitude);
                     _geofencingMap.Map.MoveToRegion(MapSpan.FromCenterAndRadius(position,
                         new Distance(_radiusSlider.Value * 1.5)));
-                });
+                }));
                 
-                viewModel.GetShowPlacesSearchLayoutSubject()
+                _subscriptions.Add(viewModel.GetShowPlacesSearchLayoutSubject()
                     .ThrottleFirst(TimeSpan.FromMilliseconds(500), Scheduler.Default)
                     .Subscribe(show =>
                 {
                     _locationSearchField.SearchIconCommand.Execute(show);
-                });
+                }));
             }
         }
 
