@@ -254,6 +254,7 @@ namespace JalnoVel.Pages.ThermostatAdvancedSettingsPages
                     auxTempSensorLabel,
                     auxExtendedContentView,
                     thermoregulationLabel,
+                    preactivationView,
                     temperatureAdjustValueDataView
                 }
             };
