@@ -157,7 +157,7 @@ namespace JalnoVel.Pages.ThermostatAdvancedSettingsPages
                     humidityControlButton,
                     humidityControlUnsupportedFeatreInfoLabel
                 },
-                HeightRequest = HeightRequest = UIConstants.DefaultItemListCellHeight
+                HeightRequest = UIConstants.DefaultItemListCellHeight
             };
 
             var geofencingHeaderLabel = new Label
