@@ -90,7 +90,8 @@ namespace JalnoVel.Pages.ThermostatSettingsPages
                     Children =
                     {
                         infoFrame,
-                        installUpdateButton
+                        installUpdateButton,
+                        noUpdateStack
                     }
                 }
             };
