@@ -11,6 +11,7 @@ namespace JalnoVel.Pages.ThermostatSettingsPages
     public class ThermoregulationProfileView : CommonBaseView
     {
         ExtendedContentView _intervalsListViewWrapper;
+        IDisposable _intervalsListViewWrapperVisibilitySubscription;
 
         public ThermoregulationProfileView()
         {
@@ -19,9 +20,11 @@ namespace JalnoVel.Pages.ThermostatSettingsPages
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
+            _intervalsListViewWrapperVisibilitySubscription?.Dispose();
+            _intervalsListViewWrapperVisibilitySubscription = null;
             SetupUI();
             if (BindingContext is ThermostatSettingsPageModel pageModel) {
-                pageModel.GetIntervalsListViewWrapperVisibilitySubject()
+                _intervalsListViewWrapperVisibilitySubscription = pageModel.GetIntervalsListViewWrapperVisibilitySubject()
                          .ThrottleFirst(
                              TimeSpan.FromMilliseconds(UIConstants.ShortAnimationTime / 2f),
                              System.Reactive.Concurrency.Scheduler.Default)

@@ -16,6 +16,7 @@ namespace JalnoVel.Pages.ThermostatSettingsPages
     {
         HtmlLabel _geofencingRadiusActionLabel;
         GeofencingMap _geofencingMap;
+        IDisposable _currentLocationPositionSubscription;
 
         static readonly BindableProperty GeofencingRadiusProperty = BindableProperty.Create(propertyName: "GeofencingRadius", returnType: typeof(int), declaringType: typeof(ThermostatEnduserGeofencingView), defaultValue: default(int), defaultBindingMode: BindingMode.TwoWay);
         public int GeofencingRadius
@@ -40,9 +41,11 @@ namespace JalnoVel.Pages.ThermostatSettingsPages
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
+            _currentLocationPositionSubscription?.Dispose();
+            _currentLocationPositionSubscription = null;
             if (BindingContext is ThermostatSettingsPageModel pageModel)
             {
-                pageModel.GetCurrentLocationPositionSubject().ThrottleFirst(TimeSpan.FromMilliseconds(500)).Subscribe(
+                _currentLocationPositionSubscription = pageModel.GetCurrentLocationPositionSubject().ThrottleFirst(TimeSpan.FromMilliseconds(500)).Subscribe(
                 (Plugin.Geolocator.Abstractions.Position locationPosition) =>
                 {
                     if (locationPosition == null) return;
