@@ -846,7 +846,7 @@ namespace JalnoVel.Pages
         public static readonly uint LongAnimationTime = 500;
 
         //Regexp validators
-        public static readonly string IpAddressRegEx = "^(([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5]).){3}([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])$";
+        public static readonly string IpAddressRegEx = "^(([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])\\.){3}([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])$";
         /// <summary>
         /// The input must be digits only, at least one, so spaces, dashes or a leading plus sign
         /// make it fail.
@@ -1115,13 +1115,13 @@ namespace JalnoVel.Pages
         }
 
         /// <summary>
-        /// A decimal counter steps from the unit's maximum down to 0 by whole units; with the
-        /// Celsius maximum of 2 the list is "2", "1", "0".
+        /// A decimal counter steps from the whole part of the unit's maximum down to 0 by whole
+        /// units; with the Celsius maximum of 2 the list is "2", "1", "0", with 3.6 °F "3" to "0".
         /// </summary>
         public static List<string> TemperatureHysteresisIntValues(TemperatureUnitMeasure temperatureUnitMeasure)
         {
             var temperatureHysteresisValues = new List<string>();
-            for (var i = temperatureUnitMeasure.Equals(TemperatureUnitMeasure.Celsius) ? MaxOnOffHysteresisCelsius : MaxOnOffHysteresisFahrenheit; i >= 0; i--)
+            for (var i = decimal.Truncate(temperatureUnitMeasure.Equals(TemperatureUnitMeasure.Celsius) ? MaxOnOffHysteresisCelsius : MaxOnOffHysteresisFahrenheit); i >= 0; i--)
             {
                 temperatureHysteresisValues.Add(i.ToString());
             }
