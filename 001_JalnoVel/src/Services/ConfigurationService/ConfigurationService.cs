@@ -93,6 +93,7 @@ namespace JalnoVel.Services.ConfigurationService
                    {
                        TKLog.Log("CWF - Errore di connessione {0}", e);
                        observer.OnError(new ConfigurationErrorWiFiConnectionError());
+                       client.Close();
                    }
                });
         }
