@@ -59,7 +59,7 @@ namespace JalnoVel.Services.DiscoveryService
                         mockDiscovery.Installation = new Installation() { Name = Faker.Name.First() };
                         break;
                     case 1:
-                        if (DataService.Installations.Count > 0)
+                        if (DataService?.Installations?.Count > 0)
                         {
                             mockDiscovery.Installation = DataService.Installations[0];
                             mockDiscovery.MacAddress = GetMacAddressOfThermostatNotInUserInstallation();
@@ -104,7 +104,7 @@ namespace JalnoVel.Services.DiscoveryService
 
         private bool UserInstallationsContainsMacAddress(string macAddress)
         {
-            if (DataService.Installations != null)
+            if (DataService?.Installations != null)
             {
                 foreach (var installation in DataService.Installations)
                 {
