@@ -86,7 +86,7 @@ namespace JalnoVel.Services.RestService
 
         public async Task<bool> AutoLogin()
         {
-            System.Threading.Thread.Sleep(1500);
+            await Task.Delay(1500);
 
             return false;
         }
