@@ -60,7 +60,7 @@ namespace JalnoVel.Services
         {
             try
             {
-                if (this.Navigation.NavigationStack.Count > 0)
+                if ((modal ? App.CurrentApp.NavigationPage.Navigation.ModalStack : this.Navigation.NavigationStack).Count > 0)
                 {
                     if (modal)
                     {
