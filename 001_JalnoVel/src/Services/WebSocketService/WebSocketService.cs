@@ -52,7 +52,16 @@ namespace JalnoVel.Services.WebSocketService
                     var cancellationTokenSource = new CancellationTokenSource();
                     string url = $"{ServerParamsHelper.WebSocketApiUrl(Environment, "wss")}thermoice/{thermostat.MacAddress}/realtime?bearer={CacheService.UserJwtToken}";
                     TKLog.Log("url websocket: \"" + url.Split('?')[0] + "\"");
-                    await wsClient.ConnectAsync(new Uri(url), cancellationTokenSource.Token);
+                    try
+                    {
+                        await wsClient.ConnectAsync(new Uri(url), cancellationTokenSource.Token);
+                    }
+                    catch
+                    {
+                        wsClient.Dispose();
+                        cancellationTokenSource.Dispose();
+                        throw;
+                    }
                     TKLog.Log("Connesso al websocket");
                     await Task.Factory.StartNew(async () =>
                     {
@@ -81,8 +90,15 @@ namespace JalnoVel.Services.WebSocketService
                                     TKLog.Log("Errore durante la ricezione del messaggio del canale WebSocket: {0}", e.Message);
 
                                 }
+                                catch (Exception e)
+                                {
+                                    TKLog.Log("Errore durante la ricezione del messaggio del canale WebSocket: {0}", e.Message);
+                                    observer.OnError(e);
+                                    return;
+                                }
                             } while (!result.EndOfMessage);
                         }
+                        observer.OnCompleted();
                     }, cancellationTokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
 
 
@@ -98,6 +114,12 @@ namespace JalnoVel.Services.WebSocketService
                         catch (Exception e)
                         {
                             TKLog.Log("Errore durante la chiusura del canale WebSocket {0}", e.Message);
+                        }
+                        finally
+                        {
+                            cancellationTokenSource.Cancel();
+                            wsClient.Dispose();
+                            cancellationTokenSource.Dispose();
                         }
 
                     });
