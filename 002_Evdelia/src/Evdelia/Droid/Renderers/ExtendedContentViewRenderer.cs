@@ -28,7 +28,8 @@ namespace Evdelia.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            UpdateBackground(Element as ExtendedContentView, ViewGroup);
+            if (e.NewElement != null)
+                UpdateBackground(Element as ExtendedContentView, ViewGroup);
         }
 
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
