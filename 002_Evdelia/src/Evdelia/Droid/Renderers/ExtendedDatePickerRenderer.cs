@@ -32,8 +32,6 @@ namespace Evdelia.Droid.Renderers
 
         protected override void OnElementChanged(ElementChangedEventArgs<DatePicker> e)
         {
-            base.OnElementChanged(e);
-
             try
             {
                 base.OnElementChanged(e);

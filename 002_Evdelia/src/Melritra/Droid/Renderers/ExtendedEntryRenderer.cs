@@ -122,8 +122,6 @@ namespace Melritra.Droid.Renderers
 
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {
-            base.OnElementChanged(e);
-
             try
             {
                 base.OnElementChanged(e);
