@@ -277,7 +277,7 @@ namespace Evdelia.Droid.Renderers
         private double GetTelemetryDataMax(global::System.Collections.Generic.IEnumerable<TelemetryValue> data)
         {
             var valueMax = data.Max(x => x.Value);
-            return valueMax.HasValue ? (int)valueMax.Value : 0;
+            return valueMax.HasValue ? Math.Ceiling((double)valueMax.Value) : 0;
         }
 
         private double GetTelemetryDataStep(global::System.Collections.Generic.IEnumerable<TelemetryValue> data)
