@@ -164,12 +164,12 @@ namespace JalnoVel.Droid
             }
         }
         
-        private void StartGeofencingService(object sender, string whatEver)
+        private static void StartGeofencingService(object sender, string whatEver)
         {
             GeofencingHelper.StartGeofencingService();
         }
         
-        private void StopGeofencingService(object sender, string whatEver)
+        private static void StopGeofencingService(object sender, string whatEver)
         {
             GeofencingHelper.StopGeofencingService();
         }
