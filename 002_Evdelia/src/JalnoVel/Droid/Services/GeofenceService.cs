@@ -15,7 +15,7 @@ using Android.OS;
 
 namespace JalnoVel.Droid.Services
 {
-    [Service(Exported = true,
+    [Service(Exported = false,
         ForegroundServiceType = ForegroundService.TypeLocation)]
     public class GeofenceService : Service
     {
