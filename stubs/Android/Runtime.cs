@@ -26,6 +26,7 @@ namespace Android.Runtime
         public static IntPtr FindClass(Type type) => throw new NotSupportedException("no JVM in the stand-in");
         public static IntPtr GetFieldID(IntPtr jclass, string name, string sig) => throw new NotSupportedException("no JVM in the stand-in");
         public static void SetField(IntPtr jobject, IntPtr jfieldID, int val) => throw new NotSupportedException("no JVM in the stand-in");
+        public static void DeleteGlobalRef(IntPtr jobject) => throw new NotSupportedException("no JVM in the stand-in");
     }
 
     public static class Extensions

@@ -193,6 +193,12 @@ namespace Melritra.Droid.Renderers
             // icon is set.
             editText.SetPadding(UIConstants.Padding32, 0, UIConstants.Padding32, 0);
 
+            if (drawableRight != null)
+            {
+                drawableRight = null;
+                editText.SetCompoundDrawablesWithIntrinsicBounds(null, null, null, null);
+            }
+
             if (!string.IsNullOrEmpty(extendedEntry.Image))
             {
 
@@ -213,7 +219,7 @@ namespace Melritra.Droid.Renderers
             // This runs after the image step, so the password icon replaces any right-hand image.
             if (extendedEntry.ShowHidePasswordIsVisible)
             {
-                drawableRight = GetDrawable("password_invisible");
+                drawableRight = GetDrawable(editText.TransformationMethod == null ? "password_visible" : "password_invisible");
                 SetRightDrawable(editText, drawableRight);
             }
 
@@ -242,6 +248,7 @@ namespace Melritra.Droid.Renderers
                 //Used to change cursor color for SDK 28 and lower
                 var ptr = JNIEnv.FindClass(typeof(ATextView));
                 var mCursorDrawableRes = JNIEnv.GetFieldID(ptr, "mCursorDrawableRes", "I");
+                JNIEnv.DeleteGlobalRef(ptr);
 
                 if (extendedEntry.TintColor.Equals(UIConstants.DarkTealColor))
                 {
@@ -346,10 +353,10 @@ namespace Melritra.Droid.Renderers
                     // Character Surrogate and Other Symbol
                     if (type == SurrogateCharacterType || type == OtherSymbolCharacterType)
                     {
-                        // A match removes the character with the one after it, covering both
-                        // halves of a surrogate pair, and every occurrence of that pair in the
-                        // output is dropped.
-                        var removed = i + 1 < end
+                        // A match on a high surrogate removes it with the one after it, covering
+                        // both halves of a surrogate pair; otherwise the character alone is
+                        // removed. Every occurrence in the output is dropped.
+                        var removed = i + 1 < end && char.IsHighSurrogate(source.CharAt(i))
                             ? source.CharAt(i).ToString() + source.CharAt(i + 1).ToString()
                             : source.CharAt(i).ToString();
                         var parcialString = output.ToString()
@@ -359,7 +366,7 @@ namespace Melritra.Droid.Renderers
                     }
 
                     // If IsSurrogate it will run, removing the two positions.
-                    if (i + 2 >= end)
+                    if (i + 1 >= end)
                         break;
                 }
 
