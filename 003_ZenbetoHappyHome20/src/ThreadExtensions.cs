@@ -17,17 +17,27 @@ namespace Zenbeto.HappyHome20
         private static extern uint pthread_self();
 
         private const int SYSCALL_GETTID = 224;
+        private const int SYSCALL_GETTID_X64 = 186;
+        private const int SYSCALL_GETTID_ARM64 = 178;
         [DllImport("libc.so.6")]
         private static extern int syscall(int num);
 
 
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
         private struct utsname
         {
-            public IntPtr sysname;
-            public IntPtr nodename;
-            public IntPtr release;
-            public IntPtr version;
-            public IntPtr machine;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 65)]
+            public string sysname;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 65)]
+            public string nodename;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 65)]
+            public string release;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 65)]
+            public string version;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 65)]
+            public string machine;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 65)]
+            public string domainname;
         }
         [DllImport("libc.so.6")]
         private static extern int uname(ref utsname sysname);
@@ -37,7 +47,7 @@ namespace Zenbeto.HappyHome20
             {
                 utsname utf8_buf = new utsname();
                 uname(ref utf8_buf);
-                return Marshal.PtrToStringAnsi(utf8_buf.sysname);
+                return utf8_buf.sysname;
             }
         }
 
@@ -69,7 +79,15 @@ namespace Zenbeto.HappyHome20
         public static int GetTid(this Thread th)
         {
             if (Environment.OSVersion.Platform == PlatformID.Unix && th == Thread.CurrentThread)
-                return syscall(SYSCALL_GETTID);
+            {
+                Architecture arch = RuntimeInformation.ProcessArchitecture;
+                if (arch == Architecture.X64)
+                    return syscall(SYSCALL_GETTID_X64);
+                if (arch == Architecture.Arm64)
+                    return syscall(SYSCALL_GETTID_ARM64);
+                if (!Environment.Is64BitProcess)
+                    return syscall(SYSCALL_GETTID);
+            }
             else if (Environment.OSVersion.Platform == PlatformID.Win32NT && th == Thread.CurrentThread)
                 return (int)GetCurrentThreadId();
             return th.ManagedThreadId;
