@@ -111,7 +111,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             Parameters = Parameters ?? new object[0];
 
-            this.Log("Invoke " + FunctionChannel?.Id + "." + MethodName + "(" + String.Join(", ", Parameters.Select(x => x.ToString())) + ")");
+            this.Log("Invoke " + FunctionChannel?.Id + "." + MethodName + "(" + String.Join(", ", Parameters.Select(x => x?.ToString())) + ")");
 
             // Picks the first public method whose name equals the capitalized `MethodName` and
             // whose parameter count equals the number of supplied parameters. A null
