@@ -19,7 +19,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public override int GetHashCode()
         {
-            return FunctionChannel.GetHashCode() + PropertyName.GetHashCode();
+            return (FunctionChannel?.GetHashCode() ?? 0) + (PropertyName?.GetHashCode() ?? 0);
         }
     }
 }
