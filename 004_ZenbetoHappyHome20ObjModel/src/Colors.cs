@@ -46,7 +46,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         /// third. For example, H 120, S 1, V 1 gives 85 + 255*256 + 255*65536 = 16777045, which
         /// FromDouble turns back into the same values.
         /// </summary>
-        public static explicit operator double(HSV hsv) => hsv.H / 360 * 255 + hsv.S * 255 * 256 + hsv.V * 255 * 256 * 256;
+        public static explicit operator double(HSV hsv) => Math.Round(hsv.H / 360 * 255) + Math.Round(hsv.S * 255) * 256 + Math.Round(hsv.V * 255) * 256 * 256;
         
         public override string ToString() => JsonConvert.SerializeObject(this, CamelCasizer);
         public static HSV FromString(string s) => JsonConvert.DeserializeObject<HSV>(s, CamelCasizer);
@@ -73,7 +73,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         /// </summary>
         public HSV SetY(float newY)
         {
-            var cur_xyY = ColorUtils.HSVtoxyY(this);
+            var cur_xyY = ColorUtils.HSVtoxyY(V > 0 ? this : new HSV() { H = H, S = S, V = 1 });
             return ColorUtils.xyYtoHSV(cur_xyY.xx, cur_xyY.yy, newY);
         }
 
