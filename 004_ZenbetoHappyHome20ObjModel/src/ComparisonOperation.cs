@@ -69,6 +69,8 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             LHS.PropertyChanged -= LHS_PropertyChanged;
             RHS.PropertyChanged -= RHS_PropertyChanged;
+            LHS.UnbindPropertyChange();
+            RHS.UnbindPropertyChange();
         }
     }
 }
