@@ -27,11 +27,11 @@ namespace Zenbeto.HappyHome20.ObjModel
                     src = (int)Convert.ToDouble(src);
                 return Enum.ToObject(t, src);
             }
-            else if (t == typeof(bool) && double.TryParse(src.ToString(), out double d))
+            else if (t == typeof(bool) && src != null && double.TryParse(src.ToString(), out double d))
             {
                 return Convert.ToBoolean(d);
             }
-            else if (t.GetCustomAttributes(typeof(JsonConvertible), true).Length > 0)
+            else if (src != null && t.GetCustomAttributes(typeof(JsonConvertible), true).Length > 0)
             {
                 // Calls the type's public static FromString, such as the ones KnxDate, KnxTime and
                 // HSV define, with the source as text.
