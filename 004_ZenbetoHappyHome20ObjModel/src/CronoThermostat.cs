@@ -213,7 +213,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 if (ValveFunctionChannel?.AsActuatorInterface<IGeneric>() != null)
                 {
                     ProportionalValves[CoolHeatMode.Heat] = new GenericToIPercentageSettable(ValveFunctionChannel?.AsActuatorInterface<IGeneric>());
-                    ProportionalValves[CoolHeatMode.Cool] = new GenericToIPercentageSettable(ValveFunctionChannel2?.AsActuatorInterface<IGeneric>());
+                    ProportionalValves[CoolHeatMode.Cool] = ValveFunctionChannel2?.AsActuatorInterface<IGeneric>() != null ? new GenericToIPercentageSettable(ValveFunctionChannel2.AsActuatorInterface<IGeneric>()) : null;
                 }
                 else if (Valve != null)
                 {
@@ -362,6 +362,11 @@ namespace Zenbeto.HappyHome20.ObjModel
                 SecondStageOnOffValves[CoolHeatMode.Cool]?.Off();
             }
 
+            foreach (var proportionalValve in ProportionalValves.Values)
+            {
+                proportionalValve?.Set(0.0);
+            }
+
             Fan1?.Off();
             Fan2?.Off();
             Fan3?.Off();
@@ -471,7 +476,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                     if ((CurrentMode == CoolHeatMode.Heat && temp < setpoint - GetHysteresis(currentMode, 0)) ||
                         (CurrentMode == CoolHeatMode.Cool && temp > setpoint + GetHysteresis(currentMode, 0)))
                     {
-                        if (OnOffValves[CurrentMode].OnOff.UnderlyingChannelProperty.IsFeedbackVirtual || !OnOffValves[CurrentMode].OnOff.Feedback)
+                        if (OnOffValves[CurrentMode].OnOff == null || OnOffValves[CurrentMode].OnOff.UnderlyingChannelProperty.IsFeedbackVirtual || !OnOffValves[CurrentMode].OnOff.Feedback)
                         {
                             ElveVo.FireDiagnosticLog($"+++++ ChronoThermostat({Name})({classId}) cm={currentMode}, sp={setpoint}, t={temp} ON");
                             OnOffValves[CurrentMode].On();
@@ -479,7 +484,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                     }
                     else if ((CurrentMode == CoolHeatMode.Heat && temp > setpoint) || (CurrentMode == CoolHeatMode.Cool && temp < setpoint))
                     {
-                        if (OnOffValves[CurrentMode].OnOff.UnderlyingChannelProperty.IsFeedbackVirtual || OnOffValves[CurrentMode].OnOff.Feedback)
+                        if (OnOffValves[CurrentMode].OnOff == null || OnOffValves[CurrentMode].OnOff.UnderlyingChannelProperty.IsFeedbackVirtual || OnOffValves[CurrentMode].OnOff.Feedback)
                         {
                             ElveVo.FireDiagnosticLog($"+++++ ChronoThermostat({Name})({classId}) cm={currentMode}, sp={setpoint}, t={temp} OFF");
                             OnOffValves[CurrentMode].Off();
@@ -558,7 +563,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                     if (piTimer == null)
                     {
                         kp = 1 / (CurrentMode == CoolHeatMode.Cool ? CoolPiBandWidth : HeatPiBandWidth);
-                        ki = kp / (CurrentMode == CoolHeatMode.Cool ? CoolIntegrationTimeMin : HeatIntegrationTimeMin) * 60.0;
+                        ki = kp / ((CurrentMode == CoolHeatMode.Cool ? CoolIntegrationTimeMin : HeatIntegrationTimeMin) * 60.0);
                         piLastActuation = DateTime.Now;
                         PiUpdateActionControl(temp.Value);
                         piTimer = new System.Timers.Timer(piSampleTime);
@@ -668,7 +673,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             }
             else
             {
-                if (Math.Abs((double)(ProportionalValves[CurrentMode]?.Get() - percentageOutput)) >= (currentMode == CoolHeatMode.Cool ? CoolSendPercCommandMinDelta / 100.0 : HeatSendPercCommandMinDelta / 100.0))
+                if (Math.Abs((ProportionalValves[CurrentMode]?.Get() ?? 0.0) - percentageOutput) >= (currentMode == CoolHeatMode.Cool ? CoolSendPercCommandMinDelta / 100.0 : HeatSendPercCommandMinDelta / 100.0))
                 {
                     ProportionalValves[CurrentMode]?.Set(percentageOutput);
                 }
