@@ -295,7 +295,7 @@ namespace Zenbeto.HappyHome20.ObjModel
 
       [Unit("Wh")]
       [Loggable]
-      [ActuationMode(ActuationModes.ElectricEnergyL1)]
+      [ActuationMode(ActuationModes.ElectricEnergyL2)]
       [DependantComObjs("ProducedEnergyWh", "ProducedEnergyKWh")]
       public IStateProperty<float> ProducedEnergyL2 { get; protected set; }
 
