@@ -160,7 +160,7 @@ namespace Zenbeto.HappyHome20.ObjModel.GenerateBindings
 
                             if (f.FieldType.IsEnum || (f.FieldType.Name == "Nullable`1" && f.FieldType.GetGenericArguments()[0].IsEnum))
                             {
-                                if (f.FieldType.GetCustomAttribute<FlagsAttribute>() == null)
+                                if ((Nullable.GetUnderlyingType(f.FieldType) ?? f.FieldType).GetCustomAttribute<FlagsAttribute>() == null)
                                 {
                                     string key = Zenbeto.HappyHome20.ObjModel.JSONConvert.JSONSerialize.JSCase(f.Name) +
                                       "_Enum = " + (f.FieldType.Name == "Nullable`1" ? f.FieldType.GetGenericArguments()[0].Name : f.FieldType.Name);
@@ -254,7 +254,7 @@ namespace Zenbeto.HappyHome20.ObjModel.GenerateBindings
 
                             if (realType.IsEnum || (realType.Name == "Nullable`1" && realType.GetGenericArguments()[0].IsEnum))
                             {
-                                if (!t.IsInterface && realType.GetCustomAttribute<FlagsAttribute>() == null)
+                                if (!t.IsInterface && (Nullable.GetUnderlyingType(realType) ?? realType).GetCustomAttribute<FlagsAttribute>() == null)
                                 {
                                     string key2 = Zenbeto.HappyHome20.ObjModel.JSONConvert.JSONSerialize.JSCase(p.Name) +
                                         "_Enum = " + (realType.Name == "Nullable`1" ? realType.GetGenericArguments()[0].Name : realType.Name);
@@ -337,7 +337,7 @@ namespace Zenbeto.HappyHome20.ObjModel.GenerateBindings
         {
             if (t.Name == "IStateProperty`1")
             {
-                return TSType(t.GetGenericArguments()[0]);
+                return TSType(t.GetGenericArguments()[0], mi);
             }
             else if (t.Name == "Void")
             {
