@@ -78,10 +78,10 @@ namespace Zenbeto.HappyHome20.ObjModel
         {
             IsEnabled = new VirtualStateProperty<bool>(this, "IsEnabled", () =>
                     AssociatedAlwaysOnLogic?.Enabled ?? false,
-                v => AssociatedAlwaysOnLogic.Enabled = v);
+                v => { if (AssociatedAlwaysOnLogic != null) AssociatedAlwaysOnLogic.Enabled = v; });
             OnOff = new VirtualStateProperty<bool>(this, "OnOff", () =>
                  AssociatedAlwaysOnLogic?.Enabled ?? false,
-                 v => AssociatedAlwaysOnLogic.Enabled = v);
+                 v => { if (AssociatedAlwaysOnLogic != null) AssociatedAlwaysOnLogic.Enabled = v; });
         }
 
         public override bool IsVirtual { get { return true; } }
