@@ -14,7 +14,9 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public override void Go()
         {
-            Parent.HvacCurrentMode = Preset;
+            var parent = Parent;
+            if (parent != null)
+                parent.HvacCurrentMode = Preset;
         }
     }
 }

@@ -14,7 +14,8 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public override void Go()
         {
-            Parent.Setpoint = SetpointTemperature;
+            if (Parent != null)
+                Parent.Setpoint = SetpointTemperature;
         }
     }
 }

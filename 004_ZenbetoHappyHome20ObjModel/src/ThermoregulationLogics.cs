@@ -21,7 +21,8 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public override void Go()
         {
-            Parent.HvacCurrentMode = Preset;
+            if (Parent != null)
+                Parent.HvacCurrentMode = Preset;
         }
     }
 
@@ -142,7 +143,8 @@ namespace Zenbeto.HappyHome20.ObjModel
 
         public override void Go()
         {
-            Parent.Setpoint = (Single)SetpointTemperature;
+            if (Parent != null)
+                Parent.Setpoint = (Single)SetpointTemperature;
         }
     }
 
