@@ -78,7 +78,7 @@ namespace Zenbeto.HappyHome20.ObjModel
         public IrrigationCycleVirtualActuator()
         {
             Percentage = new VirtualStateProperty<double>(this, nameof(Percentage),
-                () => this.AssociatedLogic.Phases.First().PercentageMultiplier, v =>
+                () => this.AssociatedLogic.Phases.Select(p => p.PercentageMultiplier).FirstOrDefault(), v =>
                 {
                     foreach (var phase in AssociatedLogic.Phases)
                     {
