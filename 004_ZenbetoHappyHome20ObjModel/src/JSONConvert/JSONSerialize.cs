@@ -76,8 +76,10 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
 
             public void SetValue(object inst, object newValue)
             {
-                foreach (var key in Path.Split('/').Where(x => x.Length > 0))
+                var keys = Path.Split('/').Where(x => x.Length > 0).ToList();
+                for (int i = 0; i < keys.Count; i++)
                 {
+                    var key = keys[i];
                     int intKey = -1;
                     if (int.TryParse(key, out intKey))
                     {
@@ -92,7 +94,11 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                     }
                     else
                     {
-                        inst.GetType().GetFieldOrProperty(FromJSCase(key)).SetFieldOrPropertyValue(inst, newValue);
+                        var member = inst.GetType().GetFieldOrProperty(FromJSCase(key));
+                        if (i == keys.Count - 1)
+                            member.SetFieldOrPropertyValue(inst, newValue);
+                        else
+                            inst = member.GetFieldOrPropertyValue(inst);
                     }
                 }
             }
@@ -117,7 +123,7 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
             public object HoldingObj;
             public MemberInfo Field;
             public Ref Ref;
-            // Chiave del dizionario
+            // Chiave del dizionario o indice della lista
             public object Key;
 
             public void Replace(object inst)
@@ -128,9 +134,13 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                     {
                         ((IList)this.HoldingObj).Add(Ref.Dereference(inst));
                     }
-                    else
+                    else if (this.HoldingObj is IDictionary)
                     {
                         ((IDictionary)this.HoldingObj).Add(Key, Ref.Dereference(inst));
+                    }
+                    else
+                    {
+                        ((IList)this.HoldingObj)[(int)Key] = Ref.Dereference(inst);
                     }
                         
                 }
@@ -396,6 +406,7 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                                 //    si hanno delle eccezioni)
                                 if (types.Peek().IsArray && obj.GetType().IsCollection())
                                 {
+                                    var srcList = obj;
                                     try
                                     {
                                         var ol = obj as IList;
@@ -409,10 +420,15 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                                     }
                                     catch (Exception) { }
                                     obj = obj.GetType().GetMethod("ToArray").Invoke(obj, new object[] { });
+                                    foreach (var h in references.Where(rh => ReferenceEquals(rh.HoldingObj, srcList)))
+                                        h.HoldingObj = obj;
                                 }
                                 // Si aggiunge l'elemento corrente
                                 if (obj is Ref)
-                                    references.Add(new RefHolder { Field = null, HoldingObj = o, Ref = (Ref)obj, Key = null });
+                                {
+                                    references.Add(new RefHolder { Field = null, HoldingObj = o, Ref = (Ref)obj, Key = ((IList)o).Count });
+                                    type.GetMethod("Add").Invoke(o, new object[] { null });
+                                }
                                 else
                                     type.GetMethod("Add").Invoke(o, new object[] { obj });
 
@@ -431,7 +447,10 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
 
                                 if (subt.IsArray)
                                 {                                    
+                                    var srcList = obj;
                                     obj = obj.GetType().GetMethod("ToArray").Invoke(obj, new object[] { });
+                                    foreach (var h in references.Where(rh => ReferenceEquals(rh.HoldingObj, srcList)))
+                                        h.HoldingObj = obj;
                                     Array umk = obj as Array;
                                     
                                     if (subt.GetArrayRank() == 2)
@@ -594,7 +613,7 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                                         {
                                             kobj = Enum.Parse(tempType, (string)r.Value);
                                         }
-                                        catch (Exception) { }
+                                        catch (Exception) { kobj = Activator.CreateInstance(curr.GetMemberType()); }
                                     }
                                     else
                                         kobj = Enum.ToObject(tempType, r.Value);
@@ -642,6 +661,7 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
         [ThreadStatic]
         public static Dictionary<Type, List<MemberInfo>> mainLocations;
 
+        [ThreadStatic]
         private static Stack<string> Paths = new Stack<string>();
 
         private static string lastName = "";
@@ -708,7 +728,7 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                 Analyze(inst, "", null);
             }
 
-            Paths.Clear();
+            Paths = new Stack<string>();
             InternalStringify((object)inst, w);
 
 
@@ -897,7 +917,7 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                 int dim = indexes.Length - 1;
                 for (int i = 0; i < indexes.Length; i++)
                     w.WriteStartArray();
-                while (dim >= 0)
+                while (dim >= 0 && o_array.Length > 0)
                 {
                     WriteItem(w, o_array.GetValue(indexes), t.GetElementType());
 
@@ -921,6 +941,9 @@ namespace Zenbeto.HappyHome20.ObjModel.JSONConvert
                     }
 
                 }
+                if (o_array.Length == 0)
+                    for (int i = 0; i < indexes.Length; i++)
+                        w.WriteEndArray();
             }
             else if (t.IsArray || t.Name.Contains("List`1") || t.Name.Contains("Set`1") || t.Name == "IEnumerable`1")
             {
