@@ -124,6 +124,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 if (Actions.ContainsKey(res))
                 {
                     this.Log($"Executing actions for {res} in rule {Name}");
+                    System.Action delayed = null;
                     foreach (Action act in Actions[res])
                     {
                         void localact()
@@ -144,11 +145,15 @@ namespace Zenbeto.HappyHome20.ObjModel
                         }
                         else
                         {
-                            tmrActuation = new System.Threading.Timer((object state) =>
-                            {
-                                localact();
-                            }, null, ActuationDelay * 1000, Timeout.Infinite);
+                            delayed += localact;
                         }
+                    }
+                    if (delayed != null)
+                    {
+                        tmrActuation = new System.Threading.Timer((object state) =>
+                        {
+                            delayed();
+                        }, null, ActuationDelay * 1000, Timeout.Infinite);
                     }
                 }
                 else
