@@ -224,6 +224,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             this.CoolSetpointOff.Register(this.AssociatedLogic, "CoolSetpointOff");
             this.IsActive.Register(this.AssociatedLogic, "IsActive");
             this.SetpointMode.Register(this.AssociatedLogic, "IsActive");
+            this.SetpointMode.Register(this.AssociatedLogic, "Enabled");
         }
 
         public override void Dispose()
@@ -237,6 +238,7 @@ namespace Zenbeto.HappyHome20.ObjModel
             this.CoolSetpointOff.UnRegister(this.AssociatedLogic, "CoolSetpointOff");
             this.IsActive.UnRegister(this.AssociatedLogic, "IsActive");
             this.SetpointMode.UnRegister(this.AssociatedLogic, "IsActive");
+            this.SetpointMode.UnRegister(this.AssociatedLogic, "Enabled");
         }
     }
 }
