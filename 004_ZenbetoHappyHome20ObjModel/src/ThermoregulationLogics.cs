@@ -100,7 +100,7 @@ namespace Zenbeto.HappyHome20.ObjModel
                 if (CoolHeatProperty != null)
                 {
                     CoolHeatProperty.State = value;
-                    FirePropertyChanged(nameof(CoolHeatProperty));
+                    FirePropertyChanged(nameof(CurrentMode));
                 }
             }
         }
