@@ -26,7 +26,10 @@ namespace Zenbeto.HappyHome20.ObjModel.Utils
 				try
 				{
 					dynamic sc2 = sc;
-					return sc2.ToActuator() as T;
+					T act = sc2.ToActuator() as T;
+					if (act == null)
+						throw new InvalidCastException();
+					return act;
 				}
 				catch
 				{
