@@ -83,6 +83,18 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
+        public void J8_ModeChangeInFahrenheitKeepsTheSetpointInCelsius()
+        {
+            using var h = StartOnHome(Anna);
+            Steps.Cache.CurrentTemperatureUnitMeasure = TemperatureUnitMeasure.Fahrenheit;
+            OpenThermostat(h, Camera);
+            TapMode(h, ThermoIceMode.Comfort);
+            // the gauge's up right after the change: a tenth more than the comfort setpoint (21 °C)
+            AppHarness.Tap((View)typeof(ThermostatGaugeView).GetField("_increseSetpointImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Gauge(h)));
+            Assert.True(h.RunUntil(() => Number(h, Camera, "CurrentSetpoint") == 21.1));
+        }
+
+        [Fact]
         public void J8_AutoWithoutProfileIntervalFallsBackAndAFailedCommandReverts()
         {
             using var h = StartOnHome(Anna, store =>
