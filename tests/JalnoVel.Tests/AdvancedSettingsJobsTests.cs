@@ -57,6 +57,21 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
+        public void J20_PreactivationSwitchedOnIsSaved()
+        {
+            using var h = AppHarness.Start(user: "anna@example.test");
+            var advanced = OpenAdvanced(h);
+            h.Tap(AppLocalizations.thermostat_advanced_settings_page_thermoregulation_temperature_control);
+            Xamarin.Forms.Label label = null;
+            Assert.True(h.RunUntil(() => (label = AppHarness.Descendants(h.CurrentPage).OfType<Xamarin.Forms.Label>()
+                .FirstOrDefault(l => l.Text == AppLocalizations.thermostat_advanced_settings_page_temperature_preactivation)) != null));
+            var onOff = AppHarness.Descendants(label.Parent).OfType<SegmentedControl>().Single();
+            AppHarness.Tap(AppHarness.Descendants(onOff).OfType<Xamarin.Forms.Label>().Single(l => l.Text == AppLocalizations.generic_on.ToUpper()));
+            SaveOnClose(h, advanced);
+            Assert.True((bool)Steps.Config(h, Soggiorno, "EnablePreactivation"));
+        }
+
+        [Fact]
         public void J21_HeatAlgorithmPIWithItsBandwidthIsSaved()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
@@ -76,6 +91,22 @@ namespace JalnoVel.Tests
             Assert.Equal(1, (int)Steps.Config(h, Soggiorno, "AlgoParams.Heat.Algo"));
             Assert.Equal(3.0, (double)Steps.Config(h, Soggiorno, "AlgoParams.Heat.Bandwidth"), 3);
             Assert.Equal(0, (int)Steps.Config(h, Soggiorno, "AlgoParams.Cool.Algo"));
+        }
+
+        [Fact]
+        public void J21_OnOffHysteresisInFahrenheitIsPickedFromWholeDegrees()
+        {
+            // the wheel of whole degrees runs 3 to 0 under the 3.6 °F maximum; 1.8 °F is 1 °C
+            using var h = AppHarness.Start(user: "anna@example.test");
+            Assert.True(h.RunUntil(() => h.CurrentPage is JalnoVel.Pages.HomePage));
+            Steps.Cache.CurrentTemperatureUnitMeasure = TemperatureUnitMeasure.Fahrenheit;
+            var advanced = OpenAdvanced(h);
+            h.Tap(AppLocalizations.thermostat_advanced_settings_page_thermoregulation_temperature_control);
+            h.Tap(advanced.HeatControlAlgorithmButtonText);
+            h.Tap(AppLocalizations.thermostat_advanced_settings_page_control_algorithm_hysteresis);
+            Steps.PickTemperature(h, 1.8m);
+            SaveOnClose(h, advanced);
+            Assert.Equal(1.0, (double)Steps.Config(h, Soggiorno, "AlgoParams.Heat.OnOffHysteresis"), 3);
         }
 
         [Fact]
