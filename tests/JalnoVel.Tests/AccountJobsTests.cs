@@ -99,6 +99,31 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
+        public void J37_ACountryWithoutProvincesAndAJobWithoutSpecializationsDropTheOldOnes()
+        {
+            using var h = Home(seed: store =>
+            {
+                store.Data["countries"].AsArray().Add(JsonNode.Parse("{\"value\":\"100000200\",\"data-country\":\"SM\",\"text\":\"SAN MARINO\",\"province\":[]}"));
+                store.Data["profileValues"]["data.Type"].AsArray().Add(JsonNode.Parse("{\"oid\":425960002,\"name\":\"Privato\"}"));
+            });
+            var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
+            model.EditDataButtonCommand.Execute(null);
+            Assert.Equal("Milano", model.SelectedProvince?.Text);
+            model.SelectedCountry = Cache.Countries.Single(c => c.Text == "SAN MARINO");
+            model.SelectedJob = Cache.UserProfileValues.UserTypes.Single(t => t.Name == "Privato");
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => model.CarouselPosition == 0 && !HudShown));
+            lock (h.Store)
+            {
+                var profile = Anna(h)["profile"];
+                Assert.Equal(100000200, (int)profile["country"]["value"]);
+                Assert.Null(profile["stateOrProvince"]);
+                Assert.Equal(425960002, (int)profile["userType"]["value"]);
+                Assert.Null(profile["userSubType"]);
+            }
+        }
+
+        [Fact]
         public void J38_ChangePasswordWrongOldPasswordAlerts()
         {
             using var h = Home();
