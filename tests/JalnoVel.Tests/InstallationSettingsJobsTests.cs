@@ -202,6 +202,24 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
+        public void J29_RadiusNotSavedOnTheServerIsNotKept()
+        {
+            using var h = AppHarness.Start(user: Anna);
+            var settings = OpenInstallationSettings(h);
+            settings.GeofencingCommand.Execute(null);
+            Assert.True(h.RunUntil(() => settings.GeofencingRadius == 200));
+            AppHarness.Descendants(h.CurrentPage).OfType<Slider>().Single(s => s.Maximum == 3000).Value = 300;
+            // the session ends on the server before Done: the save is refused (after the retries)
+            h.Store.Revoke(Steps.Cache.UserJwtToken);
+            settings.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.Alerts.Contains(AppLocalizations.error + "|" + AppLocalizations.api_error_default_message + " 401") && !Steps.HudShown, TimeSpan.FromSeconds(40)));
+            // back and to the geofence again: the stored radius, not the refused one
+            settings.PreviousPageButtonCommand.Execute(null);
+            settings.GeofencingCommand.Execute(null);
+            Assert.True(h.RunUntil(() => settings.CarouselPosition == InstallationSetupPosition.Geofencing && settings.GeofencingRadius == 200));
+        }
+
+        [Fact]
         public void J29_RadiusStaysBetween100And3000Metres()
         {
             using var h = AppHarness.Start(user: Anna, seed: store => store.Installations.Single(i => (int)i["id"] == 1)["locationRadiusMeters"] = 50);
