@@ -284,8 +284,8 @@ namespace JalnoVel.Tests
                 Instrumentation.CallActivityOnStop(Activity);
                 Instrumentation.CallActivityOnDestroy(Activity);
                 Looper.MainLooper.RunPending();
-                // the app's thermostats go with it: a Home polling left running (a carousel move can leave a second one) finds
-                // none, so it cannot stop a later test's geofence regions from what it last saw
+                // the app's thermostats go with it: a Home polling the ended app left running finds none, so it cannot stop a
+                // later test's geofence regions from what it last saw
                 FreshIOC.Container.Resolve<IDataService>().CurrentThermostats = new System.Collections.ObjectModel.ObservableCollection<JalnoVel.Models.Thermostat>();
             }
             _thermostat?.Cancel();
