@@ -607,7 +607,7 @@ namespace JalnoVel.Models
                 {
                     foreach (var role in currentUser.Roles)
                     {
-                        var iotDeviceInstallation = currentUser.IotDeviceToInstallation[role.Key];
+                        currentUser.IotDeviceToInstallation.TryGetValue(role.Key, out var iotDeviceInstallation);
                         if (iotDeviceInstallation != null && iotDeviceInstallation.Equals(installation.Name))
                         {
                             isAdmin = EnumExtensions<UserRole>.GetEnumValueString(UserRole.Administrator) == role.Value || role.Value.Equals(InstallerRole);
@@ -802,6 +802,7 @@ namespace JalnoVel.Models
                 };
             }
 
+            _editProfile.StateOrProvince = null;
             if (AddressStateOrProvince != null)
             {
                 _editProfile.StateOrProvince = new EditProfileInnerValue()
@@ -818,6 +819,7 @@ namespace JalnoVel.Models
                 };
             }
 
+            _editProfile.UserSubType = null;
             if (JobSpecialization != null)
             {
                 _editProfile.UserSubType = new EditProfileInnerValue()
