@@ -1,4 +1,4 @@
-// The account (J37-J42) from the app's start: profile, password, account deletion, language, local preferences, push
+// The account from the app's start: profile, password, account deletion, language, local preferences, push
 // notifications, against the backend stand-in.
 using System;
 using System.Linq;

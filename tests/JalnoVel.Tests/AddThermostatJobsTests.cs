@@ -1,4 +1,4 @@
-// Adding a thermostat (J31-J36) from the app's start, against the backend and thermostat stand-ins on 127.0.0.1.
+// Adding a thermostat from the app's start, against the backend and thermostat stand-ins on 127.0.0.1.
 using System;
 using System.Linq;
 using System.Net;

@@ -1,4 +1,4 @@
-// Jobs J20–J25 (issue 15): advanced thermostat settings from the app's start (Home → thermostat → settings → advanced),
+// Advanced thermostat settings from the app's start (Home → thermostat → settings → advanced),
 // through the page model's commands as the page binds them, popups answered on PopupNavigation's stack, results checked
 // in the app and in the backend stand-in.
 using System.Linq;

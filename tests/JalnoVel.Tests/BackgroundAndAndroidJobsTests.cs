@@ -1,4 +1,4 @@
-// Background jobs (J43 push notifications, J44 geofence monitoring) and the Android head (orientation, geofencing service
+// Background jobs (push notifications, geofence monitoring) and the Android head (orientation, geofencing service
 // messages, back press, exported renderers), from the app's start on the Android stand-in.
 using System;
 using System.Collections.Generic;
@@ -81,7 +81,7 @@ namespace JalnoVel.Tests
         static bool ServiceRunning(AppHarness h) =>
             ((ActivityManager)h.Activity.GetSystemService("activity")).GetRunningServices(int.MaxValue).Any(s => s.Service.ClassName.EndsWith(nameof(GeofenceService)) && s.Foreground);
 
-        #region J43
+        #region push notifications
 
         [Fact]
         public void J43_PushesReachMainApplicationAndAreActedOn()
@@ -149,7 +149,7 @@ namespace JalnoVel.Tests
 
         #endregion
 
-        #region J44
+        #region geofence monitoring
 
         [Fact]
         public void J44_HomeStopsRegionsOfThermostatsThisPhoneIsNotOnAndResetsMovedOnes()

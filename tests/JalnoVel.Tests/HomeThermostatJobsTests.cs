@@ -1,6 +1,6 @@
-// Home and thermostat-control jobs J6–J12 (issue 14) from the app's start against the backend stand-in, with issue 9's
-// checks where they fall: a setpoint command seen in GetThermostat and on the websocket (J9), a 403 as RestServicesException
-// with that code (J9), one failing thermostat of two as MultipleCallsException(2, 1), shown "1 of 2" (J12).
+// Home and thermostat-control jobs from the app's start against the backend stand-in, with these checks where they
+// fall: a setpoint command seen in GetThermostat and on the websocket, a 403 as RestServicesException with that code,
+// one failing thermostat of two as MultipleCallsException(2, 1), shown "1 of 2".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -132,7 +132,7 @@ namespace JalnoVel.Tests
             var picker = OpenSetpointPicker(h);
             Assert.Equal((10m, 35m, 21.5m), (picker.MinValue, picker.MaxValue, picker.TemperatureValue));
             PickTemperature(h, picker, 22.5m);
-            // the override reaches the server, comes back on the websocket, and GetThermostat reads it (issue 9)
+            // the override reaches the server, comes back on the websocket, and GetThermostat reads it
             Assert.True(h.RunUntil(() => Number(h, Soggiorno, "CurrentSetpoint") == 22.5));
             Assert.Equal((21.5, "true"), (Number(h, Soggiorno, "Setpoint"), Channel(h, Soggiorno, "IsSetpointForced")));
             Assert.True(h.RunUntil(() => soggiorno.Setpoint == 22.5 && soggiorno.IsSetpointForced));
@@ -169,7 +169,7 @@ namespace JalnoVel.Tests
             Assert.True(h.RunUntil(() => Number(h, OpenSpace, "CurrentSetpoint") == 24));
             Assert.Equal(22, Number(h, OpenSpace, "Setpoint"));
             // refused by the server (403): the setpoint shown goes back to the last one sent, with the popup; the call
-            // itself fails with RestServicesException 403 (issue 9)
+            // itself fails with RestServicesException 403
             lock (h.Store) h.Store.Thermostat(OpenSpace)["roles"].AsObject().Remove(Anna);
             var shown = new List<double>();
             using var _ = openSpace.SetpointObservable.Subscribe(shown.Add);

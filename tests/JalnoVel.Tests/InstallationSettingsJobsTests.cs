@@ -1,4 +1,4 @@
-// Jobs J26–J30 (issue 15): installation settings from the app's start (Home header → installation settings), through the
+// Installation settings from the app's start (Home header → installation settings), through the
 // page model's commands as the page binds them, popups answered on PopupNavigation's stack, results checked in the app and
 // in the backend stand-in.
 using System;

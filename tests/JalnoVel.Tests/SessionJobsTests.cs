@@ -1,5 +1,6 @@
-// Session jobs J1–J5 (issue 14) from the app's start. J2's start cases (no token, stored token with several or one
-// thermostat, expired token) and J3's sign-in are in StartTests; here J2's API-error rule, J1, J4 and J5.
+// Session jobs from the app's start. The start cases of auto-login (no token, stored token with several or one
+// thermostat, expired token) and the sign-in are in StartTests; here auto-login's API-error rule, the settings file,
+// demo mode and logout.
 using System;
 using System.Linq;
 using FreshMvvm;
@@ -37,7 +38,7 @@ namespace JalnoVel.Tests
             Assert.Equal(("127.0.0.1", h.ThermostatAccessPointPort), (ServerParamsHelper.ThermostatAccessPointAddress, ServerParamsHelper.ThermostatAccessPointPort));
             Assert.Equal(("127.0.0.1", h.ThermostatDiscoveryPort, h.ThermostatReplyPort),
                 (ServerParamsHelper.ThermostatDiscoveryAddress, ServerParamsHelper.ThermostatDiscoveryPort, ServerParamsHelper.ThermostatDiscoveryListeningPort));
-            // TKNavigationService pushing Login leaves it alone on the stack (issue 4)
+            // TKNavigationService pushing Login leaves it alone on the stack
             Assert.IsType<LoginPage>(Assert.Single(App.CurrentApp.NavigationPage.Navigation.NavigationStack));
         }
 
@@ -70,7 +71,7 @@ namespace JalnoVel.Tests
             Assert.Equal(new[] { AppLocalizations.mock_kitchen_thermostat, AppLocalizations.mock_guest_room_thermostat, AppLocalizations.mock_living_room_thermostat },
                 installation.Thermostats.Select(t => t.Name));
             Assert.Equal(installation.Name, home.HeaderBarTitleText);
-            // TKNavigationService pushing Home leaves it alone on the stack (issue 4)
+            // TKNavigationService pushing Home leaves it alone on the stack
             Assert.IsType<HomePage>(Assert.Single(App.CurrentApp.NavigationPage.Navigation.NavigationStack));
         }
 

@@ -1,4 +1,4 @@
-// The app's start (issues 10 and 12): MainApplication and MainActivity on the Android stand-in, Splash, then Login or Home.
+// The app's start: MainApplication and MainActivity on the Android stand-in, Splash, then Login or Home.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Jobs J13–J19 (issue 15): thermostat settings from the app's start, through the page models' commands as the pages bind
+// Thermostat settings from the app's start, through the page models' commands as the pages bind
 // them, popups answered on PopupNavigation's stack, results checked in the app and in the backend stand-in.
 using System;
 using System.Collections.Generic;

@@ -473,7 +473,7 @@ namespace JalnoVel.Services.RestService
 
         public async Task<List<LocalizedSmartphone>> GetEnabledSmartphonesForGeofencing(Thermostat thermostat)
         {
-            // The page models read CacheService.InstallationUuid to enable this phone after listing (J19): make the id
+            // The page models read CacheService.InstallationUuid to enable this phone after listing: make the id
             // here, as the demo service does, when no push registration has made it yet.
             DeviceUuid();
             return await Call<List<LocalizedSmartphone>>(RestMethod.GET, ThermostatPath(thermostat) + "/geofencing/smartphones");
