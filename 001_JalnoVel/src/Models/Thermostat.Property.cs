@@ -102,10 +102,10 @@ namespace JalnoVel.Models
         {
             get
             {
-                if (Temperature >= 35)
-                    return 35;
-                if (Temperature <= 10)
-                    return 10;
+                if (Temperature >= UIConstants.MaxTemperatureCelsius)
+                    return UIConstants.MaxTemperatureCelsius;
+                if (Temperature <= UIConstants.MinTemperatureCelsius)
+                    return UIConstants.MinTemperatureCelsius;
 
                 return Temperature;
             }
