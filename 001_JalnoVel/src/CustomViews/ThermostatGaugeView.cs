@@ -913,13 +913,13 @@ namespace JalnoVel.CustomViews
             }
             else
             {
-                return (float)(((_thermostat?.TemperatureRanged ?? _minTemp) - 10) * _stepAngleTemp + 190 - _canvasView.Rotation);
+                return (float)(((_thermostat?.TemperatureRanged ?? _minTemp) - _minTemp) * _stepAngleTemp + 190 - _canvasView.Rotation);
             }
         }
 
         private float CalculateAngleFromTemperature(double temperature)
         {
-            double initialOffset = 10;
+            double initialOffset = _minTemp;
 
             if (ZoomIn.GetValueOrDefault())
             {
@@ -949,8 +949,8 @@ namespace JalnoVel.CustomViews
             }
             else
             {
-                float lastAngle = (float)(((_thermostat?.TemperatureRanged ?? _minTemp) - 10) * _stepAngleTemp) + 190;
-                float currentAngle = (float)(((_thermostat?.SetpointNotNull ?? 20) - 10) * _stepAngleTemp) + 190;
+                float lastAngle = (float)(((_thermostat?.TemperatureRanged ?? _minTemp) - _minTemp) * _stepAngleTemp) + 190;
+                float currentAngle = (float)(((_thermostat?.SetpointNotNull ?? 20) - _minTemp) * _stepAngleTemp) + 190;
 
                 return currentAngle - lastAngle;
             }
