@@ -70,7 +70,7 @@ namespace JalnoVel.Models
 
         public ThermoICEConfigParameters CloneConfigParameters()
         {
-            var ac = new AlgoParams
+            var heatAlgoParams = new AlgoParams
             {
                 Algo = ConfigParameters.AlgoParams.Heat.Algo,
                 OnOffHysteresis = ConfigParameters.AlgoParams.Heat.OnOffHysteresis,
@@ -79,7 +79,7 @@ namespace JalnoVel.Models
                 CycleTime = ConfigParameters.AlgoParams.Heat.CycleTime
             };
 
-            var ac2 = new AlgoParams
+            var coolAlgoParams = new AlgoParams
             {
                 Algo = ConfigParameters.AlgoParams.Cool.Algo,
                 OnOffHysteresis = ConfigParameters.AlgoParams.Cool.OnOffHysteresis,
@@ -88,18 +88,18 @@ namespace JalnoVel.Models
                 CycleTime = ConfigParameters.AlgoParams.Cool.CycleTime
             };
 
-            var n = new AlgoParamsData()
+            var algoParams = new AlgoParamsData()
             {
-                Heat = ac,
-                Cool = ac2
+                Heat = heatAlgoParams,
+                Cool = coolAlgoParams
             };
 
-            var n2 = new ThermoICECronoPeriod[2, 7][];
+            var timetables = new ThermoICECronoPeriod[2, 7][];
             for (int j = 0; j < 2; j++)
             {
                 for (int i = 0; i < 7; i++)
                 {
-                    n2[j, i] = ConfigParameters.Timetables[j, i];
+                    timetables[j, i] = ConfigParameters.Timetables[j, i];
                 }
             }
             
@@ -115,7 +115,7 @@ namespace JalnoVel.Models
                 HotelSetpointMaxDelta = ConfigParameters.HotelSetpointMaxDelta,
                 TemperatureAdjustValue = ConfigParameters.TemperatureAdjustValue,
                 Thermoregulation = ConfigParameters.Thermoregulation,
-                AlgoParams = n,
+                AlgoParams = algoParams,
                 EnablePreactivation = ConfigParameters.EnablePreactivation,
                 HumidityAdjustValue = ConfigParameters.HumidityAdjustValue,
                 HumidityRegulation = ConfigParameters.HumidityRegulation,
@@ -128,7 +128,7 @@ namespace JalnoVel.Models
                 AuxTemperatureSensor = ConfigParameters.AuxTemperatureSensor,
                 AuxTemperatureSensorWeigth = ConfigParameters.AuxTemperatureSensorWeigth,
                 FloorTemperatureAlarmValue = ConfigParameters.FloorTemperatureAlarmValue,
-                Timetables = n2
+                Timetables = timetables
             };
         }
 
