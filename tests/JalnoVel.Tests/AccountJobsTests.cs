@@ -56,7 +56,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J37_EditedProfileReachesTheServer()
+        public void EditedProfileReachesTheServer()
         {
             using var h = Home();
             var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
@@ -72,7 +72,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J37_DoneFollowsTheValidationGroup()
+        public void DoneFollowsTheValidationGroup()
         {
             using var h = Home();
             var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
@@ -99,7 +99,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J37_ACountryWithoutProvincesAndAJobWithoutSpecializationsDropTheOldOnes()
+        public void ACountryWithoutProvincesAndAJobWithoutSpecializationsDropTheOldOnes()
         {
             using var h = Home(seed: store =>
             {
@@ -124,7 +124,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J38_ChangePasswordWrongOldPasswordAlerts()
+        public void ChangePasswordWrongOldPasswordAlerts()
         {
             using var h = Home();
             var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
@@ -144,7 +144,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J38_PasswordEditHiddenWhenTheAccountCannotChangeIt()
+        public void PasswordEditHiddenWhenTheAccountCannotChangeIt()
         {
             using var h = Home(seed: store => store.Users.First(u => (string)u["username"] == "anna@example.test")["canChangePassword"] = false);
             var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
@@ -152,7 +152,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J39_DeleteAccountRemovesItAndShowsLogin()
+        public void DeleteAccountRemovesItAndShowsLogin()
         {
             using var h = Home();
             var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
@@ -168,7 +168,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J40_LanguageGoesToTheServerTheCultureAndTheReferenceLists()
+        public void LanguageGoesToTheServerTheCultureAndTheReferenceLists()
         {
             using var h = Home();
             int countries;
@@ -192,7 +192,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J41_FahrenheitShownWhileCommandsStayInCelsius()
+        public void FahrenheitShownWhileCommandsStayInCelsius()
         {
             using var h = Home();
             var model = Open<GeneralSettingsPageModel>(h, AppLocalizations.main_menu_general_settings);
@@ -234,7 +234,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J42_PushNotificationsOffAndOnAtTheServer()
+        public void PushNotificationsOffAndOnAtTheServer()
         {
             using var h = Home();
             Plugin.PushNotification.PushNotificationManager.RegisterToken("token-42");

@@ -65,7 +65,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J31_DiscoveryListsTheThermostatThatAnswers()
+        public void DiscoveryListsTheThermostatThatAnswers()
         {
             using var h = Home();
             h.StartThermostat(new ThermostatDevice { Mac = "AA:BB:CC:00:00:31", Name = "TI-1", DeviceIdentifier = "DEV31" });
@@ -75,7 +75,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J31_RepliesAreSortedSearchedAndIgnoredInBackground()
+        public void RepliesAreSortedSearchedAndIgnoredInBackground()
         {
             using var h = Home();
             var model = OpenDiscovery(h);
@@ -135,7 +135,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J32_AddToAnExistingInstallationWithItsBaseUsers()
+        public void AddToAnExistingInstallationWithItsBaseUsers()
         {
             const string mac = "AA:00:00:00:00:32";
             using var h = Home();
@@ -165,7 +165,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J32_NameMustBeNewInTheInstallationAndOtherAdminsAreAdded()
+        public void NameMustBeNewInTheInstallationAndOtherAdminsAreAdded()
         {
             const string mac = "AA:00:00:00:00:33";
             using var h = AppHarness.Start(user: "anna@example.test", seed: store =>
@@ -220,7 +220,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J33_CreateAnInstallationWithTheThermostatAndItsTimeZone()
+        public void CreateAnInstallationWithTheThermostatAndItsTimeZone()
         {
             const string mac = "AA:00:00:00:00:34";
             using var h = Home();
@@ -251,7 +251,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J33_InstallationNameOfAnExistingOneIsRefused()
+        public void InstallationNameOfAnExistingOneIsRefused()
         {
             const string mac = "AA:00:00:00:00:35";
             using var h = Home();
@@ -306,7 +306,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J34_SetupMethodsAndEspTouchNeedsWifi()
+        public void SetupMethodsAndEspTouchNeedsWifi()
         {
             using var h = Home();
             using var wifi = new Wifi(connected: null);
@@ -345,7 +345,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J35_AccessPointSetupSendsTheLineAndOpensDiscovery()
+        public void AccessPointSetupSendsTheLineAndOpensDiscovery()
         {
             using var h = Home();
             using var wifi = new Wifi(connected: "Home");
@@ -365,7 +365,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J35_WifiFormChecksAndConnectionErrors()
+        public void WifiFormChecksAndConnectionErrors()
         {
             using var h = Home();
             using var wifi = new Wifi(connected: "Home");
@@ -393,7 +393,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J36_EspTouchReturnsTheThermostatAddress()
+        public void EspTouchReturnsTheThermostatAddress()
         {
             using var h = Home();
             using var wifi = new Wifi(connected: "Home");

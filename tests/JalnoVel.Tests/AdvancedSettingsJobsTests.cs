@@ -36,7 +36,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J20_HotelModeWithItsDeltaIsSavedAndLocksTheThermostat()
+        public void HotelModeWithItsDeltaIsSavedAndLocksTheThermostat()
         {
             // in °F, where the delta is a temperature difference: 3.6 °F is 2 °C
             using var h = AppHarness.Start(user: "anna@example.test", seed: store =>
@@ -57,7 +57,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J20_PreactivationSwitchedOnIsSaved()
+        public void PreactivationSwitchedOnIsSaved()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
@@ -72,7 +72,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J21_HeatAlgorithmPIWithItsBandwidthIsSaved()
+        public void HeatAlgorithmPIWithItsBandwidthIsSaved()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
@@ -94,7 +94,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J21_OnOffHysteresisInFahrenheitIsPickedFromWholeDegrees()
+        public void OnOffHysteresisInFahrenheitIsPickedFromWholeDegrees()
         {
             // the wheel of whole degrees runs 3 to 0 under the 3.6 °F maximum; 1.8 °F is 1 °C
             using var h = AppHarness.Start(user: "anna@example.test");
@@ -110,7 +110,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J22_DehumidificationThresholdIsSaved()
+        public void DehumidificationThresholdIsSaved()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
@@ -125,7 +125,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J23_BacklightAndBuzzerAreSaved()
+        public void BacklightAndBuzzerAreSaved()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
@@ -140,7 +140,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J24_RenameStripsQuotesAndRefusesAnEmptyName()
+        public void RenameStripsQuotesAndRefusesAnEmptyName()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var advanced = OpenAdvanced(h);
@@ -160,7 +160,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J25_AdminOnlyGeofencingWithExitActionIsSavedAndDisablingClearsAllPhonesAfterConfirm()
+        public void AdminOnlyGeofencingWithExitActionIsSavedAndDisablingClearsAllPhonesAfterConfirm()
         {
             using var h = AppHarness.Start(user: "anna@example.test", seed: store =>
             {

@@ -84,7 +84,7 @@ namespace JalnoVel.Tests
         #region push notifications
 
         [Fact]
-        public void J43_PushesReachMainApplicationAndAreActedOn()
+        public void PushesReachMainApplicationAndAreActedOn()
         {
             using var h = Home(store => store.Thermostat(Soggiorno)["serverConfig"]["EnterHomeAction"] = "Eco");
             // a generic notice: a popup with its title and text
@@ -101,7 +101,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J43_SilenceCancelsTheStoredNoticesAndClosesTheDialog()
+        public void SilenceCancelsTheStoredNoticesAndClosesTheDialog()
         {
             using var h = Home();
             var notifications = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
@@ -124,7 +124,7 @@ namespace JalnoVel.Tests
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.OfType<Popup>().Any(p => p.Text?.Contains(thermostat) == true);
 
         [Fact]
-        public void J43_PingReportsTheCachedStateUnderItsAgeRules()
+        public void PingReportsTheCachedStateUnderItsAgeRules()
         {
             using var h = Home(phoneOn: Soggiorno);
             void Ping(DateTimeOffset sent, bool reaches)
@@ -152,7 +152,7 @@ namespace JalnoVel.Tests
         #region geofence monitoring
 
         [Fact]
-        public void J44_HomeStopsRegionsOfThermostatsThisPhoneIsNotOnAndResetsMovedOnes()
+        public void HomeStopsRegionsOfThermostatsThisPhoneIsNotOnAndResetsMovedOnes()
         {
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Camera, 45.4642, 9.19, 200));
@@ -167,7 +167,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J44_PollStopsRegionsWhereGeofencingIsOffOrClosedToEndUsers()
+        public void PollStopsRegionsWhereGeofencingIsOffOrClosedToEndUsers()
         {
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Camera, 45.4642, 9.19, 200));
@@ -194,7 +194,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J44_ForegroundServiceFromMainActivityMessagesAndBootReceiver()
+        public void ForegroundServiceFromMainActivityMessagesAndBootReceiver()
         {
             CrossGeofence.Current.StartMonitoring(new GeofenceCircularRegion(Soggiorno, 45.4642, 9.19, 200));
             using var h = Home(phoneOn: Soggiorno);
@@ -221,7 +221,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J44_GpsStateFollowsTheLocationReceiver()
+        public void GpsStateFollowsTheLocationReceiver()
         {
             // DependencyService keeps the platform helpers for the whole test run, while each test's host starts with no
             // receivers: the helper must register its receiver again, as in a new process

@@ -33,7 +33,7 @@ namespace JalnoVel.Tests
         static readonly TimeSpan Retries = TimeSpan.FromSeconds(30);   // a failing call is tried 4 times over 14 s
 
         [Fact]
-        public void J6_BrowseInstallationsSearchAndOpenAThermostat()
+        public void BrowseInstallationsSearchAndOpenAThermostat()
         {
             using var h = StartOnHome(Anna);
             var home = h.PageModel<HomePageModel>();
@@ -57,7 +57,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J7_LiveStateOverTheWebsocket()
+        public void LiveStateOverTheWebsocket()
         {
             using var h = StartOnHome(Anna);
             var soggiorno = OpenThermostat(h, Soggiorno);
@@ -71,7 +71,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J8_ChangeMode()
+        public void ChangeMode()
         {
             using var h = StartOnHome(Anna);
             Steps.Cache.CurrentTemperatureUnitMeasure = TemperatureUnitMeasure.Fahrenheit;
@@ -83,7 +83,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J8_ModeChangeInFahrenheitKeepsTheSetpointInCelsius()
+        public void ModeChangeInFahrenheitKeepsTheSetpointInCelsius()
         {
             using var h = StartOnHome(Anna);
             Steps.Cache.CurrentTemperatureUnitMeasure = TemperatureUnitMeasure.Fahrenheit;
@@ -95,7 +95,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J8_AutoWithoutProfileIntervalFallsBackAndAFailedCommandReverts()
+        public void AutoWithoutProfileIntervalFallsBackAndAFailedCommandReverts()
         {
             using var h = StartOnHome(Anna, store =>
             {
@@ -125,7 +125,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J9_ChangeSetpointOutsideManualSendsSetCurrentSetpoint()
+        public void ChangeSetpointOutsideManualSendsSetCurrentSetpoint()
         {
             using var h = StartOnHome(Anna);
             var soggiorno = OpenThermostat(h, Soggiorno);   // Comfort, not manual
@@ -145,7 +145,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J9_SetpointCommandByModeAndRoleLimitsAndRevertOnFailure()
+        public void SetpointCommandByModeAndRoleLimitsAndRevertOnFailure()
         {
             using var h = StartOnHome(Anna, store =>
             {
@@ -182,7 +182,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J10_SwitchHeatingToCooling()
+        public void SwitchHeatingToCooling()
         {
             using var h = StartOnHome(Anna, store => store.Thermostat(Soggiorno)["configParameters"]["Thermoregulation"] = 2);  // HeatCoolTwoWays
             var soggiorno = OpenThermostat(h, Soggiorno);
@@ -195,7 +195,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J11_UsageStatistics()
+        public void UsageStatistics()
         {
             using var h = StartOnHome(Anna);
             OpenThermostat(h, Soggiorno);
@@ -212,7 +212,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J12_CommandSeveralThermostats()
+        public void CommandSeveralThermostats()
         {
             using var h = StartOnHome(Anna);
             var page = OpenMultipleCommand(h);
@@ -223,7 +223,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J12_HotelModeThermostatsExcludedAndPartialFailureCounted()
+        public void HotelModeThermostatsExcludedAndPartialFailureCounted()
         {
             using var h = StartOnHome(Anna);
             // Ufficio holds only a hotel-mode thermostat of which Anna is an end user: nothing to command

@@ -67,7 +67,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J26_AdminGrantsAdminToAnEndUserThenDeletesHim()
+        public void AdminGrantsAdminToAnEndUserThenDeletesHim()
         {
             using var h = AppHarness.Start(user: Anna, seed: store => store.Thermostat(Camera)["roles"][Bruno] = "enduser");
             var settings = OpenInstallationSettings(h);
@@ -102,7 +102,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J27_InvitedUserGetsTheSelectedThermostat()
+        public void InvitedUserGetsTheSelectedThermostat()
         {
             using var h = AppHarness.Start(user: Anna, seed: AddInvitees);
             var settings = OpenInstallationSettings(h);
@@ -122,7 +122,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J27_DoneNeedsAValidEmailAndAThermostatOrAdminRoleAndAnUnknownEmailShowsCode666()
+        public void DoneNeedsAValidEmailAndAThermostatOrAdminRoleAndAnUnknownEmailShowsCode666()
         {
             using var h = AppHarness.Start(user: Anna);
             var settings = OpenInstallationSettings(h);
@@ -148,7 +148,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J28_RenamedInstallationIsSavedAndShownOnHome()
+        public void RenamedInstallationIsSavedAndShownOnHome()
         {
             using var h = AppHarness.Start(user: Anna);
             var settings = OpenInstallationSettings(h);
@@ -166,7 +166,7 @@ namespace JalnoVel.Tests
         static bool Shown(Element element) => element == null || (!(element is VisualElement v) || v.IsVisible) && Shown(element.Parent);
 
         [Fact]
-        public void J29_NewLocationAndRadiusAreSavedAndTheMonitoredRegionIsRecreated()
+        public void NewLocationAndRadiusAreSavedAndTheMonitoredRegionIsRecreated()
         {
             // this phone follows Soggiorno (enabled at the backend before Home checks the monitored regions)
             using var h = AppHarness.Start(user: Anna, seed: store => store.Thermostat(Soggiorno)["smartphones"].AsArray().Add(new JsonObject { ["smartphone_Id"] = "phone-1", ["localizationEnabled"] = true }));
@@ -202,7 +202,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J29_RadiusNotSavedOnTheServerIsNotKept()
+        public void RadiusNotSavedOnTheServerIsNotKept()
         {
             using var h = AppHarness.Start(user: Anna);
             var settings = OpenInstallationSettings(h);
@@ -220,7 +220,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J29_RadiusStaysBetween100And3000Metres()
+        public void RadiusStaysBetween100And3000Metres()
         {
             using var h = AppHarness.Start(user: Anna, seed: store => store.Installations.Single(i => (int)i["id"] == 1)["locationRadiusMeters"] = 50);
             var settings = OpenInstallationSettings(h);
@@ -231,7 +231,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J30_EndUserLeavesAnInstallationFromHomeAfterConfirm()
+        public void EndUserLeavesAnInstallationFromHomeAfterConfirm()
         {
             // anna is an end user of "Ufficio" (the second installation): its header action removes it
             using var h = AppHarness.Start(user: Anna);
@@ -247,7 +247,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J30_AdminLeavingWarnsWhenOtherUsersWouldHaveNoSuperuser()
+        public void AdminLeavingWarnsWhenOtherUsersWouldHaveNoSuperuser()
         {
             // "Casa Rossi": anna is its only admin and bruno an end user → warning, nothing removed
             using (var h = AppHarness.Start(user: Anna))

@@ -24,7 +24,7 @@ namespace JalnoVel.Tests
     public class SessionJobsTests
     {
         [Fact]
-        public void J1_SettingsFilePointsLoginRestAndWebsocketAtTheBackend()
+        public void SettingsFilePointsLoginRestAndWebsocketAtTheBackend()
         {
             using var h = AppHarness.Start();
             var api = h.BackendUrl + "api/v1/";
@@ -43,7 +43,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J2_ApiErrorDuringBootstrapShowsAlertThenLogin()
+        public void ApiErrorDuringBootstrapShowsAlertThenLogin()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             // the session is revoked on the server while the app starts: AutoLogin still accepts the unexpired token,
@@ -56,7 +56,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J4_DemoLinkOpensHomeWithMockServices()
+        public void DemoLinkOpensHomeWithMockServices()
         {
             using var h = AppHarness.Start();
             Assert.True(h.RunUntil(() => LoginWebView(h)?.Html?.Contains("gwsti://demo/") == true));
@@ -76,7 +76,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J5_LogoutRevokesTheTokenAndShowsLogin()
+        public void LogoutRevokesTheTokenAndShowsLogin()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             Assert.True(h.RunUntil(() => h.CurrentPage is HomePage && h.TopPopup == null));

@@ -35,7 +35,7 @@ namespace JalnoVel.Tests
         const string Soggiorno = "f4:0f:24:3a:c3:a0", Camera = "f4:0f:24:3a:c3:a1", OpenSpace = "f4:0f:24:3a:c3:b0";
 
         [Fact]
-        public void J13_HeatComfortPresetIsSavedAsOneCommandOnClose()
+        public void HeatComfortPresetIsSavedAsOneCommandOnClose()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Soggiorno);
@@ -50,7 +50,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J13_PresetPickersKeepTheirRangesAndTheHeatAndCoolOrder()
+        public void PresetPickersKeepTheirRangesAndTheHeatAndCoolOrder()
         {
             // seed: heat off 5, eco 17, pre 19, com 21; cool off 35, eco 28, pre 26, com 24
             using var h = AppHarness.Start(user: "anna@example.test");
@@ -83,7 +83,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J14_ComfortIntervalAddedOnWinterMondayIsSavedInTheTimetable()
+        public void ComfortIntervalAddedOnWinterMondayIsSavedInTheTimetable()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Soggiorno);
@@ -99,7 +99,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J14_AtMostEightIntervalsBeginBeforeEndAndDeleteAsksFirst()
+        public void AtMostEightIntervalsBeginBeforeEndAndDeleteAsksFirst()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Soggiorno);
@@ -135,7 +135,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J15_WinterProfileCopiedToAnotherThermostatReachesItsConfig()
+        public void WinterProfileCopiedToAnotherThermostatReachesItsConfig()
         {
             using var h = AppHarness.Start(user: "anna@example.test", seed: store =>
                 store.Thermostat(Soggiorno)["configParameters"]["Timetables"][1][1] = new JsonArray(new JsonObject { ["H"] = 0, ["M"] = 0, ["T"] = "C" }));
@@ -155,7 +155,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J15_CopyNeedsAdminRoleOnTheOtherInstallationAndAnotherDay()
+        public void CopyNeedsAdminRoleOnTheOtherInstallationAndAnotherDay()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Soggiorno);
@@ -195,7 +195,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J16_OnlyTheChangedPresetAndConfigAreSavedOnClose()
+        public void OnlyTheChangedPresetAndConfigAreSavedOnClose()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Soggiorno);
@@ -214,7 +214,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J16_NoDiscardsTheChangesAndNothingChangedClosesWithoutAsking()
+        public void NoDiscardsTheChangesAndNothingChangedClosesWithoutAsking()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Soggiorno);
@@ -234,7 +234,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J17_FirmwareUpdateIsRequestedAndItsProgressPolledToCompletion()
+        public void FirmwareUpdateIsRequestedAndItsProgressPolledToCompletion()
         {
             // Camera reports 1.1.0 while 1.2.0 is desired; Soggiorno is up to date
             using var h = AppHarness.Start(user: "anna@example.test");
@@ -263,7 +263,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J18_SoleUserRemovesTheThermostatAfterConfirmAndHomeNoLongerShowsIt()
+        public void SoleUserRemovesTheThermostatAfterConfirmAndHomeNoLongerShowsIt()
         {
             using var h = AppHarness.Start(user: "anna@example.test");
             var settings = Steps.OpenSettings(h, Camera);
@@ -276,7 +276,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J18_SoleAdminDeletesForAllUsersSeveralAdminsChooseHideOrDelete()
+        public void SoleAdminDeletesForAllUsersSeveralAdminsChooseHideOrDelete()
         {
             using var h = AppHarness.Start(user: "anna@example.test", seed: store =>
             {
@@ -311,7 +311,7 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
-        public void J19_EndUserEnablesThisPhoneAndRemovesAnother()
+        public void EndUserEnablesThisPhoneAndRemovesAnother()
         {
             using var h = AppHarness.Start(user: "bruno@example.test", seed: store =>
                 store.Thermostat(Soggiorno)["smartphones"].AsArray().Add(new JsonObject
