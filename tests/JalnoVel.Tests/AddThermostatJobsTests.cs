@@ -162,6 +162,8 @@ namespace JalnoVel.Tests
             Assert.Equal("superuser", (string)stored["roles"]["anna@example.test"]);
             Assert.Equal("enduser", (string)stored["roles"]["bruno@example.test"]);
             Assert.Contains(FreshIOC.Container.Resolve<IDataService>().Installations.Single(i => i.Name == "Casa Rossi").Thermostats, t => t.Name == "Studio");
+            // one association request, with the users
+            lock (h.Requests) Assert.Single(h.Requests, u => Uri.UnescapeDataString(u.AbsolutePath).EndsWith("installations/1/thermoice/" + mac));
         }
 
         [Fact]

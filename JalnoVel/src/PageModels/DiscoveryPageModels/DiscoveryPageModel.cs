@@ -955,7 +955,6 @@ namespace JalnoVel.PageModels.DiscoveryPageModels
             {
                 try
                 {
-                    await RestServices.AssociateThermostat(this._selectedThermostat, installation, ThermostatNameEntryText);
                     await RestServices.AssociateThermostat(this._selectedThermostat, installation, this._dictionarySelectedUsers, ThermostatNameEntryText);
                     this._selectedThermostat.Name = ThermostatNameEntryText;
                     this._selectedThermostat.Installation = installation;
