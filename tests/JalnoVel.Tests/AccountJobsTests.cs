@@ -72,6 +72,20 @@ namespace JalnoVel.Tests
         }
 
         [Fact]
+        public void ProfileNotSavedOnTheServerIsNotKept()
+        {
+            using var h = Home();
+            var model = Open<UserProfilePageModel>(h, AppLocalizations.main_menu_user_profile);
+            model.EditDataButtonCommand.Execute(null);
+            model.CityEntryText = "Torino";
+            // the session ends on the server before Done: the save is refused (after the retries)
+            h.Store.Revoke(Cache.UserJwtToken);
+            model.DonePageButtonCommand.Execute(null);
+            Assert.True(h.RunUntil(() => h.Alerts.Contains(AppLocalizations.error + "|" + AppLocalizations.api_error_default_message + " 401") && !HudShown, TimeSpan.FromSeconds(40)));
+            Assert.Equal("Milano", FreshIOC.Container.Resolve<IDataService>().User.AddressCity);
+        }
+
+        [Fact]
         public void DoneFollowsTheValidationGroup()
         {
             using var h = Home();

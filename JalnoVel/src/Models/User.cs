@@ -844,6 +844,17 @@ namespace JalnoVel.Models
         }
 
         /// <summary>
+        /// Clones a User
+        /// </summary>
+        /// <returns>A copy with its own profile values, so editing it leaves this User as it is</returns>
+        public User Clone()
+        {
+            var user = (User)MemberwiseClone();
+            user._editProfile = JsonConvert.DeserializeObject<EditProfile>(JsonConvert.SerializeObject(_editProfile));
+            return user;
+        }
+
+        /// <summary>
         /// Determines whether this instance has only one thermostat.
         /// </summary>
         /// <returns><c>true</c> if this instance has only one thermostat; otherwise, <c>false</c>.</returns>

@@ -378,7 +378,7 @@ namespace JalnoVel.PageModels.UserProfilePageModels
         #region Methods
         private User CreateUserFromData()
         {
-            User user = DataService.User;
+            User user = DataService.User.Clone();
 
             user.Name = NameEntryText;
             user.Surname = SurnameEntryText;
