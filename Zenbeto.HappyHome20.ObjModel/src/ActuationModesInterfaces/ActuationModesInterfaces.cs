@@ -473,12 +473,12 @@ namespace Zenbeto.HappyHome20.ObjModel.ActuationModesInterfaces
     {
         IStateProperty<float> ConsumedEnergyL1 { get; }
         IStateProperty<float> ProducedEnergyL1 { get; }
-        IStateProperty<float> ProducedEnergyL2 { get; }
     }
     [Attributes.TSInclude]
     public interface IElectricEnergyL2Sensor
     {
         IStateProperty<float> ConsumedEnergyL2 { get; }
+        IStateProperty<float> ProducedEnergyL2 { get; }
     }
     [Attributes.TSInclude]
     public interface IElectricEnergyL3Sensor
