@@ -93,10 +93,13 @@ namespace Zenbeto.HappyHome20.ObjModel
         }
 
         /// <summary>
-        /// Aggiorna il timer di background avviando una lettura dopo 5 secondi e poi periodica a seconda del suo valore
+        /// Aggiorna il timer di background avviando una lettura dopo 5 secondi e poi periodica a seconda del suo valore;
+        /// senza timer periodico (periodo -1 o ricevitore spento) esegue una sola lettura dopo 5 secondi
         /// </summary>
         public void BackgroundExecute()
         {
+            if (ReadTimer == null)
+                Task.Delay(5000).ContinueWith(t => Action());
             ReadTimer?.Change(5000, Period * 1000);
         }
 
