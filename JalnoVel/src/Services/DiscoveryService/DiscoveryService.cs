@@ -108,11 +108,15 @@ namespace JalnoVel.Services.DiscoveryService
             {
                 TKLog.Log("Errore durante l'invio del messaggio in UDP: " + ex.Message);
             }
-            PlanAnotherPolling();
+            if (_pollingDisposable != null)
+            {
+                PlanAnotherPolling();
+            }
         }
 
         private void PlanAnotherPolling()
         {
+            _pollingDisposable?.Dispose();
             _pollingDisposable = Observable.Timer(TimeSpan.FromSeconds(4)).Subscribe(x =>
             {
                 SendUdpMessage();
