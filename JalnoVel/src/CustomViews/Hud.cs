@@ -1,7 +1,7 @@
 /*
  * Shows a modal loading popup through Rg.Plugins.Popup, reached through the lazily created shared
  * Instance. ShowProgress rebuilds the content as a looping spinner with an optional message and
- * pushes the page. When forceClose is true it first pops a Hud already on the stack; when it is
+ * pushes the page. When forceClose is true it first removes the Hud already on the stack; when it is
  * false and a Hud is shown, it pushes nothing. ShowDefiniteProgress builds a progress animation
  * with a looping spinner at its centre and a percentage label when no progress animation is shown
  * (first call, or after ShowProgress replaced it), and later calls only update the progress and the text. Dismiss pops Hud pages from the top of the popup stack
@@ -135,7 +135,7 @@ namespace JalnoVel.CustomViews
                     if (hudAlreadyVisible)
                     {
                         // L'attesa deve proseguire finchè il popup non viene chiuso
-                        await PopupNavigation.Instance.PopAsync();
+                        await PopupNavigation.Instance.RemovePageAsync(this);
                     }
 
                     // A failed push is only written to the console, so ShowProgress still
@@ -247,7 +247,7 @@ namespace JalnoVel.CustomViews
                 Content = contentBackground;
 
                 // Pushing is queued on the main thread, so the method goes on before the popup
-                // appears; a Hud already on the stack is popped first.
+                // appears; a Hud already on the stack is removed first.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     if (PopupNavigation.Instance != null)
@@ -263,7 +263,7 @@ namespace JalnoVel.CustomViews
 
                         if (hudAlreadyVisible)
                         {
-                            await PopupNavigation.Instance.PopAsync();
+                            await PopupNavigation.Instance.RemovePageAsync(this);
                         }
 
                         await PopupNavigation.Instance.PushAsync(this);
