@@ -287,6 +287,10 @@ namespace JalnoVel.Tests
                 // the app's thermostats go with it: a Home polling the ended app left running finds none, so it cannot stop a
                 // later test's geofence regions from what it last saw
                 FreshIOC.Container.Resolve<IDataService>().CurrentThermostats = new System.Collections.ObjectModel.ObservableCollection<JalnoVel.Models.Thermostat>();
+                // DependencyService keeps the platform helpers for the whole test run, while each test's host starts with no
+                // receivers: the location helper must register its receiver again, as in a new process
+                typeof(Evdelia.Droid.Helpers.LocationHelper).GetField("_locationReceiver", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(DependencyService.Get<ILocationHelper>(), null);
             }
             _thermostat?.Cancel();
             if (_backend != null)

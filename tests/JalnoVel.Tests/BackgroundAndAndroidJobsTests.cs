@@ -223,10 +223,6 @@ namespace JalnoVel.Tests
         [Fact]
         public void GpsStateFollowsTheLocationReceiver()
         {
-            // DependencyService keeps the platform helpers for the whole test run, while each test's host starts with no
-            // receivers: the helper must register its receiver again, as in a new process
-            typeof(Evdelia.Droid.Helpers.LocationHelper).GetField("_locationReceiver", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(DependencyService.Get<JalnoVel.Helpers.ILocationHelper>(), null);
             using var h = Home();
             var states = new List<bool>();
             using var subscription = FreshIOC.Container.Resolve<ILocationService>().GetGpsIsEnabledSubject().Subscribe(states.Add);
